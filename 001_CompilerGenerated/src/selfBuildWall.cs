@@ -1,0 +1,147 @@
+using System;
+using UnityEngine;
+using Boo.Lang.Runtime;
+ 
+/// <summary>
+/// Hides the wall and rebuilds it from tweened pieces, then shows the real renderer again and drops
+/// the pieces.
+/// </summary>
+[Serializable]
+public class selfBuildWall : MonoBehaviour
+{
+    public float pieceWidth = 0.1f;
+    public float pieceHeight = 0.1f;
+    public float pieceBuildTime = 0.5f;
+    public float pieceBuildInterval = 0.2f;
+    public int pieceSlideInScale = 2;
+    public string growDirection = "vertical";
+    public int xDirection = 1;
+    public int yDirection = 1;
+    public float buildDelay;
+    public bool shouldBuild;
+    public GameObject pieceObject;
+    private float timePlace;
+    private int nextPiece;
+    private int xPieceNo;
+    private int yPieceNo;
+    private UnityScript.Lang.Array pieceX = new UnityScript.Lang.Array();
+    private UnityScript.Lang.Array pieceY = new UnityScript.Lang.Array();
+    private GameObject pieceCloud;
+    public void Awake()
+    {
+        // Piece counts are truncated. Example: scale 1.05 over width 0.1 gives 10 columns, leaving
+        // a gap.
+        xPieceNo = (int)(transform.localScale[0] / pieceWidth);
+        yPieceNo = (int)(transform.localScale[1] / pieceHeight);
+        pieceX.length = (xPieceNo * yPieceNo);
+        pieceY.length = (xPieceNo * yPieceNo);
+        int i;
+        for (i = 0; (i < xPieceNo); i++)
+        {
+            for (int j = 0; (j < yPieceNo); j++)
+            {
+                // Vertical fills rows bottom-up in order; otherwise pieces are ordered column by
+                // column. xDirection and yDirection choose the starting corner.
+                if ((growDirection == "vertical"))
+                {
+                    // Pieces are centered in cells starting at the edge: the first sits half a
+                    // width in from the side.
+                    pieceX[((j * xPieceNo) + i)] = ((transform.position[0] - (xDirection * (transform.localScale[0] / 2)))) + (xDirection * ((pieceWidth / 2) + (i * pieceWidth)));
+                    pieceY[((j * xPieceNo) + i)] = ((transform.position[1] - (yDirection * (transform.localScale[1] / 2)))) + (yDirection * ((pieceHeight / 2) + (j * pieceHeight)));
+                }
+                else
+                {
+                    pieceY[((i * yPieceNo) + j)] = ((transform.position[1] - (yDirection * (transform.localScale[1] / 2)))) + (yDirection * ((pieceHeight / 2) + (j * pieceHeight)));
+                    pieceX[((i * yPieceNo) + j)] = ((transform.position[0] - (xDirection * (transform.localScale[0] / 2)))) + (xDirection * ((pieceWidth / 2) + (i * pieceWidth)));
+                }
+            }
+        }
+    }
+
+    public virtual void FixedUpdate()
+    {
+        if ((shouldBuild))
+        {
+            timePlace += Time.deltaTime;
+            // Pieces appear one per pieceBuildInterval after buildDelay. Example: delay 1,
+            // interval 0.2, piece 5 appears after 2 seconds.
+            if ((((timePlace > (buildDelay + (nextPiece * pieceBuildInterval)))) && ((nextPiece < pieceX.length))))
+            {
+                // A random side from 0 to 3 picks a slide-in direction and a 180 degree spin sign.
+                float localFloat = (UnityEngine.Random.value * 4);
+                localFloat = Mathf.Floor(localFloat);
+                int localInt = 0;
+                int localInt2 = 0;
+                int localInt3 = 0;
+                if ((localFloat == 0))
+                {
+                    localInt = 1;
+                    localInt2 = 0;
+                    localInt3 = 1;
+                }
+                else
+                {
+                    if ((localFloat == 1))
+                    {
+                        localInt = -1;
+                        localInt2 = 0;
+                        localInt3 = 1;
+                    }
+                    else
+                    {
+                        if ((localFloat == 2))
+                        {
+                            localInt = 0;
+                            localInt2 = 1;
+                            localInt3 = -1;
+                        }
+                        else
+                        {
+                            if ((localFloat == 3))
+                            {
+                                localInt = 0;
+                                localInt2 = -1;
+                                localInt3 = -1;
+                            }
+                        }
+                    }
+                }
+
+                GameObject localGameObject = Instantiate(pieceObject, new Vector3(RuntimeServices.UnboxSingle(pieceX[nextPiece]), RuntimeServices.UnboxSingle(pieceY[nextPiece]), transform.position[2] - (transform.localScale[2] / 2)), Quaternion.identity) as GameObject;
+                GameObject localGameObject2 = localGameObject;
+                localGameObject2.transform.localScale = new Vector3(pieceWidth, pieceHeight, localGameObject2.transform.localScale[2]);
+                Vector3 localVector = localGameObject2.transform.localScale;
+                Vector3 localVector2 = localGameObject2.transform.position;
+                Vector3 localVector3 = localGameObject2.transform.rotation.eulerAngles;
+                GameObject localGameObject3 = localGameObject2;
+                Debug.Log("selfBuildWall!!!");
+                // Each piece starts at zero scale, offset by pieceSlideInScale and rotated, then
+                // tweens back to its resting scale, position and rotation.
+                localGameObject3.transform.localScale = new Vector3(0, 0, 0);
+                LeanTween.scale(localGameObject3, localVector, (pieceBuildTime / 2));
+                localGameObject3.transform.position = new Vector3((localGameObject3.transform.position[0] + (localInt * pieceSlideInScale)), (localGameObject3.transform.position[1] + (localInt2 * pieceSlideInScale)), localGameObject3.transform.position[2]);
+                LeanTween.move(localGameObject3, localVector2, pieceBuildTime);
+                localGameObject3.transform.rotation = Quaternion.Euler(new Vector3(0, 0, (180 * localInt3)));
+                LeanTween.rotate(localGameObject3, localVector3, pieceBuildTime);
+                // pieceCloud is created only in Main, so Main must run before building starts.
+                localGameObject3.transform.parent = pieceCloud.transform;
+                nextPiece++;
+            }
+
+            // Finish once the last piece's tween has time to end: delay + count * interval + build
+            // time.
+            if ((timePlace > (buildDelay + ((pieceX.length * pieceBuildInterval) + pieceBuildTime))))
+            {
+                Destroy(this.pieceCloud);
+                shouldBuild = false;
+                renderer.enabled = true;
+            }
+        }
+    }
+
+    public virtual void Main()
+    {
+        pieceCloud = new GameObject();
+        renderer.enabled = false;
+    }
+}
