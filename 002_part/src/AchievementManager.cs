@@ -1,12 +1,9 @@
 using UnityEngine;
-using GooglePlayGames.OurUtils;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 using GooglePlayGames;
-using com.amazon.insights;
 using com.amazon.device.gamecircle;
 using com.amazon.device.gamecircle.achievement;
-using com.amazon.device.gamecircle.player;
 
 public class AchievementManager : MonoBehaviour
 {

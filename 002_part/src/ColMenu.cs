@@ -1892,7 +1892,7 @@ public class ColMenu : MonoBehaviour
                         LSBDebounce = true;
                         HasHadJoypadInput = true;
                         if(( ((SelLevel1to10  + (ChosenOption) * 10) < NextLevelL) && (SelLevel1to10 < 9)) || 
-                        	( ((SelLevel1to10  + (ChosenOption) * 10) < (ChosenOption) * 10 + PlayerPrefs.GetInt("DLCLevel")) && (((SelLevel1to10  + (ChosenOption) * 10) > 100 )))) 
+                        	( ((SelLevel1to10  + (ChosenOption) * 10) < (ChosenOption) * 10 + PlayerPrefs.GetInt("DLCUnlockedLevel")) && (((SelLevel1to10  + (ChosenOption) * 10) > 100 )))) 
                         {
                             SelLevel1to10 += 1;
                         }

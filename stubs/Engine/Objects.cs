@@ -1,0 +1,244 @@
+// Stand-in for the Unity engine (UnityEngine): objects, components, transforms and scripts.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        string objectName = "";
+        internal bool destroyed;
+        public virtual string name { get => objectName; set => objectName = value; }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool aNull = a is null || a.destroyed, bNull = b is null || b.destroyed;
+            if (aNull || bNull) return aNull && bNull;
+            return ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object o) => o != null;
+        public override bool Equals(object o) => o is Object other ? this == other : o is null && destroyed;
+        public override int GetHashCode() => base.GetHashCode();
+        public override string ToString() => name + " (" + GetType().Name + ")";
+
+        public static Object Instantiate(Object original) => World.Clone(original, null, null);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => World.Clone(original, position, rotation);
+        public static void Destroy(Object obj) => Destroy(obj, 0);
+        public static void Destroy(Object obj, float t) { if (obj != null) World.ScheduleDestroy(obj, Time.time + t); }
+        public static void DestroyImmediate(Object obj) { if (obj != null) World.DestroyNow(obj); }
+        public static void DontDestroyOnLoad(Object obj)
+        {
+            GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
+            if (go != null) go.transform.root.gameObject.keep = true;
+        }
+        public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var found = World.SceneObjects().SelectMany(g => g.components).Where(type.IsInstanceOfType).Cast<Object>().ToArray();
+            var result = System.Array.CreateInstance(type, found.Length);
+            System.Array.Copy(found, result, found.Length);
+            return (Object[])result;
+        }
+    }
+
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal bool keep, isPrefab;
+        public string tag = "Untagged";
+        public int layer;
+        public Transform transform { get; }
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name)
+        {
+            this.name = name;
+            transform = new Transform { gameObject = this };
+            components.Add(transform);
+            isPrefab = World.makingPrefab;
+            World.objects.Add(this);
+        }
+        public GameObject gameObject => this;
+        internal bool InScene => !destroyed && !transform.root.gameObject.isPrefab;
+
+        public Component AddComponent(Type type)
+        {
+            var c = (Component)Activator.CreateInstance(type, true);
+            c.gameObject = this;
+            components.Add(c);
+            if (c is MonoBehaviour mb) World.Added(mb);
+            return c;
+        }
+        public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
+        public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
+        public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
+        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
+        public Component[] GetComponentsInChildren(Type type) => transform.GetComponentsInChildren(type);
+        public bool CompareTag(string t) => tag == t;
+        public Rigidbody rigidbody => GetComponent<Rigidbody>();
+        public Renderer renderer => GetComponent<Renderer>();
+        public AudioSource audio => GetComponent<AudioSource>();
+        public Camera camera => GetComponent<Camera>();
+        public Collider collider => GetComponent<Collider>();
+        public ParticleEmitter particleEmitter => GetComponent<ParticleEmitter>();
+
+        public static GameObject Find(string name)
+        {
+            if (name.Contains('/'))
+            {
+                var parts = name.Trim('/').Split('/');
+                var top = World.SceneObjects().FirstOrDefault(g => g.transform.parent == null && g.name == parts[0]);
+                var t = top?.transform;
+                for (int i = 1; i < parts.Length && t != null; i++) t = t.Find(parts[i]);
+                return t?.gameObject;
+            }
+            return World.SceneObjects().FirstOrDefault(g => g.name == name);
+        }
+    }
+
+    public class Component : Object
+    {
+        GameObject owner;
+        public GameObject gameObject { get => owner; internal set => owner = value; }
+        public override string name { get => owner.name; set => owner.name = value; }
+        public Transform transform => owner.transform;
+        public string tag { get => owner.tag; set => owner.tag = value; }
+        public bool CompareTag(string t) => owner.tag == t;
+        public Component GetComponent(Type type) => owner.GetComponent(type);
+        public T GetComponent<T>() where T : Component => owner.GetComponent<T>();
+        public Component GetComponent(string type) => owner.GetComponent(type);
+        public Component[] GetComponentsInChildren(Type type) => owner.GetComponentsInChildren(type);
+        public Rigidbody rigidbody => owner.rigidbody;
+        public Renderer renderer => owner.renderer;
+        public AudioSource audio => owner.audio;
+        public Camera camera => owner.camera;
+        public Collider collider => owner.collider;
+        public ParticleEmitter particleEmitter => owner.particleEmitter;
+    }
+
+    public class Behaviour : Component
+    {
+        public bool enabled = true;
+    }
+
+    public class Transform : Component, IEnumerable
+    {
+        Transform parentTransform;
+        internal readonly List<Transform> children = new List<Transform>();
+        public Vector3 localPosition;
+        public Quaternion localRotation = Quaternion.identity;
+        public Vector3 localScale = Vector3.one;
+
+        public Transform parent
+        {
+            get => parentTransform;
+            set
+            {
+                Vector3 p = position, s = lossyScale;
+                Quaternion r = rotation;
+                parentTransform?.children.Remove(this);
+                parentTransform = value;
+                value?.children.Add(this);
+                rotation = r;
+                Vector3 ps = value == null ? Vector3.one : value.lossyScale;
+                localScale = new Vector3(Div(s.x, ps.x), Div(s.y, ps.y), Div(s.z, ps.z));
+                position = p;
+            }
+        }
+        static float Div(float a, float b) => b == 0 ? 0 : a / b;
+        public Transform root => parentTransform == null ? this : parentTransform.root;
+        public int childCount => children.Count;
+        public Transform GetChild(int i) => children[i];
+        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+
+        public Vector3 position
+        {
+            get => parentTransform == null ? localPosition : parentTransform.TransformPoint(localPosition);
+            set => localPosition = parentTransform == null ? value : parentTransform.InverseTransformPoint(value);
+        }
+        public Quaternion rotation
+        {
+            get => parentTransform == null ? localRotation : parentTransform.rotation * localRotation;
+            set => localRotation = parentTransform == null ? value : parentTransform.rotation.inverse * value;
+        }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+        public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
+        public Vector3 right => rotation * Vector3.right;
+        public Vector3 up => rotation * Vector3.up;
+        public Vector3 forward => rotation * Vector3.forward;
+
+        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 l = rotation.inverse * (p - position), s = lossyScale;
+            return new Vector3(Div(l.x, s.x), Div(l.y, s.y), Div(l.z, s.z));
+        }
+        public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
+        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+        public void Translate(Vector3 v) => position += v;
+        public Transform Find(string name)
+        {
+            Transform t = this;
+            foreach (var part in name.Split('/'))
+            {
+                t = t.children.FirstOrDefault(c => !c.gameObject.destroyed && c.name == part);
+                if (t == null) return null;
+            }
+            return t;
+        }
+        internal IEnumerable<Transform> SelfAndDescendants() => new[] { this }.Concat(children.ToList().SelectMany(c => c.SelfAndDescendants()));
+        public new Component[] GetComponentsInChildren(Type type)
+        {
+            var found = SelfAndDescendants().SelectMany(t => t.gameObject.components).Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+            var result = System.Array.CreateInstance(type, found.Length);
+            System.Array.Copy(found, result, found.Length);
+            return (Component[])result;
+        }
+    }
+
+    public class Coroutine
+    {
+        internal IEnumerator routine;
+        internal MonoBehaviour owner;
+        internal float resumeAt;
+        internal bool done;
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, started;
+        public static void print(object message) => Debug.Log(message);
+        public void Invoke(string method, float time) => World.invokes.Add(new World.Invocation { owner = this, method = method, due = Time.time + time, repeat = -1 });
+        public void InvokeRepeating(string method, float time, float repeatRate) =>
+            World.invokes.Add(new World.Invocation { owner = this, method = method, due = Time.time + time, repeat = repeatRate });
+        public void CancelInvoke() => World.invokes.RemoveAll(i => i.owner == this);
+        public void CancelInvoke(string method) => World.invokes.RemoveAll(i => i.owner == this && i.method == method);
+        public bool IsInvoking(string method) => World.invokes.Any(i => i.owner == this && i.method == method);
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            var c = new Coroutine { routine = routine, owner = this };
+            World.coroutines.Add(c);
+            World.StepCoroutine(c);
+            return c;
+        }
+        public void StopAllCoroutines() => World.coroutines.RemoveAll(c => c.owner == this);
+    }
+}

@@ -1,0 +1,313 @@
+// Stand-in for the Unity engine (UnityEngine): plain renderers, materials, cameras, meshes,
+// text, particles, audio and the immediate-mode GUI, which records what each pass drew.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+        public int width { get; internal set; }
+        public int height { get; internal set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class Font : Object
+    {
+        public Font() { }
+        public Font(string name) { this.name = name; }
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public class Material : Object
+    {
+        public Color color = Color.white;
+        public Texture mainTexture;
+        public Shader shader;
+        public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
+        public Material(string name) { this.name = name; }
+        public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
+        public Material(Material source)
+        {
+            name = source.name; color = source.color; mainTexture = source.mainTexture; shader = source.shader;
+            mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale;
+        }
+        public void SetTextureOffset(string property, Vector2 offset) => mainTextureOffset = offset;
+        public void SetTextureScale(string property, Vector2 scale) => mainTextureScale = scale;
+    }
+
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        Material shared;
+        bool instanced;
+        public Material sharedMaterial { get => shared; set { shared = value; instanced = false; } }
+        public Material material
+        {
+            get
+            {
+                if (!instanced) { shared = shared == null ? new Material("Default-Diffuse") : new Material(shared); instanced = true; }
+                return shared;
+            }
+            set { shared = value; instanced = true; }
+        }
+        public Bounds bounds => new Bounds(transform.position, Abs(transform.lossyScale));
+        internal static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class LineRenderer : Renderer
+    {
+        public Vector3[] points = new Vector3[0];
+        public float startWidth, endWidth;
+        public void SetVertexCount(int count) => System.Array.Resize(ref points, count);
+        public void SetPosition(int index, Vector3 position) => points[index] = position;
+        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public int[] triangles = new int[0];
+        public Vector2[] uv = new Vector2[0];
+        public Bounds bounds { get; private set; }
+        public void RecalculateBounds()
+        {
+            if (vertices.Length == 0) { bounds = new Bounds(); return; }
+            Vector3 min = vertices[0], max = vertices[0];
+            foreach (var v in vertices)
+            {
+                min = new Vector3(Math.Min(min.x, v.x), Math.Min(min.y, v.y), Math.Min(min.z, v.z));
+                max = new Vector3(Math.Max(max.x, v.x), Math.Max(max.y, v.y), Math.Max(max.z, v.z));
+            }
+            bounds = new Bounds((min + max) / 2, max - min);
+        }
+        public void RecalculateNormals() { }
+    }
+
+    public class MeshFilter : Component
+    {
+        Mesh current;
+        public Mesh sharedMesh;
+        public Mesh mesh { get => current ?? (current = sharedMesh ?? new Mesh()); set => current = value; }
+    }
+
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+    public class TextMesh : Component
+    {
+        public string text = "";
+        public Color color = Color.white;
+        public Font font;
+        public int fontSize;
+        public TextAnchor anchor;
+    }
+
+    public class ParticleEmitter : Component
+    {
+        public bool enabled = true, emit = true;
+        public float minEmission, maxEmission, minEnergy, maxEnergy;
+        public float simulated;
+        public int particleCount { get; internal set; }
+        public void Simulate(float seconds) => simulated += seconds;
+        public void ClearParticles() { particleCount = 0; simulated = 0; }
+    }
+
+    public class ParticleAnimator : Component
+    {
+        public Color[] colorAnimation = new Color[5];
+    }
+
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    public class Camera : Behaviour
+    {
+        public bool orthographic = true;
+        public float orthographicSize = 5, depth;
+        public Color backgroundColor = Color.black;
+        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+        public int cullingMask = -1;
+        public Rect rect = new Rect(0, 0, 1, 1);
+        public float aspect => (float)Screen.width / Screen.height;
+        public static Camera main => World.SceneObjects().Where(g => g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
+        public Vector3 WorldToViewportPoint(Vector3 p)
+        {
+            Vector3 c = transform.position;
+            return new Vector3((p.x - c.x) / (2 * orthographicSize * aspect) + 0.5f, (p.y - c.y) / (2 * orthographicSize) + 0.5f, p.z - c.z);
+        }
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 v = WorldToViewportPoint(p);
+            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
+        }
+        public Vector3 ScreenToWorldPoint(Vector3 s)
+        {
+            Vector3 c = transform.position;
+            return new Vector3(c.x + (s.x / Screen.width - 0.5f) * 2 * orthographicSize * aspect, c.y + (s.y / Screen.height - 0.5f) * 2 * orthographicSize, c.z + s.z);
+        }
+        public Ray ScreenPointToRay(Vector3 s) => new Ray(ScreenToWorldPoint(new Vector3(s.x, s.y, 0)), transform.forward);
+    }
+
+    public class AudioClip : Object
+    {
+        public float length { get; internal set; }
+        public AudioClip(string name, float length) { this.name = name; this.length = length; }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public float volume = 1, pitch = 1, time;
+        public AudioClip clip;
+        public bool loop, mute, playOnAwake = true;
+        public bool isPlaying { get; internal set; }
+        public int plays { get; internal set; }
+        public void Play() { isPlaying = true; time = 0; plays++; }
+        public void Stop() { isPlaying = false; time = 0; }
+        public void Pause() => isPlaying = false;
+        internal void Advance(float seconds)
+        {
+            if (!isPlaying || AudioListener.pause) return;
+            time += seconds * Math.Abs(pitch);
+            float length = clip == null ? 0 : clip.length;
+            if (time < length) return;
+            if (loop && length > 0) time %= length;
+            else { isPlaying = false; time = 0; }
+        }
+    }
+
+    public class AudioListener : Behaviour
+    {
+        public static float volume = 1;
+        public static bool pause;
+    }
+
+    public struct Keyframe
+    {
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+    }
+
+    public class AnimationCurve
+    {
+        public Keyframe[] keys;
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+        public float Evaluate(float t)
+        {
+            if (keys.Length == 0) return 0;
+            if (t <= keys[0].time) return keys[0].value;
+            for (int i = 1; i < keys.Length; i++)
+                if (t <= keys[i].time)
+                    return Mathf.Lerp(keys[i - 1].value, keys[i].value, (t - keys[i - 1].time) / (keys[i].time - keys[i - 1].time));
+            return keys[keys.Length - 1].value;
+        }
+    }
+
+    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+    [Serializable]
+    public class GUIStyleState
+    {
+        public Color textColor = Color.black;
+        public Texture2D background;
+    }
+
+    [Serializable]
+    public class GUIStyle
+    {
+        public Font font;
+        public int fontSize;
+        public FontStyle fontStyle;
+        public TextAnchor alignment;
+        public bool richText, wordWrap, stretchWidth, stretchHeight;
+        public GUIStyleState normal = new GUIStyleState();
+        public GUIStyle() { }
+        public GUIStyle(GUIStyle other)
+        {
+            font = other.font; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment;
+            richText = other.richText; wordWrap = other.wordWrap; stretchWidth = other.stretchWidth; stretchHeight = other.stretchHeight; normal = new GUIStyleState { textColor = other.normal.textColor, background = other.normal.background };
+        }
+        float Size => fontSize > 0 ? fontSize : 16;
+        // Plain measure: each character is half the font size wide, a line is the font size high.
+        public Vector2 CalcSize(GUIContent content)
+        {
+            var lines = (content?.text ?? "").Split('\n');
+            return new Vector2(lines.Max(l => l.Length) * Size * 0.5f, lines.Length * Size);
+        }
+        public float CalcHeight(GUIContent content, float width)
+        {
+            float total = 0;
+            foreach (var line in (content?.text ?? "").Split('\n'))
+                total += Math.Max(1, (float)Math.Ceiling(line.Length * Size * 0.5f / Math.Max(width, 1))) * Size;
+            return total;
+        }
+    }
+
+    public class GUIContent
+    {
+        public string text;
+        public Texture image;
+        public GUIContent() { text = ""; }
+        public GUIContent(string text) { this.text = text; }
+    }
+
+    public class GUIDrawn
+    {
+        public string Kind, Text;
+        public Rect Rect;
+        public Texture Texture;
+        public Color Color;
+        public GUIStyle Style;
+        public override string ToString() => Kind + " " + Rect + " " + (Text ?? Texture?.name);
+    }
+
+    public static class GUI
+    {
+        public static Color color = Color.white;
+        public static int depth;
+        public static Matrix4x4 matrix = Matrix4x4.identity;
+        internal static List<GUIDrawn> drawing = new List<GUIDrawn>(), drawn = new List<GUIDrawn>();
+        static readonly Stack<Vector2> groups = new Stack<Vector2>();
+        static Vector2 Offset => groups.Count == 0 ? Vector2.zero : groups.Peek();
+
+        internal static void BeginPass() { drawing = new List<GUIDrawn>(); groups.Clear(); }
+        internal static void EndPass() => drawn = drawing;
+
+        static Rect Place(Rect r)
+        {
+            var m = matrix;
+            r = new Rect(r.x + Offset.x, r.y + Offset.y, r.width, r.height);
+            return new Rect(m.translation.x + r.x * m.scale.x, m.translation.y + r.y * m.scale.y, r.width * m.scale.x, r.height * m.scale.y);
+        }
+        static void Record(string kind, Rect r, string text, Texture tex, GUIStyle style) =>
+            drawing.Add(new GUIDrawn { Kind = kind, Rect = Place(r), Text = text, Texture = tex, Color = color, Style = style });
+
+        public static void BeginGroup(Rect r) => groups.Push(new Vector2(Offset.x + r.x, Offset.y + r.y));
+        public static void EndGroup() { if (groups.Count > 0) groups.Pop(); }
+        public static void Label(Rect r, string text) => Record("Label", r, text, null, null);
+        public static void Label(Rect r, string text, GUIStyle style) => Record("Label", r, text, null, style);
+        public static void Label(Rect r, Texture image) => Record("Texture", r, null, image, null);
+        public static void Box(Rect r, string text) => Record("Box", r, text, null, null);
+        public static void DrawTexture(Rect r, Texture image) => Record("Texture", r, null, image, null);
+        public static void DrawTexture(Rect r, Texture image, ScaleMode mode) => Record("Texture", r, null, image, null);
+        public static void DrawTexture(Rect r, Texture image, ScaleMode mode, bool alphaBlend) => Record("Texture", r, null, image, null);
+        public static void DrawTexture(Rect r, Texture image, ScaleMode mode, bool alphaBlend, float aspect) => Record("Texture", r, null, image, null);
+        public static bool Button(Rect r, string text) => Button(r, text, null);
+        public static bool Button(Rect r, string text, GUIStyle style)
+        {
+            Record("Button", r, text, null, style);
+            Rect placed = Place(r);
+            return Input.touches.Any(t => t.phase == TouchPhase.Began && placed.Contains(new Vector2(t.position.x, Screen.height - t.position.y)));
+        }
+    }
+}

@@ -1,0 +1,51 @@
+// Stand-in for the Unity engine's social API (UnityEngine.Social, UnityEngine.SocialPlatforms):
+// a sign-in stand-in with nobody signed in. Authenticate answers false; ReportProgress records
+// the report and answers false; ShowAchievementsUI is counted.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SocialPlatforms;
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ILocalUser
+    {
+        void Authenticate(Action<bool> callback);
+        bool authenticated { get; }
+        string userName { get; }
+    }
+
+    public interface IAchievement
+    {
+        string id { get; set; }
+        double percentCompleted { get; set; }
+        void ReportProgress(Action<bool> callback);
+    }
+}
+
+namespace UnityEngine
+{
+    public static class Social
+    {
+        class NobodySignedIn : ILocalUser
+        {
+            public void Authenticate(Action<bool> callback) { authenticationTries++; callback(false); }
+            public bool authenticated => false;
+            public string userName => "";
+        }
+
+        class Achievement : IAchievement
+        {
+            public string id { get; set; }
+            public double percentCompleted { get; set; }
+            public void ReportProgress(Action<bool> callback) => Social.ReportProgress(id, percentCompleted, callback);
+        }
+
+        public static readonly List<(string id, double progress)> reports = new List<(string, double)>();
+        public static int authenticationTries, overlaysShown;
+        public static ILocalUser localUser { get; } = new NobodySignedIn();
+        public static IAchievement CreateAchievement() => new Achievement();
+        public static void ReportProgress(string id, double progress, Action<bool> callback) { reports.Add((id, progress)); callback?.Invoke(false); }
+        public static void ShowAchievementsUI() => overlaysShown++;
+        internal static void Reset() { reports.Clear(); authenticationTries = overlaysShown = 0; }
+    }
+}
