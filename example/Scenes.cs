@@ -43,6 +43,7 @@ public static class Scenes
         go.transform.parent = parent;
         var source = go.AddComponent<AudioSource>();
         source.clip = new AudioClip(name, 1);
+        source.playOnAwake = false;
         return source;
     }
 

@@ -31,6 +31,8 @@ namespace UnityEngine.Host
             Random.seed = 0;
             Debug.messages.Clear();
             Errors.Clear();
+            FlurryAnalytics.Events.Clear(); UniRate.Events.Clear(); GooglePlayGames.PlayGamesPlatform.Calls.Clear();
+            com.amazon.device.gamecircle.AGSClient.Calls.Clear(); com.amazon.device.gamecircle.achievement.AGSAchievementsClient.Calls.Clear();
         }
 
         public static void Register(string level, Action builder)

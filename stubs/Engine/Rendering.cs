@@ -169,6 +169,7 @@ namespace UnityEngine
         public float volume = 1, pitch = 1, time;
         public AudioClip clip;
         public bool loop, mute, playOnAwake = true;
+        internal bool woken;
         public bool isPlaying { get; internal set; }
         public int plays { get; internal set; }
         public void Play() { isPlaying = true; time = 0; plays++; }

@@ -138,7 +138,7 @@ namespace UnityEngine
                     if (f.IsInitOnly || f.IsNotSerialized) continue;
                     bool engine = t.Namespace == "UnityEngine" || !(from is MonoBehaviour);
                     if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    if (f.Name == "awoken" || f.Name == "started") continue;
+                    if (f.Name == "awoken" || f.Name == "started" || f.Name == "woken") continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), map, engine));
                 }
         }
@@ -202,6 +202,11 @@ namespace UnityEngine
         {
             Time.BeginFrame();
             Input.BeginFrame();
+            foreach (var a in SceneObjects().SelectMany(g => g.components).OfType<AudioSource>().Where(a => !a.woken).ToList())
+            {
+                a.woken = true;
+                if (a.enabled && a.playOnAwake && a.clip != null) a.Play();
+            }
             foreach (var mb in Scripts().Where(m => m.enabled && !m.started)) { mb.started = true; Send(mb, "Start"); }
             if (Time.timeScale > 0)
             {
