@@ -99,7 +99,15 @@ namespace UnityEngine
     {
         Mesh current;
         public Mesh sharedMesh;
-        public Mesh mesh { get => current ?? (current = sharedMesh ?? new Mesh()); set => current = value; }
+        // The filter's own copy of the shared mesh, made on first use.
+        public Mesh mesh
+        {
+            get => current ?? (current = sharedMesh = sharedMesh == null ? new Mesh() : new Mesh
+            {
+                vertices = (Vector3[])sharedMesh.vertices.Clone(), triangles = (int[])sharedMesh.triangles.Clone(), uv = (Vector2[])sharedMesh.uv.Clone()
+            });
+            set => current = sharedMesh = value;
+        }
     }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }

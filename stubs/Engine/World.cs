@@ -138,7 +138,7 @@ namespace UnityEngine
                     if (f.IsInitOnly || f.IsNotSerialized) continue;
                     bool engine = t.Namespace == "UnityEngine" || !(from is MonoBehaviour);
                     if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    if (f.Name == "awoken" || f.Name == "started" || f.Name == "woken") continue;
+                    if (f.Name == "awoken" || f.Name == "started" || f.Name == "woken" || f.Name == "current") continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), map, engine));
                 }
         }
