@@ -211,7 +211,7 @@ public class gameController : MonoBehaviour
 					}
 				}
 			}
-		} else DbounceSelect = false;		
+		} else if (!Joypad.Connected) DbounceSelect = false;		
 		
 		if (Joypad.Connected) {
 			if (Input.GetButton ("Select Character UP") && !DbounceSelect) {

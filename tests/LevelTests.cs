@@ -1,0 +1,673 @@
+using System;
+using System.IO;
+using System.Linq;
+using com.amazon.device.gamecircle;
+using com.amazon.device.gamecircle.achievement;
+using GooglePlayGames;
+using UnityEngine;
+using UnityEngine.Host;
+using Xunit;
+
+// Level jobs 13, 14, 15, 27, 30, 32, 34, 35: example's level0, tweaked per test.
+public class LevelTests : EngineTest
+{
+    public LevelTests()
+    {
+        FlurryAnalytics.Events.Clear(); UniRate.Events.Clear(); AGSClient.Calls.Clear();
+        AGSAchievementsClient.Calls.Clear(); PlayGamesPlatform.Calls.Clear();
+    }
+
+    // The front end (setup scene or menu) has initialised the achievements before any level.
+    static void Level(Action tweak = null)
+    {
+        AchievementManager.Init();
+        EngineHost.SetJoysticks("pad");
+        EngineHost.Register("level0", () => { Scenes.Level0(); tweak?.Invoke(); });
+        EngineHost.Load("level0");
+    }
+
+    static gameController GC => GameObject.Find("Controller").GetComponent<gameController>();
+    static GuiController Gui => GameObject.Find("Controller").GetComponent<GuiController>();
+    static GameObject Cube => GameObject.Find("Cube");
+    static string State => gameController.playState;
+    static bool Until(Func<bool> done, int frames) => EngineHost.StepUntil(done, frames);
+    static void Go(float x) => EngineHost.SetAxis("Horizontal", x);
+    static void Play() => Assert.True(Until(() => State == "Gameplay", 300));
+    static void Touch(float guiX, float guiY) => EngineHost.TouchDown(0, guiX, Screen.height - guiY);
+    static int[] Prefs(params string[] keys) => keys.Select(k => PlayerPrefs.GetInt(k)).ToArray();
+    static GUIDrawn[] Tex(string name) => EngineHost.Drawn.Where(d => d.Texture != null && d.Texture.name == name).ToArray();
+    static GUIDrawn Label(string text) => EngineHost.Drawn.LastOrDefault(d => d.Kind == "Label" && d.Text == text);
+
+    // Alpha of the blackout and of the loading image, the last two things GuiController drew.
+    static (float black, float load) Fade()
+    {
+        var d = EngineHost.Drawn.ToList();
+        int i = d.FindLastIndex(x => x.Texture != null && x.Texture.name.StartsWith("loading"));
+        return (d[i - 1].Color.a, d[i].Color.a);
+    }
+
+    // Another character built like the Cube, with its own "<name>Target"; call inside a build.
+    static void AddChar(string name, float x, float targetX)
+    {
+        var cube = Cube.GetComponent<playerScript>();
+        var go = Make(name, new Vector3(x, 0.5f, 0), Vector3.one, typeof(BoxCollider), typeof(Rigidbody), typeof(MeshRenderer));
+        go.tag = "Player";
+        var ps = go.AddComponent<playerScript>();
+        ps.footprintPrefab = cube.footprintPrefab; ps.headSensePrefab = cube.headSensePrefab; ps.charArt = cube.charArt;
+        ps.jumpSound = cube.jumpSound; ps.landSound = cube.landSound; ps.dieSound = cube.dieSound;
+        ps.characterColor = new Color(0.2f, 0.4f, 0.9f, 1);
+        var target = Make(name + "Target", new Vector3(targetX, -0.5f, 0), Vector3.one, typeof(characterTarget));
+        Make("shapeContainer", target.transform.position, Vector3.one, typeof(LineRenderer)).transform.parent = target.transform;
+        var trigger = Make("targetTrigger", target.transform.position, new Vector3(0.5f, 0.5f, 1), typeof(BoxCollider), typeof(targetTrigger));
+        trigger.GetComponent<BoxCollider>().isTrigger = true;
+        trigger.transform.parent = target.transform;
+        GC.charList = GC.charList.Append(name).ToArray();
+    }
+
+    // ---- Job 13: the level's flow ----
+
+    [Fact]
+    public void Job13_WinSavesNextLevelAndLoadsIt()
+    {
+        PlayerPrefs.SetInt("NextLevel", 4);
+        Level();
+        var cube = Cube;
+        EngineHost.Step();
+        Assert.Equal(0f, cube.transform.localScale.x);
+        Play();
+        Assert.Equal(1f, cube.transform.localScale.x, 3);
+        var arrow = cube.transform.Find("PlayerMarker(Clone)");
+        Assert.NotNull(arrow);
+        Go(1);
+        EngineHost.Step(12); // the arrow leans to the facing side
+        Assert.Equal(new Vector3(0.5f, 1, -15), arrow.position - cube.transform.position);
+        Assert.True(Until(() => State == "Ending", 500));
+        Assert.Equal(new[] { 5, 5, 4 }, Prefs("NextLevel", "UnlockedLevel", "resumeLevel"));
+        EngineHost.Seconds(0.6f);
+        Assert.True(arrow.gameObject == null);
+        Assert.Equal(0f, cube.transform.localScale.x, 3);
+        Assert.Empty(EngineHost.LevelRequests);
+        Assert.True(Until(() => EngineHost.LevelRequests.Any(), 50));
+        Assert.Equal(new[] { "level5" }, EngineHost.LevelRequests);
+        Assert.Equal((1f, 1f), Fade());
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    static void Win()
+    {
+        Play();
+        Go(1);
+        Assert.True(Until(() => EngineHost.LevelRequests.Any(), 600));
+    }
+
+    [Fact]
+    public void Level_EachCharacterGrowsAfterItsOwnSpawnDelay()
+    {
+        Level(() => AddChar("Ball", -2, -4));
+        var chars = new[] { Cube, GameObject.Find("Ball") };
+        var grew = new float[2];
+        EngineHost.Step();
+        Until(() =>
+        {
+            for (int i = 0; i < 2; i++) if (grew[i] == 0 && chars[i].transform.localScale.x > 0) grew[i] = Time.time;
+            return State == "Gameplay";
+        }, 300);
+        for (int i = 0; i < 2; i++)
+        {
+            float delay = chars[i].GetComponent<playerScript>().spawnDelaySecs;
+            Assert.InRange(grew[i], delay, delay + 0.061f);
+        }
+        Assert.NotEqual(grew[0], grew[1]);
+    }
+
+    [Fact]
+    public void Level_JumpSkipsTheOpeningAfterOneSecondAndDropsCaptions()
+    {
+        Level(() => { GC.quoteText = "a quote"; Camera.main.GetComponent<gameCamera>().openingCamDuration = 5; });
+        EngineHost.SetButton("Jump", true);
+        Play();
+        Assert.InRange(Time.time, 1.02f, 1.07f);
+        Assert.Equal(1f, Cube.transform.localScale.x);
+        Assert.Equal("Game", Camera.main.GetComponent<gameCamera>().camState);
+        Assert.Equal(0, Gui.GuiTextString.length);
+    }
+
+    [Theory]
+    [InlineData(5, 3, 0, 6, 0)]     // a main level raises UnlockedLevel to the next one
+    [InlineData(5, 9, 0, 9, 0)]     // and never lowers it
+    [InlineData(103, 9, 1, 9, 3)]   // above 100 DLCUnlockedLevel counts from 100
+    [InlineData(103, 9, 7, 9, 7)]
+    public void Level_WinRaisesUnlockedOrDlcUnlockedLevel(int next, int unlocked, int dlc, int newUnlocked, int newDlc)
+    {
+        PlayerPrefs.SetInt("NextLevel", next);
+        PlayerPrefs.SetInt("UnlockedLevel", unlocked);
+        PlayerPrefs.SetInt("DLCUnlockedLevel", dlc);
+        Level();
+        Win();
+        Assert.Equal(new[] { next + 1, newUnlocked, newDlc }, Prefs("NextLevel", "UnlockedLevel", "DLCUnlockedLevel"));
+        Assert.Equal("level" + (next + 1), EngineHost.LevelRequests.Single());
+    }
+
+    [Theory]
+    [InlineData(19, "CgkI0-vKhYwEEAIQAA CgkI0-vKhYwEEAIQBA")] // to level 20: decades 10 and 20, rating event
+    [InlineData(99, "")]                                     // to level 100: none
+    public void Level_DecadeWinUnlocksEveryDecadeSoFarAndAsksForRating(int next, string ids)
+    {
+        PlayerPrefs.SetInt("NextLevel", next);
+        Level();
+        Win();
+        var expected = ids.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        Assert.Equal(expected, Social.reports.Select(r => r.id));
+        Assert.Equal(expected, FlurryAnalytics.Events);
+        Assert.Equal(expected.Select(_ => true).Take(1), UniRate.Events);
+    }
+
+    [Fact]
+    public void Level_DeathReloadsTheSameLevelWithoutSaving()
+    {
+        PlayerPrefs.SetInt("NextLevel", 4);
+        Level(() =>
+        {
+            GC.allowRestarts = false;
+            var fx = EngineHost.Prefab("fx");
+            fx.AddComponent<ParticleEmitter>(); fx.AddComponent<ParticleAnimator>();
+            var box = Make("spikes", new Vector3(6, 0.5f, 0), Vector3.one, typeof(BoxCollider), typeof(deathBox));
+            box.GetComponent<BoxCollider>().isTrigger = true;
+            var death = box.GetComponent<deathBox>();
+            death.isWaterDeathBox = false; death.deathEffect = death.deathEffectBang = fx;
+        });
+        var win = GC.winSound;
+        Play();
+        Go(1);
+        Assert.True(Until(() => State == "Ending", 200));
+        float died = Time.time;
+        Assert.True(Until(() => EngineHost.LevelRequests.Any(), 200));
+        Assert.InRange(Time.time - died, 2.98f, 3.03f);
+        Assert.Equal(new[] { "level0" }, EngineHost.LevelRequests);
+        Assert.Equal(new[] { 4, 0, 4 }, Prefs("NextLevel", "UnlockedLevel", "resumeLevel"));
+        Assert.False(gameController.dying);
+        Assert.Equal(0, win.plays);
+    }
+
+    [Fact]
+    public void Level_CloudStealWakesTheCloudAndTakesTheCloudedCharacterOnce()
+    {
+        Level(() =>
+        {
+            var cloud = Make("cloud", new Vector3(0, 8, 0), Vector3.one, typeof(patroller));
+            cloud.GetComponent<patroller>().awake = false;
+            var path = Make("path", Vector3.zero, Vector3.one, typeof(iTweenPath)).GetComponent<iTweenPath>();
+            path.pathName = "patrol";
+            path.nodes.Add(new Vector3(10, 8, 0));
+            var gc = GC;
+            gc.isCloudSteal = true; gc.cloudObject = cloud; gc.characterClouded = Cube; gc.characterDeathDelay = 0.5f;
+        });
+        var cloud = GameObject.Find("cloud");
+        var die = Cube.GetComponent<playerScript>().dieSound;
+        Play();
+        Go(1);
+        Assert.True(Until(() => State == "Ending", 300));
+        Assert.True(cloud.GetComponent<patroller>().awake);
+        EngineHost.Seconds(0.45f);
+        Assert.Equal(0, die.plays);
+        EngineHost.Seconds(0.2f);
+        Assert.Equal(1, die.plays);
+        Assert.True(cloud.transform.position.x > 0);
+        Assert.True(Until(() => EngineHost.LevelRequests.Any(), 50));
+        Assert.Equal(1, die.plays);
+        Assert.Equal("level1", EngineHost.LevelRequests.Single());
+    }
+
+    // ---- Job 14: switching characters ----
+
+    [Fact]
+    public void Job14_TouchingACharacterButtonHandsControlToIt()
+    {
+        Level(() => AddChar("Ball", -2, -4));
+        var ball = GameObject.Find("Ball");
+        Play();
+        EngineHost.Step();
+        var button = GuiController.CharacterButtons[1];
+        Tap(button.center.x, button.center.y);
+        Assert.Equal(2, gameController.charCurrentNo);
+        Go(-1);
+        EngineHost.Seconds(0.3f);
+        Assert.True(ball.transform.position.x < -3);
+        Assert.Equal(2f, Cube.transform.position.x, 2);
+        Assert.NotNull(ball.transform.Find("PlayerMarker(Clone)"));
+        Assert.Same(ball, GC.textCont.PO);
+    }
+
+    static int Press(string button, int frames)
+    {
+        EngineHost.SetButton(button, true);
+        EngineHost.Step(frames);
+        EngineHost.SetButton(button, false);
+        EngineHost.Step();
+        return gameController.charCurrentNo;
+    }
+
+    [Fact]
+    public void Level_JoypadSelectWrapsBothWays()
+    {
+        Level(() => { AddChar("Ball", -1, -4); AddChar("Tri", -3, -4.5f); });
+        Play();
+        Assert.Equal(3, Press("Select Character UP", 1));
+        Assert.Equal(2, Press("Select Character UP", 1));
+        Assert.Equal(3, Press("Select Character DOWN", 1));
+        Assert.Equal(1, Press("Select Character DOWN", 1));
+    }
+
+    [Fact]
+    public void Level_JoypadSelectHeldSwitchesOnce()
+    {
+        Level(() => { AddChar("Ball", -1, -4); AddChar("Tri", -3, -4.5f); });
+        Play();
+        Assert.Equal(3, Press("Select Character UP", 5));
+    }
+
+    [Fact]
+    public void Level_TouchRayOnACharacterPicksIt()
+    {
+        Level(() => AddChar("Ball", -2, -4));
+        Play();
+        var ball = Camera.main.WorldToScreenPoint(GameObject.Find("Ball").transform.position);
+        EngineHost.TouchDown(0, ball.x, ball.y);
+        EngineHost.Step();
+        Assert.Equal(2, GC.DetectCharacterPress());
+        EngineHost.TouchMove(0, ball.x, 790);
+        EngineHost.Step();
+        Assert.Equal(1, GC.DetectCharacterPress());
+    }
+
+    // ---- Job 15: targets ----
+
+    [Fact]
+    public void Job15_TargetCountsItsCharacterInAndOutAndLightsIt()
+    {
+        Level(() => AddChar("Ball", -2, -4));
+        var gc = GC;
+        var cube = Cube.GetComponent<playerScript>();
+        var line = (LineRenderer)GameObject.Find("CubeTarget").GetComponentsInChildren(typeof(LineRenderer))[0];
+        var mesh = cube.visibleMesh.renderer.material;
+        Play();
+        Go(1);
+        Assert.True(Until(() => gc.charsLocated == 1, 300));
+        Assert.Equal(0.1f, line.startWidth);
+        Assert.Equal(Color.white, mesh.color);
+        Assert.Equal(1.2f, gc.inSlot.pitch, 3);
+        Assert.True(Until(() => gc.charsLocated == 0, 50));
+        Assert.Equal(0.05f, line.startWidth);
+        Assert.Equal(cube.characterColor, mesh.color);
+        Assert.Equal(1f, gc.inSlot.pitch, 3);
+        Assert.Equal("Gameplay", State);
+    }
+
+    [Theory]
+    [InlineData(false, "Cube")]
+    [InlineData(true, "Match")]
+    public void Level_MainSizesEachTargetToItsCharacter(bool match, string name)
+    {
+        Level(() =>
+        {
+            Cube.transform.localScale = new Vector3(1, 2, 1);
+            Cube.transform.position = new Vector3(2, 1, 3);
+            Cube.GetComponent<playerScript>().match = match;
+        });
+        var target = GameObject.Find("CubeTarget").transform;
+        Assert.Equal(new Vector3(1, 2, 1), target.Find("shapeContainer").localScale);
+        Assert.Equal(new Vector3(28, 1, 3), target.position);
+        Assert.Equal(name, target.Find("targetTrigger").GetComponent<targetTrigger>().charName);
+        Win();
+        Assert.Equal("level1", EngineHost.LevelRequests.Single());
+    }
+
+    [Fact]
+    public void Level_TargetIgnoresEntriesBeforeGameplayAndOtherCharacters()
+    {
+        Level(() =>
+        {
+            AddChar("Ball", -3, 10);
+            GameObject.Find("CubeTarget").transform.position = new Vector3(2, -0.5f, 0);
+        });
+        var gc = GC;
+        int most = 0;
+        Play();
+        Go(1);
+        Until(() => { most = Math.Max(most, gc.charsLocated); return Cube.transform.position.x > 12; }, 300);
+        Assert.Equal(0, most);
+    }
+
+    // ---- Job 27: achievements ----
+
+    [Fact]
+    public void Job27_JumpTickerUnlocksAtItsCountOnce()
+    {
+        PlayerPrefs.SetInt("2", 99);
+        Level();
+        Play();
+        void Jump() { EngineHost.SetButton("Jump", true); EngineHost.Step(3); EngineHost.SetButton("Jump", false); EngineHost.Seconds(1.5f); }
+        Jump();
+        Assert.Equal(new[] { -1, 1 }, Prefs("2", "3"));
+        Assert.Equal(new[] { ("CgkI0-vKhYwEEAIQCQ", 100.0) }, Social.reports);
+        Jump();
+        Assert.Equal(new[] { -1, 2 }, Prefs("2", "3"));
+        Assert.Single(Social.reports);
+        Assert.Equal(new[] { "CgkI0-vKhYwEEAIQCQ" }, FlurryAnalytics.Events);
+    }
+
+    [Theory]
+    [InlineData(17, false, "CgkI0-vKhYwEEAIQDA", 0)] // a native pickup on Play Games
+    [InlineData(17, true, "TWA_0017", 0)]            // on the Amazon build
+    [InlineData(5, false, null, 1)]                  // a counted one only ticks
+    public void Level_PickupTicksAndUnlocksNativeAchievements(int id, bool amazon, string unlocked, int count)
+    {
+        Level(() =>
+        {
+            var pickup = Make("pickup", new Vector3(5, 0.5f, 0), Vector3.one, typeof(BoxCollider), typeof(achievementTrigger));
+            pickup.GetComponent<BoxCollider>().isTrigger = true;
+            var t = pickup.GetComponent<achievementTrigger>();
+            t.targetAchievement = id; t.isPickup = true; t.pickupEffect = EngineHost.Prefab("sparks");
+            t.PickupAudio = Make("ding", Vector3.zero, Vector3.one, typeof(AudioSource));
+        });
+        AchievementManager.AmazonBuild = amazon;
+        var pick = GameObject.Find("pickup");
+        Play();
+        Go(1);
+        Assert.True(Until(() => pick == null, 100));
+        Assert.Equal(1, GameObject.Find("ding").GetComponent<AudioSource>().plays);
+        Assert.NotNull(GameObject.Find("sparks(Clone)"));
+        Assert.Equal(count, PlayerPrefs.GetInt(id + ""));
+        var expected = unlocked == null ? new string[0] : new[] { unlocked };
+        Assert.Equal(expected, FlurryAnalytics.Events);
+        Assert.Equal(amazon ? new string[0] : expected, Social.reports.Select(r => r.id));
+        Assert.Equal(amazon ? new[] { "UpdateAchievementProgress(TWA_0017, 100, 0)" } : new string[0], AGSAchievementsClient.Calls);
+    }
+
+    [Fact]
+    public void Level_ConvertAchievementAnswersTheBuildsIdentifier()
+    {
+        AchievementManager.AmazonBuild = true;
+        AchievementManager.Init(); // the first Init resets the flag
+        Assert.Equal("CgkI0-vKhYwEEAIQAA", AchievementManager.ConvertAchievement(38));
+        AchievementManager.AmazonBuild = true;
+        AchievementManager.Init(); // later ones keep it
+        Assert.Equal("TWA_0038", AchievementManager.ConvertAchievement(38));
+        Assert.Equal("Error::AchievementNotFound", AchievementManager.ConvertAchievement(7));
+    }
+
+    // The menu's achievements row: nobody is signed in, so it tries the build's login. The overlay
+    // is reached only when signed in, which no stand-in service is, so it is called directly.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void Level_AchievementsRowTriesTheBuildsLoginAndOverlayUsesItsService(bool amazon)
+    {
+        AchievementManager.Init();
+        AchievementManager.AmazonBuild = amazon;
+        EngineHost.Register("newMenu", Scenes.MainMenu);
+        EngineHost.Load("newMenu");
+        EngineHost.Step(300); // the rows have slid in
+        var row = EngineHost.Drawn.First(d => d.Text?.Contains("ACHIEVEMENTS") == true);
+        Tap(row.Rect.x + 20, row.Rect.center.y);
+        Assert.True(Until(() => EngineHost.LevelRequests.Contains("newMenu"), 300));
+        AchievementManager.ShowOverlay();
+        if (amazon)
+        {
+            Assert.Equal(new[] { "IsServiceReady", "Init(False, True, False)", "ServiceReadyEvent +=" }, AGSClient.Calls);
+            Assert.Equal(new[] { "ShowAchievementsOverlay" }, AGSAchievementsClient.Calls);
+        }
+        else
+        {
+            Assert.Equal(new[] { "IsAuthenticated" }, PlayGamesPlatform.Calls);
+            Assert.Equal((1, 1), (Social.authenticationTries, Social.overlaysShown));
+            Assert.True(AchievementManager.HasAttemptedSocialLogin);
+        }
+    }
+
+    // ---- Job 30: subtitles ----
+
+    static void Subtitle(float clip, string line)
+    {
+        var vo = Make("vo", Vector3.zero, Vector3.one);
+        var source = vo.AddComponent<AudioSource>();
+        source.clip = new AudioClip("vo", clip);
+        source.playOnAwake = false;
+        var box = Make("subtitles", new Vector3(2, 0.5f, 0), new Vector3(3, 3, 1), typeof(BoxCollider), typeof(subtitleTrigger));
+        box.GetComponent<BoxCollider>().isTrigger = true;
+        var trigger = box.GetComponent<subtitleTrigger>();
+        trigger.subtitlesToSpawn = new[] { line };
+        trigger.VOToSpawn = new[] { vo };
+    }
+
+    [Fact]
+    public void Job30_SubtitlePlaysItsVoiceOnceDipsMusicFadesAndDrops()
+    {
+        Level(() => Subtitle(3, "mind the gap"));
+        var gui = Gui;
+        var vo = GameObject.Find("vo").GetComponent<AudioSource>();
+        EngineHost.Seconds(0.5f);
+        Assert.Equal(1, vo.plays);
+        Assert.Equal(0.2f, gui.musicVolume, 2);
+        Assert.InRange(Label("mind the gap").Color.a, 0.4f, 0.5f);
+        EngineHost.Seconds(1f);
+        Assert.Equal(1f, Label("mind the gap").Color.a);
+        EngineHost.Seconds(1f);
+        Assert.InRange(Label("mind the gap").Color.a, 0.5f, 0.6f);
+        EngineHost.Seconds(2f);
+        Assert.Equal(1, gui.subtitleQueueList.length); // held 2 s past the clip
+        EngineHost.Seconds(0.6f);
+        Assert.Equal(0, gui.subtitleQueueList.length);
+        Assert.Null(Label("mind the gap"));
+        Assert.Equal(1f, gui.musicVolume, 2);
+        Assert.Equal(1, vo.plays);
+    }
+
+    // ---- Job 35: the level's texts ----
+
+    [Fact]
+    public void Job35_TitleShowsAtThePlayerWhileStartingThenFades()
+    {
+        Level(() => GC.helpText = "jump!");
+        EngineHost.Seconds(1f);
+        var cube = Cube.transform;
+        var at = Camera.main.WorldToViewportPoint(cube.position + new Vector3(cube.localScale.x, -cube.localScale.y) / 2);
+        var title = Label("level zero").Rect;
+        Assert.Equal(at.x * 1280, title.x, 2);
+        Assert.Equal(800 - at.y * 800, title.y, 2);
+        Assert.Equal(title.y + 38, Label("jump!").Rect.y, 2);
+        Play();
+        EngineHost.Seconds(1f);
+        Assert.InRange(Label("level zero").Color.a, 0.78f, 0.82f);
+        EngineHost.Seconds(4.1f);
+        Assert.Null(Label("level zero"));
+        Assert.Equal(1f, Label("jump!").Color.a);
+    }
+
+    // The camera held still (its script off) so the player sits at a known screen point.
+    [Theory]
+    [InlineData(-3.5f, 2f, 280f, 563.33f, 750f)]    // far from the left edge: the optimal width
+    [InlineData(4.5f, 2f, 40f, 563.33f, 456.67f)]   // nearer: the room left of the player less 50
+    [InlineData(10.5f, 2f, 0f, 563.33f, 97f)]       // at the edge: 300 wide, clipped at the screen
+    [InlineData(-3.5f, 5.2f, 280f, 769f, 750f)]     // low on screen: lifted
+    [InlineData(-3.5f, 5.5f, 280f, 786.67f, 750f)]  // lower: lifted no higher than 20
+    public void Level_SubtitleWidthAndPlacementFollowThePlayer(float camX, float camY, float x, float y, float width)
+    {
+        Level(() =>
+        {
+            Subtitle(5, "hi");
+            var cam = Camera.main;
+            cam.GetComponent<gameCamera>().enabled = false;
+            cam.transform.position = new Vector3(camX, camY, -10);
+        });
+        EngineHost.Seconds(3f);
+        var r = Label("hi").Rect;
+        Assert.Equal(new[] { x, y, width }, new[] { r.x, r.y, r.width }, (a, b) => Math.Abs(a - b) < 0.05f);
+    }
+
+    // ---- Job 32: captions, fades, fonts ----
+
+    [Fact]
+    public void Job32_QuoteCaptionWaitsGrowsHoldsShrinksAndGoes()
+    {
+        string quote = new string('q', 60), by = "me"; // 480 px wide once drawn
+        Level(() => { GC.quoteText = quote; GC.quoteAuthor = by; });
+        float Width(float until) { Until(() => Time.time >= until, 1000); return Label(quote)?.Rect.width ?? -1; }
+        Assert.Equal(0, Width(3.9f));
+        Assert.InRange(Width(5f), 190, 210);
+        var size = new GUIStyle { fontSize = 24 }; // measured before GuiController resets the sizes
+        Assert.Equal(size.CalcSize(new GUIContent(quote)).x - size.CalcSize(new GUIContent(by)).x, Label(by).Rect.x);
+        Assert.Equal(412, Label(by).Rect.y);
+        Assert.Equal(481, Width(15.9f));
+        Assert.InRange(Width(16.5f), 180, 200);
+        Assert.Equal(-1, Width(17f));
+    }
+
+    [Fact]
+    public void Level_CreditCaptionsScrollUpWithTheRoleRightAligned()
+    {
+        EngineHost.Build(() =>
+        {
+            Make("cam", Vector3.zero, Vector3.one, typeof(Camera)).tag = "MainCamera";
+            var c = Make("Controller", Vector3.zero, Vector3.one, typeof(GuiController), typeof(credits));
+            var gui = c.GetComponent<GuiController>();
+            gui.fonts = new[] { new GUIStyle(), new GUIStyle() };
+            gui.blackoutTexture = gui.noiseOverlayTexture = new Texture2D(4, 4);
+            var credits = c.GetComponent<credits>();
+            credits.creditSpawnRate = 0.5f; credits.creditRole = new[] { "ROLE" }; credits.creditName = new[] { "Name" };
+        });
+        EngineHost.Seconds(1.52f);
+        var role = Label("ROLE").Rect;
+        Assert.Equal(635 - 32, role.x);
+        Assert.Equal(692 - 20, role.y, 0);
+        Assert.Equal(645, Label("Name").Rect.x);
+    }
+
+    [Theory]
+    [InlineData(true, 0.95f, 0.5f)]
+    [InlineData(false, 0f, 0f)]
+    public void Level_BlackoutAndLoadingImageFadeInPerStep(bool fadeIn, float black, float load)
+    {
+        Level(() => Gui.shouldFadeIn = fadeIn);
+        EngineHost.Step(10);
+        Assert.Equal((black, load), Fade(), (a, b) => Math.Abs(a.black - b.black) < 1e-3 && Math.Abs(a.load - b.load) < 1e-3);
+    }
+
+    [Fact]
+    public void Level_FadeOutBlacksOutThenShowsLoadingWithinAThirdOfASecond()
+    {
+        Level();
+        Play();
+        Go(1);
+        Assert.True(Until(() => Debug.messages.Contains("Fadeout"), 300));
+        EngineHost.Step(6);
+        Assert.InRange(Fade().black, 0.3f, 0.7f);
+        Assert.Equal(0f, Fade().load, 3);
+        EngineHost.Step(8);
+        Assert.Equal((1f, 1f), Fade());
+    }
+
+    [Fact]
+    public void Level_WideScreenSwapsFontsForRetinaOnes()
+    {
+        var dir = Path.Combine(AppContext.BaseDirectory, "Resources", "RetinaFonts");
+        bool made = !Directory.Exists(dir);
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(dir + "/font1_R.ttf", "");
+        try
+        {
+            EngineHost.SetScreen(2560, 1600);
+            Level();
+            Assert.Equal(new[] { null, "font1_R", null, null }, Gui.fonts.Select(f => f.font?.name));
+            Assert.Equal(new[] { null, "font1_R", null }, GC.textCont.fonts.Select(f => f.font?.name));
+            EngineHost.Step();
+            Assert.Single(Tex("loading_retina"));
+        }
+        finally { File.Delete(dir + "/font1_R.ttf"); if (made) Directory.Delete(dir); }
+    }
+
+    [Theory]
+    [InlineData(107, "#108")]  // writes this level's file and goes on to the next level
+    [InlineData(108, "level0")] // past the last level: starts again from level 0, no file
+    public void Level_FontFileModeWritesTheFontNamesLevelByLevel(int skip, string next)
+    {
+        var path = Path.Combine(Path.GetTempPath(), "fonts" + Guid.NewGuid().ToString("N"));
+        PlayerPrefs.SetInt("SkipSystem", skip);
+        Level(() => { Gui.WriteFontFiles = true; Gui.filePath = path; });
+        Assert.Equal(next, EngineHost.LevelRequests.Single());
+        Assert.Equal(skip == 107, File.Exists(path + "107.txt"));
+        if (skip != 107) return;
+        var lines = File.ReadAllLines(path + "107.txt");
+        File.Delete(path + "107.txt");
+        Assert.Equal("    Font = font3; Font Size = 0; GUIController", lines[3]);
+        Assert.Equal("    Font = font2; Font Size = 24; TextController", lines[6]);
+        Assert.Equal(new string('-', 21), lines[7]);
+    }
+
+    // ---- Job 34: on-screen controls ----
+
+    [Fact]
+    public void Job34_DigitalArrowsAndJumpButtonSwellWhilePressed()
+    {
+        Level(); // the pause menu makes digital controls the default
+        Play();
+        var arrows = Tex("directional_button");
+        Assert.Equal(new[] { -89.6f, 89.6f }, arrows.Select(a => a.Rect.width), (a, b) => Math.Abs(a - b) < 0.01f);
+        Assert.Equal(new[] { 149f, 0, 149, 800 }, new[] { Joypad.RightButton.x, Joypad.RightButton.y, Joypad.RightButton.width, Joypad.RightButton.height });
+        Assert.Equal(89.6f, Tex("jump_button")[0].Rect.width, 2);
+        Touch(200, 400);
+        EngineHost.Step(10);
+        Assert.Equal(140.8f, Tex("directional_button")[1].Rect.width, 2);
+        Assert.True(Cube.transform.position.x > 3);
+        EngineHost.TouchUp(0);
+        EngineHost.Step(2);
+        Touch(1200, 700);
+        EngineHost.Step(8);
+        Assert.Equal(128f, Tex("jump_button")[0].Rect.width, 2);
+        Assert.True(Cube.transform.position.y > 1);
+    }
+
+    [Fact]
+    public void Level_AnalogPadDrawsDiamondsAndAnimatesTheJumpButton()
+    {
+        PlayerPrefs.SetInt("TouchControlType", 0);
+        Level();
+        Play();
+        Touch(200, 600);
+        EngineHost.Step();
+        EngineHost.TouchMove(0, 230, 200);
+        EngineHost.Step(5);
+        var diamonds = Tex("analogue_control_dimond");
+        Assert.Equal(new[] { 200f, 300 }, diamonds.Select(d => d.Rect.x));
+        Assert.Equal(518f, diamonds[0].Rect.y);
+        Assert.True(Cube.transform.position.x > 2.2f);
+        EngineHost.TouchUp(0);
+        EngineHost.Step(2);
+        Assert.Empty(Tex("analogue_control_dimond"));
+        Touch(1000, 700);
+        EngineHost.Step();
+        Assert.Empty(Tex("jump_button"));
+        EngineHost.Step(5);
+        var jump = Tex("jump_button").Single().Rect;
+        Assert.InRange(jump.width, 130, 141);
+        Assert.Equal(1000f, jump.center.x, 2);
+        EngineHost.Step(20); // held: it plays once
+        Assert.Empty(Tex("jump_button"));
+    }
+
+    [Fact]
+    public void Level_CharacterButtonsHideUnderCaptionsAndSlideOutForTheCurrentOne()
+    {
+        Level(() => { AddChar("Ball", -2, -4); GC.quoteText = "q"; });
+        float[] IconsX() => EngineHost.Drawn.Where(d => d.Rect.width == 50 && d.Color.a == 1).Select(d => d.Rect.x).ToArray();
+        Play();
+        Assert.Empty(IconsX());
+        Assert.True(Until(() => Gui.GuiTextString.length == 0, 1000));
+        EngineHost.Step(20);
+        Assert.Equal(new[] { 0f, 1255 }, IconsX());
+        var button = GuiController.CharacterButtons[1];
+        Tap(button.center.x, button.center.y);
+        EngineHost.Step(20);
+        Assert.Equal(new[] { -25f, 1230 }, IconsX());
+    }
+}
