@@ -19,7 +19,7 @@ public class iTween : MonoBehaviour
     private bool started;
     private bool stopped;
     private float?[] axes;
-    private bool toGiven;
+    private bool toGiven, fromGiven;
     private Vector3 from;
     private Vector3 to;
     private float?[] channels;
@@ -58,8 +58,8 @@ public class iTween : MonoBehaviour
     {
         iTween t = Launch(target, Kind.Scale, args);
         t.to = target.transform.localScale;
-        t.toGiven = true;
-        target.transform.localScale = t.Axes(t.to);
+        t.toGiven = t.fromGiven = true;
+        target.transform.localScale = t.from = t.Axes(t.to);
     }
 
     public static void ColorTo(GameObject target, Hashtable args)
@@ -128,7 +128,8 @@ public class iTween : MonoBehaviour
                 to = Axes(from);
                 break;
             case Kind.Scale:
-                from = transform.localScale;
+                if (!fromGiven)
+                    from = transform.localScale;
                 if (!toGiven)
                     to = Axes(from);
                 break;
