@@ -2753,6 +2753,7 @@ public class ColMenu : MonoBehaviour
             // Quit to menu: the current level, stored under NextLevel, becomes the resume point,
             // so the main menu's row 0 returns to it.
             case 6:
+                Time.timeScale = 1;
                 ShowSlider = false;
                 ShowSelectionBoxes = false;
 			    CPauseButtonState = !CPauseButtonState;

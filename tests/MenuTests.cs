@@ -1,0 +1,498 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.Host;
+using Xunit;
+using static ColMenu.CurrentMenuName;
+using Sc = com.amazon.device.gamecircle.AGSClient;
+
+// ColMenu screens (jobs 4-9) and the in-level pause (job 33), on a 1280x800 screen.
+public class MenuTests : EngineTest
+{
+    const ColMenu.MenuType B = ColMenu.MenuType.StandardButton, S = ColMenu.MenuType.Slider;
+    static readonly string[] MainRows = { "CONTINUE", "NEW GAME", "EXTRA CHAPTERS", "LEVEL SELECT", "OPTIONS", "CONTROLS", "ACHIEVEMENTS", "CREDITS", "UNLOCK ALL" };
+    static readonly string[] Chapters = Enumerable.Range(0, 12).Select(i => "CHAPTER" + i).ToArray();
+    static readonly string[] OptionRows = { "BACK", "VOICE", "EFFECTS", "MUSIC" };
+    static readonly string[] PauseRows = { "RESUME", "VOICE", "EFFECTS", "MUSIC", "SWITCH CONTROLS", "RESTART", "QUIT" };
+
+    static Texture2D Tex() => new Texture2D(256, 256);
+    static string Last => EngineHost.LevelRequests.LastOrDefault();
+    static GUIDrawn Label(string text) => EngineHost.Drawn.FirstOrDefault(d => d.Kind == "Label" && d.Text == text);
+    static void Press(string button) { EngineHost.SetButton(button, true); EngineHost.Step(); EngineHost.SetButton(button, false); EngineHost.Step(); }
+    static void Escape() { EngineHost.SetKey(KeyCode.Escape, true); EngineHost.Step(); EngineHost.SetKey(KeyCode.Escape, false); EngineHost.Step(); }
+
+    // A ColMenu with its fields set as a menu scene holds them.
+    static ColMenu AddMenu(GameObject go, ColMenu.CurrentMenuName kind, string[] rows, params ColMenu.MenuType[] types)
+    {
+        var m = go.AddComponent<ColMenu>();
+        m.CurrentMenu = kind;
+        m.MenuNames = (string[])rows.Clone();
+        m.OptionType = types.Length > 0 ? types : new ColMenu.MenuType[rows.Length];
+        m.Fonts = new[] { new Font("f0"), new Font("f1"), null, new Font("f3"), new Font("f4") };
+        m.BackgroundTexture = m.NoiseOverlayTexture = Tex();
+        m.MainButtonWidth = 400;
+        m.CreditSpacing = 40;
+        return m;
+    }
+
+    // Builds the menu and lets its rows slide in.
+    static ColMenu Menu(ColMenu.CurrentMenuName kind, string[] rows, params ColMenu.MenuType[] types)
+    {
+        ColMenu m = null;
+        EngineHost.Build(() => m = AddMenu(new GameObject("HUD"), kind, rows, types));
+        EngineHost.Step(30);
+        return m;
+    }
+
+    static float RowY(ColMenu m, int row) => m.YMenuOffset + row * 45 + 10;
+    static void TapRow(ColMenu m, int row, float x = 700) => Tap(x, RowY(m, row));
+    static void Hold(float x, float y) { EngineHost.TouchDown(0, x, 800 - y); EngineHost.Step(2); EngineHost.TouchUp(0); EngineHost.Step(2); }
+
+    // Grid tiles at rest (12 chapters: six 128 px tiles a row; level grid: five a row).
+    static void TapChapter(int i) { Tap(73 + 201 * (i % 6) + 64, i < 6 ? 340 : 540); EngineHost.Step(30); }
+    static void TapLevel(int i) { Tap(171 + 235 * (i % 5), i < 5 ? 330 : 550); EngineHost.Step(30); }
+    static GUIDrawn Tile(float x, float y) => EngineHost.Drawn.LastOrDefault(d => d.Kind == "Texture" && d.Rect.width == 128 && d.Rect.Contains(new Vector2(x, y)));
+
+    [Fact]
+    public void Job4_MainMenuRowsSlideInThenTapOnNewGameSlidesOutAndStartsLevel0()
+    {
+        PlayerPrefs.SetInt("resumeLevel", 5);
+        PlayerPrefs.SetInt("NextLevel", 5);
+        ColMenu m = null;
+        EngineHost.Build(() => m = AddMenu(new GameObject("HUD"), MainMenu, MainRows));
+        EngineHost.Step();
+        Assert.True(Label("NEW GAME").Rect.x > 1200);
+        EngineHost.Step(30);
+        Assert.Equal(448f, Label("NEW GAME").Rect.x, 0);
+        Assert.NotNull(Label("GOOGLE PLAY ACHIEVEMENTS"));
+        TapRow(m, 1);
+        EngineHost.Step(5);
+        Assert.Empty(EngineHost.LevelRequests);
+        Assert.True(Label("NEW GAME").Rect.x > 448);
+        EngineHost.Step(30);
+        Assert.Equal(new[] { "level0" }, EngineHost.LevelRequests);
+        Assert.Equal(0, PlayerPrefs.GetInt("resumeLevel", -1));
+        Assert.Equal(0, PlayerPrefs.GetInt("NextLevel", -1));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Theory]
+    [InlineData(0, "level7", "resumeLevel", 7)]
+    [InlineData(2, "level101", "NextLevel", 101)]
+    [InlineData(3, "newMenuLevelSelect", null, 0)]
+    [InlineData(4, "newMenuOptions", null, 0)]
+    [InlineData(5, "newMenuControls", null, 0)]
+    [InlineData(7, "newMenuCredits", null, 0)]
+    [InlineData(8, "newMenu", "DLCUnlockedLevel", 20)]
+    public void Job4_EachMainMenuRowRunsItsAction(int row, string scene, string key, int value)
+    {
+        PlayerPrefs.SetInt("resumeLevel", 7);
+        var m = Menu(MainMenu, MainRows);
+        TapRow(m, row);
+        EngineHost.Step(30);
+        Assert.Equal(new[] { scene }, EngineHost.LevelRequests);
+        if (key != null) Assert.Equal(value, PlayerPrefs.GetInt(key));
+        if (row == 8) Assert.Equal(100, PlayerPrefs.GetInt("UnlockedLevel"));
+    }
+
+    [Fact]
+    public void Job4_PressLeftOfTheRowsPicksNothing()
+    {
+        var m = Menu(MainMenu, MainRows);
+        Tap(300, RowY(m, 1));
+        EngineHost.Step(30);
+        Assert.Empty(EngineHost.LevelRequests);
+        Assert.NotNull(Label("NEW GAME"));
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void Job4_AchievementsRowTriesALoginThenReloadsTheMenu(bool amazon)
+    {
+        AchievementManager.AmazonBuild = amazon;
+        Sc.Calls.Clear();
+        var m = Menu(MainMenu, MainRows);
+        TapRow(m, 6);
+        EngineHost.Step(30);
+        Assert.Equal("newMenu", Last);
+        Assert.Equal(amazon ? 0 : 1, Social.authenticationTries);
+        Assert.Equal(amazon, Sc.Calls.Contains("Init(False, True, False)"));
+        Assert.Equal(0, Social.overlaysShown);
+    }
+
+    [Fact]
+    public void Job4_JoypadUpAndDownStepTheRowAndOnlyJumpPicksIt()
+    {
+        EngineHost.SetJoysticks("pad");
+        var m = Menu(MainMenu, MainRows);
+        Press("UP"); Press("UP"); Press("UP"); Press("DOWN");
+        EngineHost.Step(30);
+        Assert.Empty(EngineHost.LevelRequests);
+        EngineHost.SetButton("Jump", true);
+        EngineHost.Step(30);
+        Assert.Equal(new[] { "level0" }, EngineHost.LevelRequests);
+    }
+
+    [Theory]
+    [InlineData(MainMenu, null)]
+    [InlineData(Options, "newMenu")]
+    [InlineData(LevelSelect, "newMenu")]
+    [InlineData(Pause, null)]
+    public void Menu_EscapeQuitsTheMainMenuLeavesOtherMenusAndIsIgnoredWhenPaused(ColMenu.CurrentMenuName kind, string scene)
+    {
+        if (kind == LevelSelect) Menu(kind, Chapters, ChapterTypes); else Menu(kind, MainRows);
+        Escape();
+        Assert.Equal(scene, Last);
+        Assert.Equal(kind == MainMenu, Application.isQuitting);
+    }
+
+    // Row 0 is the back row; a chapter tap reports chapter + 1, so one type more than chapters.
+    static readonly ColMenu.MenuType[] ChapterTypes = Enumerable.Range(0, 13).Select(i => i == 0 ? ColMenu.MenuType.ReturnButton : ColMenu.MenuType.MultiOptionButton).ToArray();
+    [Theory]
+    [InlineData(25, 0, 2, 6, 4, 24)]
+    [InlineData(0, 3, 10, 4, 3, 104)]
+    public void Job5_UnlockedLevelTileIsSavedAndLoadedWhileALockedOneDoesNothing(int unlocked, int dlc, int chapter, int locked, int tile, int level)
+    {
+        PlayerPrefs.SetInt("UnlockedLevel", unlocked);
+        PlayerPrefs.SetInt("DLCUnlockedLevel", dlc);
+        Menu(LevelSelect, Chapters, ChapterTypes);
+        TapChapter(chapter);
+        TapLevel(locked);
+        Assert.Empty(EngineHost.LevelRequests);
+        TapLevel(tile);
+        Assert.Equal(new[] { "level" + level }, EngineHost.LevelRequests);
+        Assert.Equal(level, PlayerPrefs.GetInt("resumeLevel"));
+        Assert.Equal(level, PlayerPrefs.GetInt("NextLevel"));
+    }
+
+    [Fact]
+    public void Job5_ChapterTilesFollowProgressLockedTapsDoNothingAndUnlockedChapterOpensItsLevels()
+    {
+        PlayerPrefs.SetInt("UnlockedLevel", 25);
+        PlayerPrefs.SetInt("DLCUnlockedLevel", 9);
+        Menu(LevelSelect, Chapters, ChapterTypes);
+        Assert.Equal(1f, Tile(539, 340).Color.a);
+        Assert.Equal(0.7f, Tile(740, 340).Color.a, 3);
+        Assert.Equal(1f, Tile(941, 540).Color.a);
+        Assert.Equal(0.7f, Tile(1142, 540).Color.a, 3);
+        TapChapter(3);
+        TapChapter(11);
+        Assert.NotNull(Tile(539, 340));
+        TapChapter(2);
+        Assert.Null(Tile(539, 340));
+        Assert.NotNull(Label("2. CHAPTER2 - LEVEL SELECT"));
+        Assert.Equal(1f, Tile(171 + 235 * 4, 330).Color.a);
+        Assert.Equal(0.7f, Tile(171 + 235, 550).Color.a, 3);
+        Assert.Empty(EngineHost.LevelRequests);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void Job5_EscapeOnTheLevelGridSlidesBackToTheChapters()
+    {
+        PlayerPrefs.SetInt("UnlockedLevel", 25);
+        Menu(LevelSelect, Chapters, ChapterTypes);
+        TapChapter(2);
+        Escape();
+        EngineHost.Step(30);
+        Assert.NotNull(Tile(539, 340));
+        Assert.Empty(EngineHost.LevelRequests);
+    }
+
+    [Fact]
+    public void Job5_BackTileOnTheLevelGridSlidesBackToTheChapters()
+    {
+        PlayerPrefs.SetInt("UnlockedLevel", 25);
+        Menu(LevelSelect, Chapters, ChapterTypes);
+        TapChapter(2);
+        Tap(150, 200);
+        EngineHost.Step(30);
+        Assert.NotNull(Tile(539, 340));
+        Assert.Empty(EngineHost.LevelRequests);
+    }
+
+    [Fact]
+    public void Job5_BackTileOnTheChapterGridReturnsToTheMainMenu()
+    {
+        Menu(LevelSelect, Chapters, ChapterTypes);
+        Tap(150, 200);
+        EngineHost.Step(30);
+        Assert.Equal(new[] { "newMenu" }, EngineHost.LevelRequests);
+    }
+
+    [Fact]
+    public void Job6_OptionsSliderOpensAtStoredVolumeStoresTouchAndBackRowReturns()
+    {
+        PlayerPrefs.SetFloat("FXVolume", 0.3f);
+        var m = Menu(Options, OptionRows, B, S, S, S);
+        TapRow(m, 2);
+        Assert.NotNull(Label("70"));
+        Hold(320, RowY(m, 2) + 10);
+        Assert.Equal(0.5f, PlayerPrefs.GetFloat("FXVolume"), 3);
+        Assert.NotNull(Label("50"));
+        TapRow(m, 0);
+        EngineHost.Step(30);
+        Assert.Equal(new[] { "newMenu" }, EngineHost.LevelRequests);
+        Assert.Equal(0.5f, PlayerPrefs.GetFloat("FXVolume"), 3);
+    }
+
+    [Theory]
+    [InlineData(1, 140, "VOVolume", 1f)]
+    [InlineData(3, 500, "MusicVolume", 0f)]
+    public void Job6_SliderSnapsItsOuterFivePercentToTheEnds(int row, float x, string key, float stored)
+    {
+        PlayerPrefs.SetFloat(key, 0.5f);
+        var m = Menu(Options, OptionRows, B, S, S, S);
+        TapRow(m, row);
+        Hold(x, RowY(m, row) + 10);
+        Assert.Equal(stored, PlayerPrefs.GetFloat(key), 3);
+    }
+
+    [Fact]
+    public void Job6_JoypadOpensTheSliderAndRightStepsItUpToNinetyNine()
+    {
+        EngineHost.SetJoysticks("pad");
+        PlayerPrefs.SetFloat("VOVolume", 0.5f);
+        Menu(Options, OptionRows, B, S, S, S);
+        Press("UP"); Press("UP");
+        Assert.NotNull(Label("50"));
+        EngineHost.SetButton("RIGHT", true);
+        EngineHost.Step(6);
+        Assert.Equal(0.45f, PlayerPrefs.GetFloat("VOVolume"), 3);
+        EngineHost.Step(100);
+        Assert.Equal(0.01f, PlayerPrefs.GetFloat("VOVolume"), 3);
+    }
+
+    static float MarkerY() => EngineHost.Drawn.Single(d => d.Texture?.name == "Arrow_Small").Rect.y;
+
+    [Theory]
+    [InlineData(1, 1, 0)]
+    [InlineData(2, 0, 1)]
+    public void Job7_ControlsRowStoresSchemeAtOnceMovesMarkerAndReturnsAfterHalfASecond(int row, int before, int after)
+    {
+        PlayerPrefs.SetInt("TouchControlType", before);
+        var m = Menu(Controls, new[] { "BACK", "ANALOGUE", "DIGITAL" });
+        Assert.Equal(m.YMenuOffset + 45 * (3 - row) + 2, MarkerY(), 1);
+        TapRow(m, row);
+        EngineHost.Step(20);
+        Assert.Equal(after, PlayerPrefs.GetInt("TouchControlType"));
+        Assert.Equal(after == 1, Joypad.TouchControlOption);
+        Assert.Equal(m.YMenuOffset + 45 * row + 2, MarkerY(), 1);
+        Assert.Equal(640f, Label("BACK").Rect.x, 0);
+        EngineHost.Step(40);
+        Assert.Equal(new[] { "newMenu" }, EngineHost.LevelRequests);
+    }
+
+    [Theory]
+    [InlineData("PC")]
+    [InlineData("samsung Nexus 10")]
+    public void Job8_CreditsRiseEachGuiPassAndTheirEndLoadsTheMainMenu(string device)
+    {
+        EngineHost.SetDeviceModel(device);
+        Menu(Credits, new[] { "BACK" });
+        float y = Label("HOLLY").Rect.y;
+        EngineHost.Step(10);
+        Assert.Equal(y - 10, Label("HOLLY").Rect.y);
+        Assert.True(EngineHost.StepUntil(() => EngineHost.LevelRequests.Count > 0, 20000));
+        Assert.Equal("newMenu", Last);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void Job8_CreditsBackRowLeavesBeforeTheEnd()
+    {
+        var m = Menu(Credits, new[] { "BACK" });
+        TapRow(m, 0, 1050);
+        EngineHost.Step(30);
+        Assert.Equal(new[] { "newMenu" }, EngineHost.LevelRequests);
+    }
+
+    // A small level as its scene holds it: Controller (gameController, GuiController,
+    // textController, achievements), the level camera, one character "Cube" with its target, and
+    // the pause ColMenu prefab that gameController instantiates.
+    static void Level()
+    {
+        var c = new GameObject("Controller");
+        var game = c.AddComponent<gameController>();
+        var gui = c.AddComponent<GuiController>();
+        var text = c.AddComponent<textController>();
+        c.AddComponent<achievements>();
+        gui.fonts = new[] { new GUIStyle(), new GUIStyle(), new GUIStyle(), new GUIStyle() };
+        gui.isGameplay = true;
+        gui.blackoutTexture = gui.noiseOverlayTexture = gui.characterTexture = gui.blankModeTexture = Tex();
+        text.fonts = new[] { new GUIStyle(), new GUIStyle() };
+        var cam = new GameObject("standardGameCamera") { tag = "MainCamera" };
+        cam.AddComponent<Camera>().orthographicSize = 6;
+        cam.AddComponent<gameCamera>();
+        var pause = EngineHost.Prefab("PauseMenu");
+        AddMenu(pause, Pause, PauseRows, B, S, S, S, B, B, B);
+        game.charList = new[] { "Cube" };
+        game.inGamePauseMenu = pause;
+        game.arrowPrefab = EngineHost.Prefab("PlayerMarker");
+        game.winSound = game.inSlot = new GameObject("change").AddComponent<AudioSource>();
+        var cube = Make("Cube", new Vector3(0, 0.5f, 0), Vector3.one, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshRenderer));
+        var player = cube.AddComponent<playerScript>();
+        player.footprintPrefab = EngineHost.Prefab("footprint");
+        player.headSensePrefab = EngineHost.Prefab("headSense");
+        player.charArt = EngineHost.Prefab("cubeArt");
+        player.charArt.AddComponent<MeshRenderer>();
+        var target = new GameObject("CubeTarget");
+        target.AddComponent<characterTarget>();
+        new GameObject("shapeContainer").transform.parent = target.transform;
+        var trigger = Make("targetTrigger", new Vector3(20, 0, 0), Vector3.one, typeof(BoxCollider), typeof(targetTrigger));
+        trigger.GetComponent<BoxCollider>().isTrigger = true;
+        trigger.transform.parent = target.transform;
+        Make("Ground", new Vector3(0, -0.5f, 0), new Vector3(40, 1, 1), typeof(BoxCollider));
+        var icon = Make("PauseIcon", Vector3.zero, Vector3.one, typeof(MeshRenderer), typeof(PauseButton));
+        icon.renderer.sharedMaterial = new Material("icon");
+    }
+
+    // Loads "level3" (NextLevel 3) and waits out its fade-in.
+    static ColMenu PlayLevel()
+    {
+        PlayerPrefs.SetInt("NextLevel", 3);
+        EngineHost.Register("level3", Level);
+        EngineHost.Load("level3");
+        EngineHost.Seconds(4.2f);
+        return (ColMenu)Object.FindObjectOfType(typeof(ColMenu));
+    }
+
+    static void TapPauseButton() => Tap(GuiController.PButton.center.x, GuiController.PButton.center.y);
+    static Texture Icon => GameObject.Find("PauseIcon").renderer.sharedMaterial.mainTexture;
+
+    [Fact]
+    public void Job9_PauseMenuIsHiddenUntilPausedSlidesInAndResumeHidesIt()
+    {
+        var m = PlayLevel();
+        Assert.Null(Label("RESUME"));
+        TapPauseButton();
+        Assert.Equal(0f, Time.timeScale);
+        EngineHost.Step(30);
+        Assert.Equal(640f, Label("RESUME").Rect.x, 0);
+        Assert.True(AudioListener.pause);
+        TapRow(m, 0);
+        EngineHost.Step(30);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Null(Label("RESUME"));
+        Assert.False(AudioListener.pause);
+        Assert.Empty(EngineHost.LevelRequests);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    static ColMenu Paused()
+    {
+        var m = PlayLevel();
+        TapPauseButton();
+        EngineHost.Step(30);
+        return m;
+    }
+
+    [Fact]
+    public void Job9_SwitchControlsRowTogglesTheSchemeAndResumes()
+    {
+        PlayerPrefs.SetInt("TouchControlType", 1);
+        var m = Paused();
+        TapRow(m, 4);
+        EngineHost.Step(30);
+        Assert.Equal(0, PlayerPrefs.GetInt("TouchControlType"));
+        Assert.False(Joypad.TouchControlOption);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Null(Label("RESUME"));
+    }
+
+    [Fact]
+    public void Job9_RestartRowFadesOutThenReloadsTheLevel()
+    {
+        var m = Paused();
+        TapRow(m, 5);
+        EngineHost.Step(30);
+        Assert.NotEmpty(EngineHost.LevelRequests);
+        Assert.All(EngineHost.LevelRequests, r => Assert.Equal("level3", r));
+        Assert.Contains("Fadeout 2", Debug.messages);
+        Assert.NotSame(m, (ColMenu)Object.FindObjectOfType(typeof(ColMenu)));
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void Job9_QuitRowSavesTheLevelAsResumePointAndLoadsTheMenu()
+    {
+        var m = Paused();
+        PlayerPrefs.SetInt("resumeLevel", 0);
+        TapRow(m, 6);
+        EngineHost.Step(30);
+        Assert.Equal(new[] { "newMenu" }, EngineHost.LevelRequests);
+        Assert.Equal(3, PlayerPrefs.GetInt("resumeLevel"));
+        Assert.Equal(1, Time.timeScale);
+    }
+
+    [Fact]
+    public void Job9_PauseSliderStoresItsVolume()
+    {
+        var m = Paused();
+        TapRow(m, 3);
+        Hold(409.6f + 76.8f, RowY(m, 3) + 10);
+        Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicVolume"), 2);
+    }
+
+    [Fact]
+    public void Job33_PauseButtonTogglesPauseAndItsIcon()
+    {
+        PlayLevel();
+        Assert.Same(GuiController.PauseIconTex, Icon);
+        Assert.Contains(EngineHost.Drawn, d => d.Texture == GuiController.PauseIconTex);
+        TapPauseButton();
+        Assert.True(ColMenu.IsPaused);
+        Assert.Same(GuiController.PlayButton, Icon);
+        Assert.Contains(EngineHost.Drawn, d => d.Texture == GuiController.PlayButton);
+        EngineHost.Step(30);
+        TapPauseButton();
+        EngineHost.Step(30);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Same(GuiController.PauseIconTex, Icon);
+        Assert.Null(Label("RESUME"));
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void Job33_JoypadPauseButtonOrEscapePausesAndResumes(bool escape)
+    {
+        EngineHost.SetJoysticks("pad");
+        PlayLevel();
+        if (escape) Escape(); else Press("Pause");
+        Assert.Equal(0f, Time.timeScale);
+        EngineHost.Step(30);
+        Assert.NotNull(Label("RESUME"));
+        if (escape) Escape(); else Press("Pause");
+        EngineHost.Step(30);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Null(Label("RESUME"));
+        Assert.Empty(EngineHost.LevelRequests);
+    }
+
+    [Fact]
+    public void Job33_PauseButtonIsIgnoredWhileTheLevelFadesIn()
+    {
+        EngineHost.Register("level3", Level);
+        EngineHost.Load("level3");
+        EngineHost.Seconds(1);
+        TapPauseButton();
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(ColMenu.IsPaused);
+    }
+
+    [Fact]
+    public void Job33_PopupMenuLaunchStopsTimeAndExitRestartsIt()
+    {
+        popupMenu popup = null;
+        EngineHost.Build(() => popup = Make("Popup", Vector3.zero, Vector3.one, typeof(popupMenu)).GetComponent<popupMenu>());
+        popup.launchPopUp();
+        EngineHost.Step(5);
+        Assert.Equal(0f, Time.timeScale);
+        Assert.Equal(0f, Time.time);
+        popup.exitPopUp();
+        EngineHost.Step(5);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(0.1f, Time.time, 4);
+    }
+}
