@@ -187,25 +187,13 @@ public class MenuTests : EngineTest
         Assert.Empty(EngineHost.Errors);
     }
 
-    [Fact]
-    public void Job5_EscapeOnTheLevelGridSlidesBackToTheChapters()
+    [Theory, InlineData(true), InlineData(false)]
+    public void Job5_EscapeOrTheBackTileOnTheLevelGridSlidesBackToTheChapters(bool escape)
     {
         PlayerPrefs.SetInt("UnlockedLevel", 25);
         Menu(LevelSelect, Chapters, ChapterTypes);
         TapChapter(2);
-        Escape();
-        EngineHost.Step(30);
-        Assert.NotNull(Tile(539, 340));
-        Assert.Empty(EngineHost.LevelRequests);
-    }
-
-    [Fact]
-    public void Job5_BackTileOnTheLevelGridSlidesBackToTheChapters()
-    {
-        PlayerPrefs.SetInt("UnlockedLevel", 25);
-        Menu(LevelSelect, Chapters, ChapterTypes);
-        TapChapter(2);
-        Tap(150, 200);
+        if (escape) Escape(); else Tap(150, 200);
         EngineHost.Step(30);
         Assert.NotNull(Tile(539, 340));
         Assert.Empty(EngineHost.LevelRequests);
