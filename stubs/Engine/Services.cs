@@ -135,7 +135,7 @@ namespace UnityEngine
             if (File.Exists(file + ".png"))
             {
                 var head = new byte[24];
-                using (var s = File.OpenRead(file + ".png")) s.Read(head, 0, 24);
+                using (var s = File.OpenRead(file + ".png")) s.ReadExactly(head, 0, 24);
                 int w = head[16] << 24 | head[17] << 16 | head[18] << 8 | head[19];
                 int h = head[20] << 24 | head[21] << 16 | head[22] << 8 | head[23];
                 return new Texture2D(w, h) { name = Path.GetFileName(path) };

@@ -135,7 +135,7 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized) continue;
+                    if (f.IsInitOnly || f.GetCustomAttribute<NonSerializedAttribute>() != null) continue;
                     bool engine = t.Namespace == "UnityEngine" || !(from is MonoBehaviour);
                     if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (f.Name == "awoken" || f.Name == "started" || f.Name == "woken" || f.Name == "current") continue;
