@@ -196,7 +196,7 @@ public class gameController : MonoBehaviour
 		if(GuiController.CharacterButtons == null ||GuiController.CharacterButtons.Length <2) return charCurrentNo;
 		if (Input.touchCount > 0) {
 			// DbounceSelect holds while any touch stays down, so one press switches only once; it
-			// clears only when no touches remain.
+			// clears when no touches remain, or with a pad once its select buttons are released.
 			if (DbounceSelect) return charCurrentNo;
 
 			for(int i =0; i < Input.touchCount; i ++){
