@@ -32,6 +32,8 @@ public abstract class EngineTest
         return go;
     }
 
+    protected static Vector2 Mid(Rect r) => new Vector2(r.x + r.width / 2, r.y + r.height / 2);
+
     // A touch pressed and released on a GUI point (top-left origin), a frame each.
     protected static void Tap(float guiX, float guiY)
     {

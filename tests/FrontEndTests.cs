@@ -358,8 +358,8 @@ public class FrontEndTests : EngineTest
 
     // How far a rotation is from the given Euler angles (0 when equal).
     static float Off(Transform t, Vector3 euler) =>
-        Vector3.Distance(t.rotation * Vector3.forward, Quaternion.Euler(euler) * Vector3.forward) +
-        Vector3.Distance(t.rotation * Vector3.up, Quaternion.Euler(euler) * Vector3.up);
+        (t.rotation * Vector3.forward - Quaternion.Euler(euler) * Vector3.forward).magnitude +
+        (t.rotation * Vector3.up - Quaternion.Euler(euler) * Vector3.up).magnitude;
 
     [Fact]
     public void Job50_PunchRotationPeaksReturnsAndRestartsItself()

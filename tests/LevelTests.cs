@@ -228,7 +228,7 @@ public class LevelTests : EngineTest
         Play();
         EngineHost.Step();
         var button = GuiController.CharacterButtons[1];
-        Tap(button.center.x, button.center.y);
+        Tap(Mid(button).x, Mid(button).y);
         Assert.Equal(2, gameController.charCurrentNo);
         Go(-1);
         EngineHost.Seconds(0.3f);
@@ -271,8 +271,8 @@ public class LevelTests : EngineTest
     {
         Level(() => AddChar("Ball", -2, -4));
         Play();
-        var ball = Camera.main.WorldToScreenPoint(GameObject.Find("Ball").transform.position);
-        EngineHost.TouchDown(0, ball.x, ball.y);
+        var ball = Camera.main.WorldToViewportPoint(GameObject.Find("Ball").transform.position);
+        EngineHost.TouchDown(0, ball.x * Screen.width, ball.y * Screen.height);
         EngineHost.Step();
         Assert.Equal(2, GC.DetectCharacterPress());
         EngineHost.TouchMove(0, ball.x, 790);
@@ -409,7 +409,7 @@ public class LevelTests : EngineTest
         EngineHost.Load("newMenu");
         EngineHost.Step(300); // the rows have slid in
         var row = EngineHost.Drawn.First(d => d.Text?.Contains("ACHIEVEMENTS") == true);
-        Tap(row.Rect.x + 20, row.Rect.center.y);
+        Tap(row.Rect.x + 20, Mid(row.Rect).y);
         Assert.True(Until(() => EngineHost.LevelRequests.Contains("newMenu"), 300));
         AchievementManager.ShowOverlay();
         if (amazon)
@@ -650,7 +650,7 @@ public class LevelTests : EngineTest
         EngineHost.Step(5);
         var jump = Tex("jump_button").Single().Rect;
         Assert.InRange(jump.width, 130, 141);
-        Assert.Equal(1000f, jump.center.x, 2);
+        Assert.Equal(1000f, Mid(jump).x, 2);
         EngineHost.Step(20); // held: it plays once
         Assert.Empty(Tex("jump_button"));
     }
@@ -666,7 +666,7 @@ public class LevelTests : EngineTest
         EngineHost.Step(20);
         Assert.Equal(new[] { 0f, 1255 }, IconsX());
         var button = GuiController.CharacterButtons[1];
-        Tap(button.center.x, button.center.y);
+        Tap(Mid(button).x, Mid(button).y);
         EngineHost.Step(20);
         Assert.Equal(new[] { -25f, 1230 }, IconsX());
     }

@@ -345,7 +345,7 @@ public class MenuTests : EngineTest
         return (ColMenu)Object.FindObjectOfType(typeof(ColMenu));
     }
 
-    static void TapPauseButton() => Tap(GuiController.PButton.center.x, GuiController.PButton.center.y);
+    static void TapPauseButton() => Tap(Mid(GuiController.PButton).x, Mid(GuiController.PButton).y);
     static Texture Icon => GameObject.Find("PauseIcon").renderer.sharedMaterial.mainTexture;
 
     [Fact]

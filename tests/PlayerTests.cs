@@ -78,7 +78,9 @@ public class PlayerTests : EngineTest
         return d;
     }
 
-    static Transform[] Tiles(Component zone) => zone.transform.Cast<Transform>().Where(t => t.name == "tile(Clone)").ToArray();
+    static Transform[] Children(Component parent, string name) => EngineHost.SceneObjects.Select(g => g.transform).Where(t => t.parent == parent.transform && t.name == name).ToArray();
+
+    static Transform[] Tiles(Component zone) => Children(zone, "tile(Clone)");
 
     static stateChangeTrigger Zone(float x, string effect)
     {
@@ -292,7 +294,7 @@ public class PlayerTests : EngineTest
     {
         var p = Play(c => Char("Other", -2, 0.5f, true));
         var button = GuiController.CharacterButtons[0];
-        EngineHost.TouchDown(1, button.center.x, Screen.height - button.center.y);
+        EngineHost.TouchDown(1, Mid(button).x, Screen.height - Mid(button).y);
         Jump(true);
         EngineHost.Step(3);
         Assert.Equal(0, p.jumpSound.plays);
@@ -565,7 +567,7 @@ public class PlayerTests : EngineTest
         Assert.False(r.renderer.enabled);
         var tiles = Tiles(r);
         Assert.Equal(new[] { "8,2", "8,6", "12,2", "12,6" }, tiles.Select(t => t.position.x + "," + t.position.y));
-        Assert.Equal(16, r.transform.Cast<Transform>().Count(t => t.name == "corner(Clone)"));
+        Assert.Equal(16, Children(r, "corner(Clone)").Length);
         Pad(1);
         Run(() => Change.plays == 1);
         EngineHost.Seconds(0.2f);

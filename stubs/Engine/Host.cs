@@ -70,7 +70,7 @@ namespace UnityEngine.Host
         public static void TouchDown(int id, float x, float y)
         {
             Input.fingers.RemoveAll(f => f.id == id);
-            Input.fingers.Add(new Input.Finger { id = id, position = new Vector2(x, y), last = new Vector2(x, y), began = true });
+            Input.fingers.Add(new Input.Finger { id = id, position = new Vector2(x, y), began = true });
         }
         public static void TouchMove(int id, float x, float y)
         {

@@ -36,9 +36,7 @@ namespace UnityEngine
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
-        public static Vector3 down => new Vector3(0, -1, 0);
         public static Vector3 right => new Vector3(1, 0, 0);
-        public static Vector3 left => new Vector3(-1, 0, 0);
         public static Vector3 forward => new Vector3(0, 0, 1);
         public float this[int i]
         {
@@ -49,11 +47,8 @@ namespace UnityEngine
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
         public void Normalize() { this = normalized; }
         public static Vector3 Normalize(Vector3 v) => v.normalized;
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
-        public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
@@ -87,7 +82,6 @@ namespace UnityEngine
         public Color(float r, float g, float b) : this(r, g, b, 1) { }
         public static Color white => new Color(1, 1, 1, 1);
         public static Color black => new Color(0, 0, 0, 1);
-        public static Color clear => new Color(0, 0, 0, 0);
         public float this[int i]
         {
             get => i == 0 ? r : i == 1 ? g : i == 2 ? b : a;
@@ -108,11 +102,6 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public float xMin => x;
-        public float yMin => y;
-        public float xMax => x + width;
-        public float yMax => y + height;
-        public Vector2 center => new Vector2(x + width / 2, y + height / 2);
         public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
         public bool Contains(Vector3 p) => Contains((Vector2)p);
         public override string ToString() => $"(x:{x:F1}, y:{y:F1}, width:{width:F1}, height:{height:F1})";
@@ -183,9 +172,6 @@ namespace UnityEngine
         public Vector3 center, size;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
         public Vector3 extents => size / 2;
-        public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
-        public bool Contains(Vector3 p) => Math.Abs(p.x - center.x) < extents.x && Math.Abs(p.y - center.y) < extents.y && Math.Abs(p.z - center.z) <= extents.z;
     }
 
     public struct Ray
@@ -214,18 +200,11 @@ namespace UnityEngine
         public static float Asin(float f) => (float)Math.Asin(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int i) => Math.Abs(i);
-        public static float Min(float a, float b) => a < b ? a : b;
-        public static float Max(float a, float b) => a > b ? a : b;
-        public static float Sign(float f) => f >= 0 ? 1 : -1;
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
-        public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     }

@@ -26,9 +26,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => World.Clone(original, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => World.Clone(original, position, rotation);
-        public static void Destroy(Object obj) => Destroy(obj, 0);
-        public static void Destroy(Object obj, float t) { if (obj != null) World.ScheduleDestroy(obj, Time.time + t); }
-        public static void DestroyImmediate(Object obj) { if (obj != null) World.DestroyNow(obj); }
+        public static void Destroy(Object obj) { if (obj != null) World.doomed.Add(obj); }
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -60,7 +58,6 @@ namespace UnityEngine
             isPrefab = World.makingPrefab;
             World.objects.Add(this);
         }
-        public GameObject gameObject => this;
         internal bool InScene => !destroyed && !transform.root.gameObject.isPrefab;
 
         public Component AddComponent(Type type)
@@ -84,18 +81,7 @@ namespace UnityEngine
         public Collider collider => GetComponent<Collider>();
         public ParticleEmitter particleEmitter => GetComponent<ParticleEmitter>();
 
-        public static GameObject Find(string name)
-        {
-            if (name.Contains('/'))
-            {
-                var parts = name.Trim('/').Split('/');
-                var top = World.SceneObjects().FirstOrDefault(g => g.transform.parent == null && g.name == parts[0]);
-                var t = top?.transform;
-                for (int i = 1; i < parts.Length && t != null; i++) t = t.Find(parts[i]);
-                return t?.gameObject;
-            }
-            return World.SceneObjects().FirstOrDefault(g => g.name == name);
-        }
+        public static GameObject Find(string name) => World.SceneObjects().FirstOrDefault(g => g.name == name);
     }
 
     public class Component : Object
@@ -104,7 +90,6 @@ namespace UnityEngine
         public GameObject gameObject { get => owner; internal set => owner = value; }
         public override string name { get => owner.name; set => owner.name = value; }
         public Transform transform => owner.transform;
-        public string tag { get => owner.tag; set => owner.tag = value; }
         public bool CompareTag(string t) => owner.tag == t;
         public Component GetComponent(Type type) => owner.GetComponent(type);
         public T GetComponent<T>() where T : Component => owner.GetComponent<T>();
@@ -123,12 +108,12 @@ namespace UnityEngine
         public bool enabled = true;
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Transform parentTransform;
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
-        public Quaternion localRotation = Quaternion.identity;
+        internal Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
         public Transform parent
@@ -149,9 +134,6 @@ namespace UnityEngine
         }
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
         public Transform root => parentTransform == null ? this : parentTransform.root;
-        public int childCount => children.Count;
-        public Transform GetChild(int i) => children[i];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 position
         {
@@ -170,8 +152,8 @@ namespace UnityEngine
         public Vector3 up => rotation * Vector3.up;
         public Vector3 forward => rotation * Vector3.forward;
 
-        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 l = rotation.inverse * (p - position), s = lossyScale;
             return new Vector3(Div(l.x, s.x), Div(l.y, s.y), Div(l.z, s.z));
@@ -184,17 +166,7 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-        public void Translate(Vector3 v) => position += v;
-        public Transform Find(string name)
-        {
-            Transform t = this;
-            foreach (var part in name.Split('/'))
-            {
-                t = t.children.FirstOrDefault(c => !c.gameObject.destroyed && c.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
+        public Transform Find(string name) => children.FirstOrDefault(c => !c.gameObject.destroyed && c.name == name);
         internal IEnumerable<Transform> SelfAndDescendants() => new[] { this }.Concat(children.ToList().SelectMany(c => c.SelfAndDescendants()));
         public new Component[] GetComponentsInChildren(Type type)
         {
@@ -213,9 +185,7 @@ namespace UnityEngine
         internal bool done;
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
@@ -228,9 +198,6 @@ namespace UnityEngine
         public void Invoke(string method, float time) => World.invokes.Add(new World.Invocation { owner = this, method = method, due = Time.time + time, repeat = -1 });
         public void InvokeRepeating(string method, float time, float repeatRate) =>
             World.invokes.Add(new World.Invocation { owner = this, method = method, due = Time.time + time, repeat = repeatRate });
-        public void CancelInvoke() => World.invokes.RemoveAll(i => i.owner == this);
-        public void CancelInvoke(string method) => World.invokes.RemoveAll(i => i.owner == this && i.method == method);
-        public bool IsInvoking(string method) => World.invokes.Any(i => i.owner == this && i.method == method);
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             var c = new Coroutine { routine = routine, owner = this };
@@ -238,6 +205,5 @@ namespace UnityEngine
             World.StepCoroutine(c);
             return c;
         }
-        public void StopAllCoroutines() => World.coroutines.RemoveAll(c => c.owner == this);
     }
 }

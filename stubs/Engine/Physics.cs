@@ -10,7 +10,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public bool isKinematic, useGravity;
         public Vector3 position { get => transform.position; set => transform.position = value; }
     }
 
@@ -20,8 +19,7 @@ namespace UnityEngine
         // The box: centred on the position, as large as the lossy scale.
         internal Vector3 Min => transform.position - Renderer.Abs(transform.lossyScale) / 2;
         internal Vector3 Max => transform.position + Renderer.Abs(transform.lossyScale) / 2;
-        public Bounds bounds => new Bounds(transform.position, Renderer.Abs(transform.lossyScale));
-        public Rigidbody attachedRigidbody
+        internal Rigidbody attachedRigidbody
         {
             get
             {
@@ -55,7 +53,7 @@ namespace UnityEngine
         {
             var colliders = World.SceneObjects().SelectMany(g => g.components).OfType<Collider>().Where(c => c.Live).ToList();
             var solids = colliders.Where(c => !c.isTrigger).ToList();
-            foreach (var body in World.SceneObjects().Select(g => g.GetComponent<Rigidbody>()).Where(b => b != null && !b.isKinematic).ToList())
+            foreach (var body in World.SceneObjects().Select(g => g.GetComponent<Rigidbody>()).Where(b => b != null).ToList())
             {
                 var own = body.GetComponent<Collider>();
                 for (int axis = 0; axis < 3; axis++)
@@ -112,9 +110,6 @@ namespace UnityEngine
         internal static void Reset() => touching.Clear();
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float distance) => Raycast(new Ray(origin, direction), out _, distance);
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) => Raycast(new Ray(origin, direction), out hit, distance);
-        public static bool Raycast(Ray ray) => Raycast(ray, out _, Mathf.Infinity);
-        public static bool Raycast(Ray ray, out RaycastHit hit) => Raycast(ray, out hit, Mathf.Infinity);
         public static bool Raycast(Ray ray, out RaycastHit hit, float distance)
         {
             hit = new RaycastHit { distance = float.MaxValue };

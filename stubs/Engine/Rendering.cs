@@ -19,26 +19,18 @@ namespace UnityEngine
 
     public class Font : Object
     {
-        public Font() { }
         public Font(string name) { this.name = name; }
-    }
-
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
     }
 
     public class Material : Object
     {
         public Color color = Color.white;
         public Texture mainTexture;
-        public Shader shader;
         public Vector2 mainTextureOffset, mainTextureScale = Vector2.one;
         public Material(string name) { this.name = name; }
-        public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
         public Material(Material source)
         {
-            name = source.name; color = source.color; mainTexture = source.mainTexture; shader = source.shader;
+            name = source.name; color = source.color; mainTexture = source.mainTexture;
             mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale;
         }
         public void SetTextureOffset(string property, Vector2 offset) => mainTextureOffset = offset;
@@ -68,10 +60,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        public Vector3[] points = new Vector3[0];
         public float startWidth, endWidth;
-        public void SetVertexCount(int count) => System.Array.Resize(ref points, count);
-        public void SetPosition(int index, Vector3 position) => points[index] = position;
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
     }
 
@@ -79,7 +68,6 @@ namespace UnityEngine
     {
         public Vector3[] vertices = new Vector3[0];
         public int[] triangles = new int[0];
-        public Vector2[] uv = new Vector2[0];
         public Bounds bounds { get; private set; }
         public void RecalculateBounds()
         {
@@ -92,7 +80,6 @@ namespace UnityEngine
             }
             bounds = new Bounds((min + max) / 2, max - min);
         }
-        public void RecalculateNormals() { }
     }
 
     public class MeshFilter : Component
@@ -104,13 +91,11 @@ namespace UnityEngine
         {
             get => current ?? (current = sharedMesh = sharedMesh == null ? new Mesh() : new Mesh
             {
-                vertices = (Vector3[])sharedMesh.vertices.Clone(), triangles = (int[])sharedMesh.triangles.Clone(), uv = (Vector2[])sharedMesh.uv.Clone()
+                vertices = (Vector3[])sharedMesh.vertices.Clone(), triangles = (int[])sharedMesh.triangles.Clone()
             });
             set => current = sharedMesh = value;
         }
     }
-
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public class TextMesh : Component
     {
@@ -118,7 +103,6 @@ namespace UnityEngine
         public Color color = Color.white;
         public Font font;
         public int fontSize;
-        public TextAnchor anchor;
     }
 
     public class ParticleEmitter : Component
@@ -126,9 +110,8 @@ namespace UnityEngine
         public bool enabled = true, emit = true;
         public float minEmission, maxEmission, minEnergy, maxEnergy;
         public float simulated;
-        public int particleCount { get; internal set; }
         public void Simulate(float seconds) => simulated += seconds;
-        public void ClearParticles() { particleCount = 0; simulated = 0; }
+        public void ClearParticles() => simulated = 0;
     }
 
     public class ParticleAnimator : Component
@@ -141,24 +124,19 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public bool orthographic = true;
-        public float orthographicSize = 5, depth;
+        public float orthographicSize = 5;
         public Color backgroundColor = Color.black;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public int cullingMask = -1;
         public Rect rect = new Rect(0, 0, 1, 1);
-        public float aspect => (float)Screen.width / Screen.height;
+        float aspect => (float)Screen.width / Screen.height;
         public static Camera main => World.SceneObjects().Where(g => g.tag == "MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null);
         public Vector3 WorldToViewportPoint(Vector3 p)
         {
             Vector3 c = transform.position;
             return new Vector3((p.x - c.x) / (2 * orthographicSize * aspect) + 0.5f, (p.y - c.y) / (2 * orthographicSize) + 0.5f, p.z - c.z);
         }
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 v = WorldToViewportPoint(p);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 s)
+        Vector3 ScreenToWorldPoint(Vector3 s)
         {
             Vector3 c = transform.position;
             return new Vector3(c.x + (s.x / Screen.width - 0.5f) * 2 * orthographicSize * aspect, c.y + (s.y / Screen.height - 0.5f) * 2 * orthographicSize, c.z + s.z);
@@ -176,13 +154,11 @@ namespace UnityEngine
     {
         public float volume = 1, pitch = 1, time;
         public AudioClip clip;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop, playOnAwake = true;
         internal bool woken;
         public bool isPlaying { get; internal set; }
         public int plays { get; internal set; }
         public void Play() { isPlaying = true; time = 0; plays++; }
-        public void Stop() { isPlaying = false; time = 0; }
-        public void Pause() => isPlaying = false;
         internal void Advance(float seconds)
         {
             if (!isPlaying || AudioListener.pause) return;
@@ -200,26 +176,7 @@ namespace UnityEngine
         public static bool pause;
     }
 
-    public struct Keyframe
-    {
-        public float time, value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
-    }
-
-    public class AnimationCurve
-    {
-        public Keyframe[] keys;
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public float Evaluate(float t)
-        {
-            if (keys.Length == 0) return 0;
-            if (t <= keys[0].time) return keys[0].value;
-            for (int i = 1; i < keys.Length; i++)
-                if (t <= keys[i].time)
-                    return Mathf.Lerp(keys[i - 1].value, keys[i].value, (t - keys[i - 1].time) / (keys[i].time - keys[i - 1].time));
-            return keys[keys.Length - 1].value;
-        }
-    }
+    public class AnimationCurve { }
 
     public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
@@ -228,7 +185,6 @@ namespace UnityEngine
     public class GUIStyleState
     {
         public Color textColor = Color.black;
-        public Texture2D background;
     }
 
     [Serializable]
@@ -237,15 +193,8 @@ namespace UnityEngine
         public Font font;
         public int fontSize;
         public FontStyle fontStyle;
-        public TextAnchor alignment;
         public bool richText, wordWrap, stretchWidth, stretchHeight;
         public GUIStyleState normal = new GUIStyleState();
-        public GUIStyle() { }
-        public GUIStyle(GUIStyle other)
-        {
-            font = other.font; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment;
-            richText = other.richText; wordWrap = other.wordWrap; stretchWidth = other.stretchWidth; stretchHeight = other.stretchHeight; normal = new GUIStyleState { textColor = other.normal.textColor, background = other.normal.background };
-        }
         float Size => fontSize > 0 ? fontSize : 16;
         // Plain measure: each character is half the font size wide, a line is the font size high.
         public Vector2 CalcSize(GUIContent content)
@@ -276,7 +225,6 @@ namespace UnityEngine
         public Rect Rect;
         public Texture Texture;
         public Color Color;
-        public GUIStyle Style;
         public override string ToString() => Kind + " " + Rect + " " + (Text ?? Texture?.name);
     }
 
@@ -298,23 +246,19 @@ namespace UnityEngine
             r = new Rect(r.x + Offset.x, r.y + Offset.y, r.width, r.height);
             return new Rect(m.translation.x + r.x * m.scale.x, m.translation.y + r.y * m.scale.y, r.width * m.scale.x, r.height * m.scale.y);
         }
-        static void Record(string kind, Rect r, string text, Texture tex, GUIStyle style) =>
-            drawing.Add(new GUIDrawn { Kind = kind, Rect = Place(r), Text = text, Texture = tex, Color = color, Style = style });
+        static void Record(string kind, Rect r, string text, Texture tex) =>
+            drawing.Add(new GUIDrawn { Kind = kind, Rect = Place(r), Text = text, Texture = tex, Color = color });
 
         public static void BeginGroup(Rect r) => groups.Push(new Vector2(Offset.x + r.x, Offset.y + r.y));
         public static void EndGroup() { if (groups.Count > 0) groups.Pop(); }
-        public static void Label(Rect r, string text) => Record("Label", r, text, null, null);
-        public static void Label(Rect r, string text, GUIStyle style) => Record("Label", r, text, null, style);
-        public static void Label(Rect r, Texture image) => Record("Texture", r, null, image, null);
-        public static void Box(Rect r, string text) => Record("Box", r, text, null, null);
-        public static void DrawTexture(Rect r, Texture image) => Record("Texture", r, null, image, null);
-        public static void DrawTexture(Rect r, Texture image, ScaleMode mode) => Record("Texture", r, null, image, null);
-        public static void DrawTexture(Rect r, Texture image, ScaleMode mode, bool alphaBlend) => Record("Texture", r, null, image, null);
-        public static void DrawTexture(Rect r, Texture image, ScaleMode mode, bool alphaBlend, float aspect) => Record("Texture", r, null, image, null);
-        public static bool Button(Rect r, string text) => Button(r, text, null);
-        public static bool Button(Rect r, string text, GUIStyle style)
+        public static void Label(Rect r, string text) => Record("Label", r, text, null);
+        public static void Label(Rect r, string text, GUIStyle style) => Record("Label", r, text, null);
+        public static void DrawTexture(Rect r, Texture image) => Record("Texture", r, null, image);
+        public static void DrawTexture(Rect r, Texture image, ScaleMode mode) => Record("Texture", r, null, image);
+        public static void DrawTexture(Rect r, Texture image, ScaleMode mode, bool alphaBlend, float aspect) => Record("Texture", r, null, image);
+        public static bool Button(Rect r, string text)
         {
-            Record("Button", r, text, null, style);
+            Record("Button", r, text, null);
             Rect placed = Place(r);
             return Input.touches.Any(t => t.phase == TouchPhase.Began && placed.Contains(new Vector2(t.position.x, Screen.height - t.position.y)));
         }

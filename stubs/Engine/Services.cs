@@ -13,33 +13,29 @@ namespace UnityEngine
         public static float timeScale = 1;
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float fixedDeltaTime => step;
         public static float realtimeSinceStartup { get; internal set; }
-        public static int frameCount { get; internal set; }
         internal static void BeginFrame()
         {
             deltaTime = step * timeScale;
             time += deltaTime;
             realtimeSinceStartup += step;
-            frameCount++;
         }
-        internal static void Reset() { timeScale = 1; time = deltaTime = realtimeSinceStartup = 0; frameCount = 0; }
+        internal static void Reset() { timeScale = 1; time = deltaTime = realtimeSinceStartup = 0; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum KeyCode { None = 0, Escape = 27, Space = 32 }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public struct Touch
     {
         public int fingerId;
-        public Vector2 position, deltaPosition;
+        public Vector2 position;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     public static class Input
     {
-        internal class Finger { public int id; public Vector2 position, last; public bool began, ended, moved, gone; }
+        internal class Finger { public int id; public Vector2 position; public bool began, ended, moved, gone; }
         internal static readonly List<Finger> fingers = new List<Finger>();
         internal static readonly HashSet<string> buttons = new HashSet<string>(), buttonsBefore = new HashSet<string>(), buttonsDown = new HashSet<string>();
         internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysBefore = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
@@ -52,11 +48,10 @@ namespace UnityEngine
             fingers.RemoveAll(f => f.gone);
             current = fingers.Select(f => new Touch
             {
-                fingerId = f.id, position = f.position, tapCount = 1,
-                deltaPosition = f.began ? Vector2.zero : f.position - f.last,
+                fingerId = f.id, position = f.position,
                 phase = f.began ? TouchPhase.Began : f.ended ? TouchPhase.Ended : f.moved ? TouchPhase.Moved : TouchPhase.Stationary
             }).ToArray();
-            foreach (var f in fingers) { f.began = false; f.moved = false; f.last = f.position; f.gone = f.ended; }
+            foreach (var f in fingers) { f.began = false; f.moved = false; f.gone = f.ended; }
             buttonsDown.Clear(); buttonsDown.UnionWith(buttons.Except(buttonsBefore));
             buttonsBefore.Clear(); buttonsBefore.UnionWith(buttons);
             keysDown.Clear(); keysDown.UnionWith(keys.Except(keysBefore));
@@ -71,11 +66,9 @@ namespace UnityEngine
 
         public static Touch[] touches => current;
         public static int touchCount => current.Length;
-        public static Touch GetTouch(int i) => current[i];
         public static bool GetButton(string name) => buttons.Contains(name);
         public static bool GetButtonDown(string name) => buttonsDown.Contains(name);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
         public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0;
         public static string[] GetJoystickNames() => (string[])joysticks.Clone();
     }
@@ -94,15 +87,10 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key) => GetFloat(key, 0);
         public static float GetFloat(string key, float defaultValue) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
-        public static string GetString(string key) => GetString(key, "");
-        public static string GetString(string key, string defaultValue) => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetFloat(string key, float value) => values[key] = value;
-        public static void SetString(string key, string value) => values[key] = value;
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
-        public static void Save() { }
     }
 
     public static class Random
@@ -149,15 +137,14 @@ namespace UnityEngine
     public static class Debug
     {
         public static readonly List<string> messages = new List<string>();
-        public static bool echo;
         static void Write(string kind, object message)
         {
             messages.Add(kind + message);
-            if (echo || kind == "error: ") Console.Error.WriteLine(kind + message);
+            if (kind == "error: ") Console.Error.WriteLine(kind + message);
         }
         public static void Log(object message) => Write("", message);
         public static void LogWarning(object message) => Write("warning: ", message);
-        public static void LogError(object message) => Write("error: ", message);
+        internal static void LogError(object message) => Write("error: ", message);
     }
 
     public static class SystemInfo

@@ -10,7 +10,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         void Authenticate(Action<bool> callback);
-        bool authenticated { get; }
         string userName { get; }
     }
 
@@ -29,7 +28,6 @@ namespace UnityEngine
         class NobodySignedIn : ILocalUser
         {
             public void Authenticate(Action<bool> callback) { authenticationTries++; callback(false); }
-            public bool authenticated => false;
             public string userName => "";
         }
 

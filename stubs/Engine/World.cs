@@ -15,7 +15,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(Object obj, float at)> doomed = new List<(Object, float)>();
+        internal static readonly List<Object> doomed = new List<Object>();
         static readonly List<MonoBehaviour> waking = new List<MonoBehaviour>();
         internal static bool building, makingPrefab;
         internal static string pendingLevel;
@@ -137,7 +137,7 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly || f.GetCustomAttribute<NonSerializedAttribute>() != null) continue;
                     bool engine = t.Namespace == "UnityEngine" || !(from is MonoBehaviour);
-                    if (!engine && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (!engine && !f.IsPublic) continue;
                     if (f.Name == "awoken" || f.Name == "started" || f.Name == "woken" || f.Name == "current") continue;
                     f.SetValue(to, CopyValue(f.GetValue(from), map, engine));
                 }
@@ -154,8 +154,6 @@ namespace UnityEngine
             }
             return v;
         }
-
-        internal static void ScheduleDestroy(Object obj, float at) => doomed.Add((obj, at));
 
         internal static void DestroyNow(Object obj)
         {
@@ -226,7 +224,7 @@ namespace UnityEngine
             GUI.BeginPass();
             foreach (var mb in Scripts().Where(m => m.enabled)) Send(mb, "OnGUI");
             GUI.EndPass();
-            foreach (var d in doomed.Where(d => d.at <= Time.time).ToList()) { doomed.Remove(d); DestroyNow(d.obj); }
+            foreach (var d in doomed.ToList()) { doomed.Remove(d); DestroyNow(d); }
             if (pendingLevel != null) { var level = pendingLevel; pendingLevel = null; Load(level); }
         }
 
@@ -247,7 +245,4 @@ namespace UnityEngine
             scenes.Clear(); sceneOrder.Clear();
         }
     }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
 }
