@@ -176,36 +176,24 @@ public class EffectsTests : EngineTest
         return c;
     }
 
-    // A level as the game has one: Controller, camera, "Hero" on the ground, "HeroTarget" far off.
+    // The example's level with the camera's default opening, wide locks and ground, and the
+    // character "Cube" at hero with its target far off.
     static gameCamera Level(Vector3 hero, Action extra = null)
     {
         gameCamera cam = null;
         EngineHost.Build(() =>
         {
-            cam = MainCam(new Vector3(0, 0, -10)).AddComponent<gameCamera>();
+            Scenes.Level0();
+            var c = GameObject.Find("standardGameCamera");
+            c.transform.position = new Vector3(0, 0, -10);
+            c.GetComponent<Camera>().orthographicSize = 5;
+            cam = c.GetComponent<gameCamera>();
             cam.leftLock = cam.bottomLock = -100;
             cam.rightLock = cam.topLock = 100;
-            var c = Make("Controller", Vector3.zero, Vector3.one, typeof(AudioSource), typeof(gameController), typeof(GuiController), typeof(textController), typeof(achievements));
-            var gc = c.GetComponent<gameController>();
-            gc.charList = new[] { "Hero" };
-            gc.arrowPrefab = EngineHost.Prefab("PlayerMarker");
-            gc.inGamePauseMenu = EngineHost.Prefab("pause");
-            gc.inSlot = gc.winSound = c.GetComponent<AudioSource>();
-            c.GetComponent<GuiController>().fonts = Styles(4);
-            c.GetComponent<textController>().fonts = Styles(3);
-            var h = Make("Hero", hero, Vector3.one, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshRenderer), typeof(playerScript));
-            h.tag = "Player";
-            var ps = h.GetComponent<playerScript>();
-            ps.footprintPrefab = EngineHost.Prefab("foot");
-            ps.headSensePrefab = EngineHost.Prefab("head");
-            ps.charArt = EngineHost.Prefab("art");
-            ps.charArt.AddComponent<MeshRenderer>();
-            var t = Make("HeroTarget", new Vector3(90, 5, 0), Vector3.one, typeof(characterTarget));
-            new GameObject("shapeContainer").transform.parent = t.transform;
-            var tt = new GameObject("targetTrigger");
-            tt.transform.parent = t.transform;
-            tt.AddComponent<targetTrigger>();
-            Make("ground", new Vector3(0, -1, 0), new Vector3(400, 1, 1), typeof(BoxCollider));
+            (cam.openingCamDelay, cam.openingCamDuration, cam.openingCamWait) = (1, 3, 1);
+            GameObject.Find("Cube").transform.position = hero;
+            GameObject.Find("CubeTarget").transform.position = new Vector3(90, 5, 0);
+            GameObject.Find("Ground").transform.localScale = new Vector3(400, 1, 1);
             extra?.Invoke();
         });
         return cam;
@@ -215,7 +203,7 @@ public class EffectsTests : EngineTest
     public void Job25_CameraPansToTheHeroThenFollowsAndZoomsInZones()
     {
         EngineHost.SetJoysticks("pad");
-        var cam = Level(new Vector3(10, 0, 0), () =>
+        var cam = Level(new Vector3(10, 0.5f, 0), () =>
         {
             var z = Trig("zone", new Vector3(10, 0, 0), typeof(cameraZone));
             z.transform.localScale = new Vector3(6, 6, 1);
@@ -226,7 +214,7 @@ public class EffectsTests : EngineTest
         EngineHost.Seconds(0.9f);
         At(t, 0, 0);
         EngineHost.Seconds(3.2f);
-        At(t, 10, 0);
+        At(t, 10, 0.5f);
         Assert.Equal("Starting", cam.camState);
         EngineHost.Seconds(1.2f);
         Assert.Equal("Game", cam.camState);
@@ -236,7 +224,7 @@ public class EffectsTests : EngineTest
         EngineHost.Seconds(1.5f);
         EngineHost.SetAxis("Horizontal", 0);
         EngineHost.Seconds(4);
-        float hero = GameObject.Find("Hero").transform.position.x;
+        float hero = GameObject.Find("Cube").transform.position.x;
         Assert.True(hero > 20, "hero x " + hero);
         Assert.InRange(t.position.x, hero - 2.05f, hero + 2.05f);
         Assert.InRange(size.orthographicSize, 4.69f, 5.01f);
@@ -245,13 +233,13 @@ public class EffectsTests : EngineTest
     [Fact]
     public void Job25_SkippingTheOpeningStopsThePanAndPlacesTheCamera()
     {
-        var cam = EffectsTests.Level(new Vector3(10, 0, 0));
+        var cam = EffectsTests.Level(new Vector3(10, 0.5f, 0));
         EngineHost.Seconds(1.5f);
         Assert.InRange(cam.transform.position.x, 0.1f, 9);
         EngineHost.SetButton("Jump", true);
         EngineHost.Step(5);
         Assert.Equal("Game", cam.camState);
-        At(cam.transform, 10, 0);
+        At(cam.transform, 10, 0.5f);
     }
 
     static gameCamera Cam(Vector2 target, Action<gameCamera> set = null)
