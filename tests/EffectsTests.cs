@@ -306,6 +306,15 @@ public class EffectsTests : EngineTest
         }
     }
 
+    [Fact]
+    public void Job25_BackgroundCanPickEveryEffect()
+    {
+        var effects = new[] { EngineHost.Prefab("first"), EngineHost.Prefab("last") };
+        foreach (var e in effects) e.AddComponent<parallaxObject>();
+        for (int i = 0; i < 10; i++) Cam(Vector2.zero, c => { c.usesBackground = true; c.genericParticleEffects = effects; });
+        Assert.Contains(EngineHost.SceneObjects, o => o.name == "last(Clone)");
+    }
+
     // Camera with a blue-green background, a Controller, the light and one 2x2 block casting.
     static GameObject Shadows(bool blockDynamic, bool lightDynamic, params Vector3[] blocks)
     {
@@ -447,6 +456,15 @@ public class EffectsTests : EngineTest
         Assert.True(tm.text.Length < full.Length && full.EndsWith(tm.text), tm.text);
         EngineHost.Seconds(2);
         Assert.Null(GameObject.Find("text"));
+    }
+
+    [Fact]
+    public void Job29_TypoCanDropTheLastLetterAndUseTheLastTypo()
+    {
+        var typos = Enumerable.Range(0, 400).Select(i => Text("abcd", ta => ta.triggerDelay = 0.025f)).ToList();
+        EngineHost.Step();
+        Assert.Contains(typos, t => !t.text.Contains('d'));
+        Assert.Contains(typos, t => t.text.Contains('2'));
     }
 
     [Theory]

@@ -165,6 +165,24 @@ public class MenuTests : EngineTest
         Assert.Equal(level, PlayerPrefs.GetInt("NextLevel"));
     }
 
+    [Theory]
+    [InlineData(5, 0, 0, "level5")]
+    [InlineData(34, 0, 2, "level29")]
+    [InlineData(92, 7, 9, "level92")]
+    [InlineData(0, 3, 10, "level104")]
+    public void Job5_PadRightStopsAtTheLastUnlockedTileAndJumpLoadsIt(int unlocked, int dlc, int chapter, string level)
+    {
+        PlayerPrefs.SetInt("UnlockedLevel", unlocked);
+        PlayerPrefs.SetInt("DLCUnlockedLevel", dlc);
+        EngineHost.SetJoysticks("pad");
+        Menu(LevelSelect, Chapters, ChapterTypes);
+        for (int i = 0; i < chapter + 2; i++) Press("UP");
+        for (int i = 0; i < 12; i++) Press("RIGHT");
+        EngineHost.SetButton("Jump", true);
+        EngineHost.Step(30);
+        Assert.Equal(new[] { level }, EngineHost.LevelRequests);
+    }
+
     [Fact]
     public void Job5_ChapterTilesFollowProgressLockedTapsDoNothingAndUnlockedChapterOpensItsLevels()
     {
@@ -185,6 +203,17 @@ public class MenuTests : EngineTest
         Assert.Equal(0.7f, Tile(171 + 235, 550).Color.a, 3);
         Assert.Empty(EngineHost.LevelRequests);
         Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void Job5_OddChapterCountTapsTheBottomRowWhereItIsDrawn()
+    {
+        PlayerPrefs.SetInt("UnlockedLevel", 75);
+        Menu(LevelSelect, Chapters.Take(11).ToArray(), ChapterTypes);
+        Assert.NotNull(Tile(73 + 201 + 64, 540));
+        TapChapter(7);
+        TapLevel(4);
+        Assert.Equal(new[] { "level74" }, EngineHost.LevelRequests);
     }
 
     [Theory, InlineData(true), InlineData(false)]
@@ -389,14 +418,15 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job9_RestartRowFadesOutThenReloadsTheLevel()
+    public void Job9_RestartRowFadesOutThenReloadsTheLevelOnce()
     {
         var m = Paused();
         TapRow(m, 5);
+        Assert.True(EngineHost.StepUntil(() => Debug.messages.Contains("Fadeout"), 60));
+        EngineHost.Step(10);
+        Assert.Empty(EngineHost.LevelRequests);
         EngineHost.Step(30);
-        Assert.NotEmpty(EngineHost.LevelRequests);
-        Assert.All(EngineHost.LevelRequests, r => Assert.Equal("level3", r));
-        Assert.Contains("Fadeout 2", Debug.messages);
+        Assert.Equal(new[] { "level3" }, EngineHost.LevelRequests);
         Assert.NotSame(m, (ColMenu)Object.FindObjectOfType(typeof(ColMenu)));
         Assert.Empty(EngineHost.Errors);
     }

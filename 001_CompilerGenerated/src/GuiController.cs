@@ -913,8 +913,8 @@ public class GuiController : MonoBehaviour
 
         // The blackout reaches full over 0.3 seconds. The loading image waits 0.15 seconds, then
         // also reaches full at the 0.3-second mark. Estimated time keeps both running while
-        // timeScale is zero during pause.
-        LeanTween.value( gameObject, (float v) => changeBlackoutBox( v ), 0, 1, 0.3f ).setUseEstimatedTime( true ).setEase( LeanTweenType.easeInOutQuad ).setOnComplete( ResetFading );
+        // timeScale is zero during pause. FadeDone is set once, when the blackout has reached full.
+        LeanTween.value( gameObject, (float v) => changeBlackoutBox( v ), 0, 1, 0.3f ).setUseEstimatedTime( true ).setEase( LeanTweenType.easeInOutQuad ).setOnComplete( () => { ResetFading(); ColMenu.FadeDone = true; } );
         LeanTween.value( gameObject, (float v) => changeBlackoutText( v ), 0, 1, 0.15f ).setUseEstimatedTime( true ).setEase( LeanTweenType.easeInOutQuad ).setOnComplete( ResetFading ).setDelay( 0.15f );
     }
 
@@ -994,8 +994,6 @@ public class GuiController : MonoBehaviour
     public void changeBlackoutBox( object i )
     {
         blackoutColor.a = Convert.ToSingle( i );
-        // Every tween step sets FadeDone, not only the final one.
-        ColMenu.FadeDone = true;
     }
 
     public void changeBlackoutText( object i )

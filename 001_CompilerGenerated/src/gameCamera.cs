@@ -52,9 +52,8 @@ public class gameCamera : MonoBehaviour
         // Two parallax layers are spawned, each with a random relative move between 0.2 and 0.8.
         for (int i = 0; (i < 2); i++)
         {
-            // Random.Range with ints excludes the upper bound, so the last generic effect is never
-            // picked.
-            GameObject localGameObject = genericParticleEffects[UnityEngine.Random.Range(0, (genericParticleEffects.Length - 1))];
+            // Random.Range with ints excludes the upper bound, so every generic effect can be picked.
+            GameObject localGameObject = genericParticleEffects[UnityEngine.Random.Range(0, genericParticleEffects.Length)];
             float localFloat = UnityEngine.Random.Range(0.2f, 0.8f);
             // Tile counts shrink as relative move grows. Example: width 20, tile scale 2, move 0.5
             // gives 20 / 4 * 0.5 + 1 = 3.5, so four columns.

@@ -91,12 +91,10 @@ public class textAppearance : MonoBehaviour {
 				if (word.Length > 0)
 				{
 					// One random character is removed and one random typo string is inserted.
-					// Range with integers excludes the top value, so the last character and the
-					// last typo entry are never chosen.
-					word = word.Remove(UnityEngine.Random.Range(0, word.Length - 1), 1);
+					word = word.Remove(UnityEngine.Random.Range(0, word.Length), 1);
 					string temp_string = word;
 					int temp_index = UnityEngine.Random.Range(0, word.Length - 1);
-					object __temp4 = this.typeErrors[UnityEngine.Random.Range(0, this.typeErrors.length - 1)];
+					object __temp4 = this.typeErrors[UnityEngine.Random.Range(0, this.typeErrors.length)];
 					if (!((__temp4 is string))) __temp4 = RuntimeServices.Coerce(__temp4, typeof(string));
 					word = temp_string.Insert(temp_index, (string)__temp4);
 				}

@@ -1891,8 +1891,8 @@ public class ColMenu : MonoBehaviour
                     {
                         LSBDebounce = true;
                         HasHadJoypadInput = true;
-                        if(( ((SelLevel1to10  + (ChosenOption) * 10) < NextLevelL) && (SelLevel1to10 < 9)) || 
-                        	( ((SelLevel1to10  + (ChosenOption) * 10) < (ChosenOption) * 10 + PlayerPrefs.GetInt("DLCUnlockedLevel")) && (((SelLevel1to10  + (ChosenOption) * 10) > 100 )))) 
+                        if(( ((SelLevel1to10  + (ChosenOption - 1) * 10 + 1) < NextLevelL) || 
+                        	( ((SelLevel1to10  + (ChosenOption - 1) * 10 + 1) <= 100 + PlayerPrefs.GetInt("DLCUnlockedLevel")) && (((SelLevel1to10  + (ChosenOption - 1) * 10 + 1) >= 100 )))) && (SelLevel1to10 < 9)) 
                         {
                             SelLevel1to10 += 1;
                         }
@@ -2185,7 +2185,7 @@ public class ColMenu : MonoBehaviour
                         // group shift. The level grid is drawn one screen right and then shifted
                         // left by one screen, so while either grid is at rest its tiles sit where
                         // these rectangles are.
-                        float groupEnd = CHAPTERNUMBER * 0.5f;
+                        float groupEnd = Mathf.Ceil(CHAPTERNUMBER * 0.5f);
 
                         padding = Mathf.Round(Screen.width * 0.1f);
                         chapterOffset = Mathf.Round((Screen.width - padding * groupEnd) / (groupEnd + 1));
