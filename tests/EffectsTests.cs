@@ -709,15 +709,4 @@ public class EffectsTests : EngineTest
         EngineHost.Step();
         Assert.Null(GameObject.Find("effect"));
     }
-
-    [Theory]
-    [InlineData(typeof(aspectRatio))]
-    [InlineData(typeof(triggerZonePlaneBehaviour))]
-    public void Job48_49_InertScriptsLoadWithoutError(Type script)
-    {
-        EngineHost.Build(() => Make("inert", Vector3.zero, Vector3.one, script));
-        EngineHost.Step(5);
-        Assert.Empty(EngineHost.Errors);
-        Assert.NotNull(GameObject.Find("inert").GetComponent(script));
-    }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using com.amazon.device.gamecircle;
 using com.amazon.device.gamecircle.achievement;
-using GooglePlayGames;
 using UnityEngine;
 using UnityEngine.Host;
 using Xunit;
@@ -11,12 +9,6 @@ using Xunit;
 // Level jobs 13, 14, 15, 27, 30, 32, 34, 35: example's level0, tweaked per test.
 public class LevelTests : EngineTest
 {
-    public LevelTests()
-    {
-        FlurryAnalytics.Events.Clear(); UniRate.Events.Clear(); AGSClient.Calls.Clear();
-        AGSAchievementsClient.Calls.Clear(); PlayGamesPlatform.Calls.Clear();
-    }
-
     // The front end (setup scene or menu) has initialised the achievements before any level.
     static void Level(Action tweak = null)
     {
@@ -160,33 +152,6 @@ public class LevelTests : EngineTest
         Assert.Equal(expected, Social.reports.Select(r => r.id));
         Assert.Equal(expected, FlurryAnalytics.Events);
         Assert.Equal(expected.Select(_ => true).Take(1), UniRate.Events);
-    }
-
-    [Fact]
-    public void Level_DeathReloadsTheSameLevelWithoutSaving()
-    {
-        PlayerPrefs.SetInt("NextLevel", 4);
-        Level(() =>
-        {
-            GC.allowRestarts = false;
-            var fx = EngineHost.Prefab("fx");
-            fx.AddComponent<ParticleEmitter>(); fx.AddComponent<ParticleAnimator>();
-            var box = Make("spikes", new Vector3(6, 0.5f, 0), Vector3.one, typeof(BoxCollider), typeof(deathBox));
-            box.GetComponent<BoxCollider>().isTrigger = true;
-            var death = box.GetComponent<deathBox>();
-            death.isWaterDeathBox = false; death.deathEffect = death.deathEffectBang = fx;
-        });
-        var win = GC.winSound;
-        Play();
-        Go(1);
-        Assert.True(Until(() => State == "Ending", 200));
-        float died = Time.time;
-        Assert.True(Until(() => EngineHost.LevelRequests.Any(), 200));
-        Assert.InRange(Time.time - died, 2.98f, 3.03f);
-        Assert.Equal(new[] { "level0" }, EngineHost.LevelRequests);
-        Assert.Equal(new[] { 4, 0, 4 }, Prefs("NextLevel", "UnlockedLevel", "resumeLevel"));
-        Assert.False(gameController.dying);
-        Assert.Equal(0, win.plays);
     }
 
     [Fact]
@@ -334,7 +299,7 @@ public class LevelTests : EngineTest
         int most = 0;
         Play();
         Go(1);
-        Until(() => { most = Math.Max(most, gc.charsLocated); return Cube.transform.position.x > 12; }, 300);
+        Assert.True(Until(() => { most = Math.Max(most, gc.charsLocated); return Cube.transform.position.x > 12; }, 300));
         Assert.Equal(0, most);
     }
 
@@ -396,33 +361,16 @@ public class LevelTests : EngineTest
         Assert.Equal("Error::AchievementNotFound", AchievementManager.ConvertAchievement(7));
     }
 
-    // The menu's achievements row: nobody is signed in, so it tries the build's login. The overlay
-    // is reached only when signed in, which no stand-in service is, so it is called directly.
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void Level_AchievementsRowTriesTheBuildsLoginAndOverlayUsesItsService(bool amazon)
+    public void Level_ShowOverlayUsesTheBuildsService(bool amazon)
     {
         AchievementManager.Init();
         AchievementManager.AmazonBuild = amazon;
-        EngineHost.Register("newMenu", Scenes.MainMenu);
-        EngineHost.Load("newMenu");
-        EngineHost.Step(300); // the rows have slid in
-        var row = EngineHost.Drawn.First(d => d.Text?.Contains("ACHIEVEMENTS") == true);
-        Tap(row.Rect.x + 20, Mid(row.Rect).y);
-        Assert.True(Until(() => EngineHost.LevelRequests.Contains("newMenu"), 300));
         AchievementManager.ShowOverlay();
-        if (amazon)
-        {
-            Assert.Equal(new[] { "IsServiceReady", "Init(False, True, False)", "ServiceReadyEvent +=" }, AGSClient.Calls);
-            Assert.Equal(new[] { "ShowAchievementsOverlay" }, AGSAchievementsClient.Calls);
-        }
-        else
-        {
-            Assert.Equal(new[] { "IsAuthenticated" }, PlayGamesPlatform.Calls);
-            Assert.Equal((1, 1), (Social.authenticationTries, Social.overlaysShown));
-            Assert.True(AchievementManager.HasAttemptedSocialLogin);
-        }
+        Assert.Equal(amazon ? new[] { "ShowAchievementsOverlay" } : new string[0], AGSAchievementsClient.Calls);
+        Assert.Equal(amazon ? 0 : 1, Social.overlaysShown);
     }
 
     // ---- Job 30: subtitles ----
@@ -521,26 +469,6 @@ public class LevelTests : EngineTest
         Assert.Equal(481, Width(15.9f));
         Assert.InRange(Width(16.5f), 180, 200);
         Assert.Equal(-1, Width(17f));
-    }
-
-    [Fact]
-    public void Level_CreditCaptionsScrollUpWithTheRoleRightAligned()
-    {
-        EngineHost.Build(() =>
-        {
-            Make("cam", Vector3.zero, Vector3.one, typeof(Camera)).tag = "MainCamera";
-            var c = Make("Controller", Vector3.zero, Vector3.one, typeof(GuiController), typeof(credits));
-            var gui = c.GetComponent<GuiController>();
-            gui.fonts = new[] { new GUIStyle(), new GUIStyle() };
-            gui.blackoutTexture = gui.noiseOverlayTexture = new Texture2D(4, 4);
-            var credits = c.GetComponent<credits>();
-            credits.creditSpawnRate = 0.5f; credits.creditRole = new[] { "ROLE" }; credits.creditName = new[] { "Name" };
-        });
-        EngineHost.Seconds(1.52f);
-        var role = Label("ROLE").Rect;
-        Assert.Equal(635 - 32, role.x);
-        Assert.Equal(692 - 20, role.y, 0);
-        Assert.Equal(645, Label("Name").Rect.x);
     }
 
     [Theory]

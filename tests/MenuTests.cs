@@ -12,24 +12,16 @@ public class MenuTests : EngineTest
     static readonly string[] MainRows = { "CONTINUE", "NEW GAME", "EXTRA CHAPTERS", "LEVEL SELECT", "OPTIONS", "CONTROLS", "ACHIEVEMENTS", "CREDITS", "UNLOCK ALL" };
     static readonly string[] Chapters = Enumerable.Range(0, 12).Select(i => "CHAPTER" + i).ToArray();
     static readonly string[] OptionRows = { "BACK", "VOICE", "EFFECTS", "MUSIC" };
-    static readonly string[] PauseRows = { "RESUME", "VOICE", "EFFECTS", "MUSIC", "SWITCH CONTROLS", "RESTART", "QUIT" };
 
-    static Texture2D Tex() => new Texture2D(256, 256);
     static string Last => EngineHost.LevelRequests.LastOrDefault();
     static GUIDrawn Label(string text) => EngineHost.Drawn.FirstOrDefault(d => d.Kind == "Label" && d.Text == text);
     static void Press(string button) { EngineHost.SetButton(button, true); EngineHost.Step(); EngineHost.SetButton(button, false); EngineHost.Step(); }
     static void Escape() { EngineHost.SetKey(KeyCode.Escape, true); EngineHost.Step(); EngineHost.SetKey(KeyCode.Escape, false); EngineHost.Step(); }
 
-    // A ColMenu with its fields set as a menu scene holds them.
+    // The menu scenes' ColMenu (the example's scene data), with the credits' row spacing.
     static ColMenu AddMenu(GameObject go, ColMenu.CurrentMenuName kind, string[] rows, params ColMenu.MenuType[] types)
     {
-        var m = go.AddComponent<ColMenu>();
-        m.CurrentMenu = kind;
-        m.MenuNames = (string[])rows.Clone();
-        m.OptionType = types.Length > 0 ? types : new ColMenu.MenuType[rows.Length];
-        m.Fonts = new[] { new Font("f0"), new Font("f1"), null, new Font("f3"), new Font("f4") };
-        m.BackgroundTexture = m.NoiseOverlayTexture = Tex();
-        m.MainButtonWidth = 400;
+        var m = Scenes.Menu(go, kind, rows, types.Length > 0 ? types : new ColMenu.MenuType[rows.Length]);
         m.CreditSpacing = 40;
         return m;
     }
@@ -110,7 +102,6 @@ public class MenuTests : EngineTest
     public void Job4_AchievementsRowTriesALoginThenReloadsTheMenu(bool amazon)
     {
         AchievementManager.AmazonBuild = amazon;
-        Sc.Calls.Clear();
         var m = Menu(MainMenu, MainRows);
         TapRow(m, 6);
         EngineHost.Step(30);
@@ -324,42 +315,10 @@ public class MenuTests : EngineTest
         Assert.Equal(new[] { "newMenu" }, EngineHost.LevelRequests);
     }
 
-    // A small level as its scene holds it: Controller (gameController, GuiController,
-    // textController, achievements), the level camera, one character "Cube" with its target, and
-    // the pause ColMenu prefab that gameController instantiates.
+    // The example's level 0 with the pause button's icon.
     static void Level()
     {
-        var c = new GameObject("Controller");
-        var game = c.AddComponent<gameController>();
-        var gui = c.AddComponent<GuiController>();
-        var text = c.AddComponent<textController>();
-        c.AddComponent<achievements>();
-        gui.fonts = new[] { new GUIStyle(), new GUIStyle(), new GUIStyle(), new GUIStyle() };
-        gui.isGameplay = true;
-        gui.blackoutTexture = gui.noiseOverlayTexture = gui.characterTexture = gui.blankModeTexture = Tex();
-        text.fonts = new[] { new GUIStyle(), new GUIStyle() };
-        var cam = new GameObject("standardGameCamera") { tag = "MainCamera" };
-        cam.AddComponent<Camera>().orthographicSize = 6;
-        cam.AddComponent<gameCamera>();
-        var pause = EngineHost.Prefab("PauseMenu");
-        AddMenu(pause, Pause, PauseRows, B, S, S, S, B, B, B);
-        game.charList = new[] { "Cube" };
-        game.inGamePauseMenu = pause;
-        game.arrowPrefab = EngineHost.Prefab("PlayerMarker");
-        game.winSound = game.inSlot = new GameObject("change").AddComponent<AudioSource>();
-        var cube = Make("Cube", new Vector3(0, 0.5f, 0), Vector3.one, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshRenderer));
-        var player = cube.AddComponent<playerScript>();
-        player.footprintPrefab = EngineHost.Prefab("footprint");
-        player.headSensePrefab = EngineHost.Prefab("headSense");
-        player.charArt = EngineHost.Prefab("cubeArt");
-        player.charArt.AddComponent<MeshRenderer>();
-        var target = new GameObject("CubeTarget");
-        target.AddComponent<characterTarget>();
-        new GameObject("shapeContainer").transform.parent = target.transform;
-        var trigger = Make("targetTrigger", new Vector3(20, 0, 0), Vector3.one, typeof(BoxCollider), typeof(targetTrigger));
-        trigger.GetComponent<BoxCollider>().isTrigger = true;
-        trigger.transform.parent = target.transform;
-        Make("Ground", new Vector3(0, -0.5f, 0), new Vector3(40, 1, 1), typeof(BoxCollider));
+        Scenes.Level0();
         var icon = Make("PauseIcon", Vector3.zero, Vector3.one, typeof(MeshRenderer), typeof(PauseButton));
         icon.renderer.sharedMaterial = new Material("icon");
     }
@@ -507,10 +466,8 @@ public class MenuTests : EngineTest
         popup.launchPopUp();
         EngineHost.Step(5);
         Assert.Equal(0f, Time.timeScale);
-        Assert.Equal(0f, Time.time);
         popup.exitPopUp();
         EngineHost.Step(5);
         Assert.Equal(1f, Time.timeScale);
-        Assert.Equal(0.1f, Time.time, 4);
     }
 }

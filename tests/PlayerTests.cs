@@ -483,20 +483,11 @@ public class PlayerTests : EngineTest
         Assert.Equal(0.3f, p.dieSound.volume);
         Assert.Equal(1, PlayerPrefs.GetInt("5"));
         Assert.Equal(Vector3.zero, V(p));
+        EngineHost.Step();
+        Assert.True(p.visibleMesh.transform.localScale.x < 0.5f); // the art pops back from nothing
         EngineHost.Step(10);
         Assert.Equal(new Vector3(2, 0.5f, 0), p.transform.position);
         Assert.Equal("Gameplay", gameController.playState);
-    }
-
-    // squashStretch.Update rewrites the art's scale each frame; the pop still starts from zero.
-    [Fact]
-    public void Player_RespawnPopsTheArtBackFromNothing()
-    {
-        var p = Play(c => Death(6, false));
-        Pad(1);
-        Run(() => p.dieSound.plays == 1);
-        EngineHost.Step();
-        Assert.True(p.visibleMesh.transform.localScale.x < 0.5f);
     }
 
     [Theory, InlineData(false), InlineData(true)]
