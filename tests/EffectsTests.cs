@@ -320,7 +320,7 @@ public class EffectsTests : EngineTest
     {
         EngineHost.Build(() =>
         {
-            MainCam(new Vector3(0, 0, -10)).GetComponent<Camera>().backgroundColor = new Color(0.5f, 1, 1);
+            MainCam(new Vector3(0, 0, -10)).GetComponent<Camera>().backgroundColor = new Color(0.5f, 1, 1, 1);
             Make("Controller", Vector3.zero, Vector3.one);
             Make("lightSource", new Vector3(0, 10, 0), Vector3.one, typeof(lightSource)).GetComponent<lightSource>().isDynamic = lightDynamic;
             var plane = EngineHost.Prefab("shadowPlane");
@@ -350,10 +350,10 @@ public class EffectsTests : EngineTest
         var c = quad.renderer.sharedMaterial.color;
         Assert.Equal(new[] { 0.36f, 0.72f, 0.78f, 255 }, new[] { c.r, c.g, c.b, c.a });
         var v = Quad();
-        Assert.Equal(new Vector3(1, 1, 0), v[0]);
-        Assert.Equal(new Vector3(-1, 1, 0), v[3]);
-        Assert.Equal(v[0] + new Vector3(1, -9, 0).normalized * 150, v[1]);
-        Assert.Equal(v[3] + new Vector3(-1, -9, 0).normalized * 150, v[2]);
+        Assert.Equal(XYZ(new Vector3(1, 1, 0)), XYZ(v[0]));
+        Assert.Equal(XYZ(new Vector3(-1, 1, 0)), XYZ(v[3]));
+        Assert.Equal(XYZ(v[0] + new Vector3(1, -9, 0).normalized * 150), XYZ(v[1]));
+        Assert.Equal(XYZ(v[3] + new Vector3(-1, -9, 0).normalized * 150), XYZ(v[2]));
         Assert.Equal(new[] { 0, 1, 2, 0, 2, 3 }, quad.GetComponent<shadow>().mesh.triangles);
     }
 
@@ -367,7 +367,7 @@ public class EffectsTests : EngineTest
         EngineHost.Step(2);
         light.transform.position = new Vector3(10, 0, 0);
         EngineHost.Step();
-        Assert.Equal(follows ? new Vector3(1, -1, 0) : new Vector3(1, 1, 0), Quad()[0]);
+        Assert.Equal(XYZ(follows ? new Vector3(1, -1, 0) : new Vector3(1, 1, 0)), XYZ(Quad()[0]));
     }
 
     [Fact]
@@ -376,7 +376,7 @@ public class EffectsTests : EngineTest
         var light = Shadows(true, false, Vector3.zero);
         light.transform.position = new Vector3(0.5f, 0.5f, 0);
         EngineHost.Step();
-        Assert.Equal(new[] { new Vector3(-100, -100, 0), new Vector3(-100, 100, 0), new Vector3(100, 100, 0), new Vector3(100, -100, 0) }, Quad());
+        Assert.Equal(new[] { new Vector3(-100, -100, 0), new Vector3(-100, 100, 0), new Vector3(100, 100, 0), new Vector3(100, -100, 0) }.Select(XYZ), Quad().Select(XYZ));
     }
 
     [Fact]
@@ -384,7 +384,7 @@ public class EffectsTests : EngineTest
     {
         Shadows(false, false, Vector3.zero, new Vector3(10, 0, 0));
         EngineHost.Step();
-        Assert.NotEqual(Quad(0)[0], Quad(1)[0]);
+        Assert.NotEqual(XYZ(Quad(0)[0]), XYZ(Quad(1)[0]));
     }
 
     [Fact]
@@ -401,10 +401,10 @@ public class EffectsTests : EngineTest
             Trig("growTrigger", A, typeof(growInShapeTrigger)).GetComponent<growInShapeTrigger>().objectsToTurnOn = new[] { grow };
             Body("Bob", A, "Untagged");
         });
-        Assert.Equal(new Vector3(0, 0, 1), grow.transform.localScale);
+        Assert.Equal(XYZ(new Vector3(0, 0, 1)), XYZ(grow.transform.localScale));
         EngineHost.Seconds(1.5f);
-        Assert.Equal(Color.white, tint.renderer.material.color);
-        Assert.Equal(new Vector3(0, 0, 1), grow.transform.localScale);
+        Assert.Equal(RGBA(Color.white), RGBA(tint.renderer.material.color));
+        Assert.Equal(XYZ(new Vector3(0, 0, 1)), XYZ(grow.transform.localScale));
         GameObject.Find("Bob").tag = "Player";
         MoveBob(B);
         EngineHost.Step(2);
@@ -414,7 +414,7 @@ public class EffectsTests : EngineTest
         EngineHost.Seconds(1.1f);
         var c = tint.renderer.material.color;
         Assert.Equal(new[] { 0.5f, 0, 0, 1 }, new[] { c.r, c.g, c.b, c.a });
-        Assert.Equal(new Vector3(2, 3, 1), grow.transform.localScale);
+        Assert.Equal(XYZ(new Vector3(2, 3, 1)), XYZ(grow.transform.localScale));
     }
 
     static TextMesh Text(string line, Action<textAppearance> set)
@@ -644,13 +644,13 @@ public class EffectsTests : EngineTest
         var f = Effect<screenFill>(o => o.GetComponent<screenFill>().delay = 1, typeof(MeshRenderer));
         EngineHost.Seconds(1);
         var m = f.renderer.material;
-        Assert.Equal(new Vector2(1f / tiles, 1), m.mainTextureScale);
-        Assert.Equal(Vector2.zero, m.mainTextureOffset);
+        Assert.Equal(XY(new Vector2(1f / tiles, 1)), XY(m.mainTextureScale));
+        Assert.Equal(XY(Vector2.zero), XY(m.mainTextureOffset));
         EngineHost.Seconds(0.36f);
         Assert.Equal(3f / tiles, m.mainTextureOffset.x, 4);
         Assert.Equal(0, m.mainTextureOffset.y);
         EngineHost.Seconds(0.7f);
-        Assert.Equal(new Vector2(0.833333f, 0), m.mainTextureOffset);
+        Assert.Equal(XY(new Vector2(0.833333f, 0)), XY(m.mainTextureOffset));
     }
 
     [Fact]
@@ -665,8 +665,8 @@ public class EffectsTests : EngineTest
             other = Make("other", Vector3.zero, Vector3.one, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
             other.sharedMaterial = shared;
         }, typeof(MeshRenderer));
-        Assert.Equal(Color.black, s.renderer.material.color);
-        Assert.Equal(Color.white, other.sharedMaterial.color);
+        Assert.Equal(RGBA(Color.black), RGBA(s.renderer.material.color));
+        Assert.Equal(RGBA(Color.white), RGBA(other.sharedMaterial.color));
     }
 
     [Fact]
@@ -682,7 +682,7 @@ public class EffectsTests : EngineTest
         EngineHost.Seconds(0.55f);
         var first = GameObject.Find("piece(Clone)").transform;
         At(first, -0.05f, -0.05f);
-        Assert.Equal(new Vector3(0.1f, 0.1f, 1), first.localScale);
+        Assert.Equal(XYZ(new Vector3(0.1f, 0.1f, 1)), XYZ(first.localScale));
         EngineHost.Seconds(0.2f);
         Assert.Equal(4, EngineHost.SceneObjects.Count(o => o.name == "piece(Clone)"));
         Assert.False(w.renderer.enabled);

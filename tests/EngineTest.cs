@@ -33,6 +33,9 @@ public abstract class EngineTest
     }
 
     protected static Vector2 Mid(Rect r) => new Vector2(r.x + r.width / 2, r.y + r.height / 2);
+    protected static (float, float) XY(Vector2 v) => (v.x, v.y);
+    protected static (float, float, float) XYZ(Vector3 v) => (v.x, v.y, v.z);
+    protected static (float, float, float, float) RGBA(Color c) => (c.r, c.g, c.b, c.a);
 
     // A touch pressed and released on a GUI point (top-left origin), a frame each.
     protected static void Tap(float guiX, float guiY)

@@ -72,7 +72,7 @@ public class LevelTests : EngineTest
         Assert.NotNull(arrow);
         Go(1);
         EngineHost.Step(12); // the arrow leans to the facing side
-        Assert.Equal(new Vector3(0.5f, 1, -15), arrow.position - cube.transform.position);
+        Assert.Equal(XYZ(new Vector3(0.5f, 1, -15)), XYZ(arrow.position - cube.transform.position));
         Assert.True(Until(() => State == "Ending", 500));
         Assert.Equal(new[] { 5, 5, 4 }, Prefs("NextLevel", "UnlockedLevel", "resumeLevel"));
         EngineHost.Seconds(0.6f);
@@ -259,11 +259,11 @@ public class LevelTests : EngineTest
         Go(1);
         Assert.True(Until(() => gc.charsLocated == 1, 300));
         Assert.Equal(0.1f, line.startWidth);
-        Assert.Equal(Color.white, mesh.color);
+        Assert.Equal(RGBA(Color.white), RGBA(mesh.color));
         Assert.Equal(1.2f, gc.inSlot.pitch, 3);
         Assert.True(Until(() => gc.charsLocated == 0, 50));
         Assert.Equal(0.05f, line.startWidth);
-        Assert.Equal(cube.characterColor, mesh.color);
+        Assert.Equal(RGBA(cube.characterColor), RGBA(mesh.color));
         Assert.Equal(1f, gc.inSlot.pitch, 3);
         Assert.Equal("Gameplay", State);
     }
@@ -280,8 +280,8 @@ public class LevelTests : EngineTest
             Cube.GetComponent<playerScript>().match = match;
         });
         var target = GameObject.Find("CubeTarget").transform;
-        Assert.Equal(new Vector3(1, 2, 1), target.Find("shapeContainer").localScale);
-        Assert.Equal(new Vector3(28, 1, 3), target.position);
+        Assert.Equal(XYZ(new Vector3(1, 2, 1)), XYZ(target.Find("shapeContainer").localScale));
+        Assert.Equal(XYZ(new Vector3(28, 1, 3)), XYZ(target.position));
         Assert.Equal(name, target.Find("targetTrigger").GetComponent<targetTrigger>().charName);
         Win();
         Assert.Equal("level1", EngineHost.LevelRequests.Single());

@@ -138,7 +138,7 @@ public class PlayerTests : EngineTest
         Pad(0);
         Run(() => p.grounded);
         Assert.Equal(0.5f, Y(p), 3);
-        Assert.Equal(Vector3.zero, V(p));
+        Assert.Equal(XYZ(Vector3.zero), XYZ(V(p)));
     }
 
     [Fact]
@@ -451,8 +451,8 @@ public class PlayerTests : EngineTest
         Assert.Equal(1.24f, art.localScale.y, 3);
         Assert.Equal(-0.12f, art.localPosition.y, 3);
         EngineHost.Step(12);
-        Assert.Equal(Vector3.one, art.localScale);
-        Assert.Equal(Vector3.zero, art.localPosition);
+        Assert.Equal(XYZ(Vector3.one), XYZ(art.localScale));
+        Assert.Equal(XYZ(Vector3.zero), XYZ(art.localPosition));
     }
 
     // Nothing in the game calls landStretch, so the test does.
@@ -467,7 +467,7 @@ public class PlayerTests : EngineTest
         Assert.Equal(0.88f, art.localScale.y, 3);
         Assert.Equal(-0.06f, art.localPosition.y, 3);
         EngineHost.Step(12);
-        Assert.Equal(Vector3.one, art.localScale);
+        Assert.Equal(XYZ(Vector3.one), XYZ(art.localScale));
     }
 
     // ---- Job 19: deathBox ----
@@ -479,14 +479,14 @@ public class PlayerTests : EngineTest
         Pad(1);
         Run(() => p.dieSound.plays == 1);
         Pad(0);
-        Assert.Equal(new Vector3(2, 0.5f, 0), p.transform.position);
+        Assert.Equal(XYZ(new Vector3(2, 0.5f, 0)), XYZ(p.transform.position));
         Assert.Equal(0.3f, p.dieSound.volume);
         Assert.Equal(1, PlayerPrefs.GetInt("5"));
-        Assert.Equal(Vector3.zero, V(p));
+        Assert.Equal(XYZ(Vector3.zero), XYZ(V(p)));
         EngineHost.Step();
         Assert.True(p.visibleMesh.transform.localScale.x < 0.5f); // the art pops back from nothing
         EngineHost.Step(10);
-        Assert.Equal(new Vector3(2, 0.5f, 0), p.transform.position);
+        Assert.Equal(XYZ(new Vector3(2, 0.5f, 0)), XYZ(p.transform.position));
         Assert.Equal("Gameplay", gameController.playState);
     }
 
@@ -502,7 +502,7 @@ public class PlayerTests : EngineTest
         var colours = trail.GetComponent<ParticleAnimator>().colorAnimation;
         Assert.Equal(new[] { 0, 1, 0.6f, 0.4f, 0 }, colours.Select(c => c.a));
         Assert.All(colours, c => Near(new Color(0.9f, 0.3f, 0.2f, c.a), c));
-        Assert.Equal(colours, bang.GetComponent<ParticleAnimator>().colorAnimation);
+        Assert.Equal(colours.Select(RGBA), bang.GetComponent<ParticleAnimator>().colorAnimation.Select(RGBA));
         float rate = weak ? 20 : 40;
         Assert.Equal(new[] { weak ? 20 : 10, rate, weak ? 1 : 2 }, new[] { trail.particleEmitter.minEmission, trail.particleEmitter.maxEmission, trail.particleEmitter.maxEnergy });
         Assert.Equal(new[] { weak ? 20 : 10, rate, 2 }, new[] { bang.particleEmitter.minEmission, bang.particleEmitter.maxEmission, bang.particleEmitter.maxEnergy });
@@ -567,7 +567,7 @@ public class PlayerTests : EngineTest
         Assert.Equal(0.5f, tiles[0].localScale.x, 3);
         Run(() => p.dieSound.plays == 1);
         Pad(0);
-        Assert.Equal(new Vector3(10, 4, 0), p.transform.position);
+        Assert.Equal(XYZ(new Vector3(10, 4, 0)), XYZ(p.transform.position));
     }
 
     // ---- Job 21: stateChangeTrigger ----

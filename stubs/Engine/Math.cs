@@ -15,17 +15,9 @@ namespace UnityEngine
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).magnitude < 1e-5f;
-        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
-        public override bool Equals(object o) => o is Vector2 v && v.x == x && v.y == y;
-        public override int GetHashCode() => HashCode.Combine(x, y);
-        public override string ToString() => $"({x:F1}, {y:F1})";
     }
 
     public struct Vector3
@@ -45,7 +37,6 @@ namespace UnityEngine
         }
         public float magnitude => Mathf.Sqrt(x * x + y * y + z * z);
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-        public void Normalize() { this = normalized; }
         public static Vector3 Normalize(Vector3 v) => v.normalized;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
@@ -55,10 +46,6 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f;
-        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-        public override bool Equals(object o) => o is Vector3 v && v.x == x && v.y == y && v.z == z;
-        public override int GetHashCode() => HashCode.Combine(x, y, z);
         public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
     }
 
@@ -66,36 +53,15 @@ namespace UnityEngine
     {
         public float x, y, z, w;
         public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-        public float this[int i]
-        {
-            get => i == 0 ? x : i == 1 ? y : i == 2 ? z : w;
-            set { if (i == 0) x = value; else if (i == 1) y = value; else if (i == 2) z = value; else w = value; }
-        }
         public static implicit operator Color(Vector4 v) => new Color(v.x, v.y, v.z, v.w);
-        public static implicit operator Vector4(Color c) => new Vector4(c.r, c.g, c.b, c.a);
     }
 
     public struct Color
     {
         public float r, g, b, a;
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) : this(r, g, b, 1) { }
         public static Color white => new Color(1, 1, 1, 1);
         public static Color black => new Color(0, 0, 0, 1);
-        public float this[int i]
-        {
-            get => i == 0 ? r : i == 1 ? g : i == 2 ? b : a;
-            set { if (i == 0) r = value; else if (i == 1) g = value; else if (i == 2) b = value; else a = value; }
-        }
-        public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
-        public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
-        public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
-        public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-        public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
-        public static bool operator !=(Color x, Color y) => !(x == y);
-        public override bool Equals(object o) => o is Color c && c == this;
-        public override int GetHashCode() => HashCode.Combine(r, g, b, a);
-        public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
     public struct Rect
@@ -104,7 +70,6 @@ namespace UnityEngine
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
         public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
         public bool Contains(Vector3 p) => Contains((Vector2)p);
-        public override string ToString() => $"(x:{x:F1}, y:{y:F1}, width:{width:F1}, height:{height:F1})";
     }
 
     public struct Quaternion
@@ -206,6 +171,5 @@ namespace UnityEngine
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     }
 }

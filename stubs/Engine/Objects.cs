@@ -73,7 +73,6 @@ namespace UnityEngine
         public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
         public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
         public Component[] GetComponentsInChildren(Type type) => transform.GetComponentsInChildren(type);
-        public bool CompareTag(string t) => tag == t;
         public Rigidbody rigidbody => GetComponent<Rigidbody>();
         public Renderer renderer => GetComponent<Renderer>();
         public AudioSource audio => GetComponent<AudioSource>();
@@ -93,7 +92,6 @@ namespace UnityEngine
         public bool CompareTag(string t) => owner.tag == t;
         public Component GetComponent(Type type) => owner.GetComponent(type);
         public T GetComponent<T>() where T : Component => owner.GetComponent<T>();
-        public Component GetComponent(string type) => owner.GetComponent(type);
         public Component[] GetComponentsInChildren(Type type) => owner.GetComponentsInChildren(type);
         public Rigidbody rigidbody => owner.rigidbody;
         public Renderer renderer => owner.renderer;

@@ -100,15 +100,12 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
-        public Font font;
-        public int fontSize;
     }
 
     public class ParticleEmitter : Component
     {
         public bool enabled = true, emit = true;
-        public float minEmission, maxEmission, minEnergy, maxEnergy;
+        public float minEmission, maxEmission, maxEnergy;
         public float simulated;
         public void Simulate(float seconds) => simulated += seconds;
         public void ClearParticles() => simulated = 0;
@@ -119,7 +116,7 @@ namespace UnityEngine
         public Color[] colorAnimation = new Color[5];
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, Depth = 3 }
 
     public class Camera : Behaviour
     {
@@ -178,8 +175,8 @@ namespace UnityEngine
 
     public class AnimationCurve { }
 
-    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum ScaleMode { StretchToFill, ScaleToFit }
+    public enum FontStyle { Normal }
 
     [Serializable]
     public class GUIStyleState
@@ -214,8 +211,6 @@ namespace UnityEngine
     public class GUIContent
     {
         public string text;
-        public Texture image;
-        public GUIContent() { text = ""; }
         public GUIContent(string text) { this.text = text; }
     }
 
@@ -225,7 +220,6 @@ namespace UnityEngine
         public Rect Rect;
         public Texture Texture;
         public Color Color;
-        public override string ToString() => Kind + " " + Rect + " " + (Text ?? Texture?.name);
     }
 
     public static class GUI

@@ -35,8 +35,6 @@ namespace UnityEngine
             return methods[(type, name)] = m;
         }
 
-        internal static bool Has(MonoBehaviour mb, string name) => Method(mb.GetType(), name) != null;
-
         // Sends a message by name, public or not; an exception is logged, as the engine does.
         internal static void Send(MonoBehaviour mb, string name, object arg = null)
         {
