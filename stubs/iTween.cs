@@ -215,14 +215,11 @@ public class iTween : MonoBehaviour
         return LeanTweenType.linear;
     }
 
-    // Keys are matched ignoring case; values may be int, float, double or string.
+    // Keys are matched as given; values may be int, float or double.
     private static object Get(Hashtable args, string key)
     {
         if (args.Contains(key))
             return args[key];
-        foreach (DictionaryEntry entry in args)
-            if (entry.Key is string name && string.Equals(name, key, StringComparison.OrdinalIgnoreCase))
-                return entry.Value;
         return null;
     }
 
@@ -230,8 +227,6 @@ public class iTween : MonoBehaviour
     {
         if (value == null)
             return null;
-        if (value is string text)
-            return float.Parse(text, CultureInfo.InvariantCulture);
         return Convert.ToSingle(value, CultureInfo.InvariantCulture);
     }
 }
