@@ -8,18 +8,15 @@ namespace com.amazon.device.gamecircle
     public class AGSClient
     {
         /// <summary>
-        /// What the client was given, in order: "Init(False, True, False)", "ServiceReadyEvent +=",
-        /// "ServiceReadyEvent -=", "IsServiceReady".
+        /// What the client was given, in order: "Init(False, True, False)", "ServiceReadyEvent +=".
         /// </summary>
         public static readonly List<string> Calls = new List<string>();
 
-        static Action serviceReady;
-
-        /// <summary>Kept but never raised: the service does not become ready.</summary>
+        /// <summary>Never raised: the service does not become ready.</summary>
         public static event Action ServiceReadyEvent
         {
-            add { Calls.Add("ServiceReadyEvent +="); serviceReady += value; }
-            remove { Calls.Add("ServiceReadyEvent -="); serviceReady -= value; }
+            add { Calls.Add("ServiceReadyEvent +="); }
+            remove { }
         }
 
         public static void Init(bool supportsLeaderboards, bool supportsAchievements, bool supportsWhispersync)
@@ -29,7 +26,6 @@ namespace com.amazon.device.gamecircle
 
         public static bool IsServiceReady()
         {
-            Calls.Add("IsServiceReady");
             return false;
         }
     }

@@ -168,12 +168,8 @@ public class LTDescr
     private void ApplyPath(float v)
     {
         int segments = path.Length / 4;
-        if (segments == 0)
-            return;
         float scaled = v * segments;
         int seg = (int)scaled;
-        if (seg < 0)
-            seg = 0;
         if (seg > segments - 1)
             seg = segments - 1;
         float t = scaled - seg;
@@ -298,21 +294,21 @@ public class LeanTween
 
     public static void cancel(GameObject gameObject)
     {
-        foreach (LTDescr d in Live())
+        foreach (LTDescr d in tweens)
             if (d.hasTarget && ReferenceEquals(d.target, gameObject))
                 d.removed = true;
     }
 
     public static void cancel(GameObject gameObject, int id)
     {
-        foreach (LTDescr d in Live())
+        foreach (LTDescr d in tweens)
             if (d.id == id && d.hasTarget && ReferenceEquals(d.target, gameObject))
                 d.removed = true;
     }
 
     public static bool isTweening(GameObject gameObject)
     {
-        foreach (LTDescr d in Live())
+        foreach (LTDescr d in tweens)
             if (!d.removed && d.hasTarget && ReferenceEquals(d.target, gameObject))
                 return true;
         return false;
@@ -385,14 +381,6 @@ public class LeanTween
         return d;
     }
 
-    // Tweens of a world that lost its updater are dropped with it.
-    private static List<LTDescr> Live()
-    {
-        if (updater == null)
-            tweens = new List<LTDescr>();
-        return tweens;
-    }
-
     // The updater (and with it the tween list) is made again when the world lost it.
     private static void EnsureUpdater()
     {
@@ -407,10 +395,8 @@ public class LeanTween
 
     private static void Step(Updater caller)
     {
-        if (!ReferenceEquals(caller, updater))
-            return;
         float now = Time.realtimeSinceStartup;
-        float realDelta = now > caller.lastRealTime ? now - caller.lastRealTime : 0f;
+        float realDelta = now - caller.lastRealTime;
         caller.lastRealTime = now;
         float delta = Time.deltaTime;
         List<LTDescr> list = tweens;

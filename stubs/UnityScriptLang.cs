@@ -7,10 +7,6 @@ namespace UnityScript.Lang
     {
         private readonly List<object> items = new List<object>();
 
-        public Array()
-        {
-        }
-
         public Array(params object[] values)
         {
             items.AddRange(values);
@@ -46,8 +42,6 @@ namespace UnityScript.Lang
 
         public static implicit operator Array(System.Array values)
         {
-            if (values == null)
-                return null;
             Array result = new Array();
             foreach (object value in values)
                 result.items.Add(value);

@@ -2,7 +2,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
 using UnityEngine;
 
 public class iTween : MonoBehaviour
@@ -19,7 +18,7 @@ public class iTween : MonoBehaviour
     private bool started;
     private bool stopped;
     private float?[] axes;
-    private bool toGiven, fromGiven;
+    private bool fromGiven;
     private Vector3 from;
     private Vector3 to;
     private float?[] channels;
@@ -38,7 +37,7 @@ public class iTween : MonoBehaviour
 
     public static void MoveTo(GameObject target, Hashtable args)
     {
-        Vector3[] nodes = Get(args, "path") as Vector3[];
+        Vector3[] nodes = args["path"] as Vector3[];
         if (nodes != null)
         {
             iTween t = Launch(target, Kind.MovePath, args);
@@ -58,26 +57,21 @@ public class iTween : MonoBehaviour
     {
         iTween t = Launch(target, Kind.Scale, args);
         t.to = target.transform.localScale;
-        t.toGiven = t.fromGiven = true;
+        t.fromGiven = true;
         target.transform.localScale = t.from = t.Axes(t.to);
     }
 
     public static void ColorTo(GameObject target, Hashtable args)
     {
         iTween t = Launch(target, Kind.Color, args);
-        t.channels = new float?[] { ToFloat(Get(args, "r")), ToFloat(Get(args, "g")), ToFloat(Get(args, "b")), ToFloat(Get(args, "a")) };
+        t.channels = new float?[] { ToFloat(args["r"]), ToFloat(args["g"]), ToFloat(args["b"]), ToFloat(args["a"]) };
     }
 
     public static void Stop(GameObject target)
     {
         for (int i = running.Count - 1; i >= 0; i--)
-        {
-            iTween t = running[i];
-            if (t == null || t.stopped)
-                running.RemoveAt(i);
-            else if (ReferenceEquals(t.gameObject, target))
-                t.Finish();
-        }
+            if (ReferenceEquals(running[i].gameObject, target))
+                running[i].Finish();
     }
 
     private static iTween Launch(GameObject target, Kind kind, Hashtable args)
@@ -85,10 +79,10 @@ public class iTween : MonoBehaviour
         running.RemoveAll(r => r == null);
         iTween t = target.AddComponent<iTween>();
         t.kind = kind;
-        t.time = ToFloat(Get(args, "time")) ?? 1f;
-        t.delay = ToFloat(Get(args, "delay")) ?? 0f;
-        t.ease = EaseByName(Get(args, "easeType"));
-        t.axes = new float?[] { ToFloat(Get(args, "x")), ToFloat(Get(args, "y")), ToFloat(Get(args, "z")) };
+        t.time = ToFloat(args["time"]) ?? 1f;
+        t.delay = ToFloat(args["delay"]) ?? 0f;
+        t.ease = EaseByName(args["easeType"]);
+        t.axes = new float?[] { ToFloat(args["x"]), ToFloat(args["y"]) };
         running.Add(t);
         return t;
     }
@@ -129,9 +123,10 @@ public class iTween : MonoBehaviour
                 break;
             case Kind.Scale:
                 if (!fromGiven)
+                {
                     from = transform.localScale;
-                if (!toGiven)
                     to = Axes(from);
+                }
                 break;
             case Kind.Color:
                 if (renderer == null)
@@ -149,9 +144,7 @@ public class iTween : MonoBehaviour
     private void BeginPath()
     {
         List<Vector3> points = new List<Vector3>();
-        Vector3 start = transform.position;
-        if (path.Length == 0 || (path[0] - start).magnitude > 0.0001f)
-            points.Add(start);
+        points.Add(transform.position);
         points.AddRange(path);
         path = points.ToArray();
         lengths = new float[path.Length];
@@ -186,10 +179,7 @@ public class iTween : MonoBehaviour
 
     private Vector3 PathPoint(float v)
     {
-        float total = lengths[lengths.Length - 1];
-        if (total <= 0f)
-            return path[path.Length - 1];
-        float distance = Mathf.Clamp(v, 0f, 1f) * total;
+        float distance = v * lengths[lengths.Length - 1];
         for (int i = 1; i < path.Length; i++)
         {
             if (distance <= lengths[i])
@@ -204,7 +194,7 @@ public class iTween : MonoBehaviour
 
     private Vector3 Axes(Vector3 current)
     {
-        return new Vector3(axes[0] ?? current.x, axes[1] ?? current.y, axes[2] ?? current.z);
+        return new Vector3(axes[0] ?? current.x, axes[1] ?? current.y, current.z);
     }
 
     private static LeanTweenType EaseByName(object name)
@@ -215,19 +205,12 @@ public class iTween : MonoBehaviour
         return LeanTweenType.linear;
     }
 
-    // Keys are matched as given; values may be int, float or double.
-    private static object Get(Hashtable args, string key)
-    {
-        if (args.Contains(key))
-            return args[key];
-        return null;
-    }
-
+    // Values may be int, float or double; a missing key gives null.
     private static float? ToFloat(object value)
     {
         if (value == null)
             return null;
-        return Convert.ToSingle(value, CultureInfo.InvariantCulture);
+        return Convert.ToSingle(value);
     }
 }
 
