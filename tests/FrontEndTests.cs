@@ -31,7 +31,7 @@ public class FrontEndTests : EngineTest
         EngineHost.SetScreen(2560, 1600);
         EngineHost.Build(() => Go("Setup", typeof(gameSetupScript)));
         Assert.Equal(100, PlayerPrefs.GetInt("levelCount"));
-        Assert.Equal(0f, PlayerPrefs.GetFloat("masterVolume", 1));
+        Assert.Equal((true, 0f), (PlayerPrefs.HasKey("masterVolume"), PlayerPrefs.GetFloat("masterVolume")));
         Assert.Equal(2f, Globals.ScalerX);
         Assert.Equal(1280f, Globals.iPadScreenCX);
         Assert.Equal("CgkI0-vKhYwEEAIQGg", AchievementManager.ConvertAchievement(1));

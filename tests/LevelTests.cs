@@ -445,7 +445,7 @@ public class LevelTests : EngineTest
         {
             Subtitle(5, "hi");
             var cam = Camera.main;
-            cam.GetComponent<gameCamera>().enabled = false;
+            cam.GetComponent<gameCamera>().camState = "";
             cam.transform.position = new Vector3(camX, camY, -10);
         });
         EngineHost.Seconds(3f);

@@ -28,7 +28,7 @@ namespace UnityEngine.Host
             AudioListener.volume = 1; AudioListener.pause = false;
             Screen.width = 1280; Screen.height = 800; Screen.showCursor = true;
             SystemInfo.deviceModel = "PC";
-            Random.seed = 0;
+            Random.Reset();
             Debug.messages.Clear();
             Errors.Clear();
             FlurryAnalytics.Events.Clear(); UniRate.Events.Clear(); GooglePlayGames.PlayGamesPlatform.Calls.Clear();
@@ -75,7 +75,7 @@ namespace UnityEngine.Host
         public static void TouchMove(int id, float x, float y)
         {
             var f = Input.fingers.FirstOrDefault(g => g.id == id);
-            if (f != null) { f.position = new Vector2(x, y); f.moved = true; }
+            if (f != null) f.position = new Vector2(x, y);
         }
         public static void TouchUp(int id) { foreach (var f in Input.fingers.Where(g => g.id == id)) f.ended = true; }
         public static void SetButton(string name, bool down) { if (down) Input.buttons.Add(name); else Input.buttons.Remove(name); }

@@ -32,8 +32,8 @@ namespace UnityEngine
         public static Vector3 forward => new Vector3(0, 0, 1);
         public float this[int i]
         {
-            get => i == 0 ? x : i == 1 ? y : i == 2 ? z : throw new IndexOutOfRangeException();
-            set { if (i == 0) x = value; else if (i == 1) y = value; else if (i == 2) z = value; else throw new IndexOutOfRangeException(); }
+            get => i == 0 ? x : i == 1 ? y : z;
+            set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; }
         }
         public float magnitude => Mathf.Sqrt(x * x + y * y + z * z);
         public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
@@ -84,9 +84,8 @@ namespace UnityEngine
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, Mathf.Cos(h));
         }
         // Unity's order: z, then x, then y.
-        public static Quaternion Euler(float x, float y, float z) =>
-            AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-        public static Quaternion Euler(Vector3 e) => Euler(e.x, e.y, e.z);
+        public static Quaternion Euler(Vector3 e) =>
+            AngleAxis(e.y, Vector3.up) * AngleAxis(e.x, Vector3.right) * AngleAxis(e.z, Vector3.forward);
         public Quaternion inverse => new Quaternion(-x, -y, -z, w);
         public Vector3 eulerAngles
         {
@@ -127,15 +126,13 @@ namespace UnityEngine
     public struct Matrix4x4
     {
         public Vector3 translation, scale;
-        public Quaternion rotation;
         public static Matrix4x4 identity => TRS(Vector3.zero, Quaternion.identity, Vector3.one);
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => new Matrix4x4 { translation = pos, rotation = q, scale = s };
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => new Matrix4x4 { translation = pos, scale = s };
     }
 
     public struct Bounds
     {
-        public Vector3 center, size;
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+        public Vector3 size;
         public Vector3 extents => size / 2;
     }
 
@@ -143,13 +140,11 @@ namespace UnityEngine
     {
         public Vector3 origin, direction;
         public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float d) => origin + direction * d;
     }
 
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
         public Transform transform => collider?.transform;
     }

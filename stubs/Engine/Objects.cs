@@ -20,18 +20,11 @@ namespace UnityEngine
         }
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => o != null;
-        public override bool Equals(object o) => o is Object other ? this == other : o is null && destroyed;
-        public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name + " (" + GetType().Name + ")";
 
         public static Object Instantiate(Object original) => World.Clone(original, null, null);
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => World.Clone(original, position, rotation);
         public static void Destroy(Object obj) { if (obj != null) World.doomed.Add(obj); }
-        public static void DontDestroyOnLoad(Object obj)
-        {
-            GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.keep = true;
-        }
+        public static void DontDestroyOnLoad(Object obj) => ((GameObject)obj).transform.root.gameObject.keep = true;
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
         public static Object[] FindObjectsOfType(Type type)
         {
@@ -72,7 +65,13 @@ namespace UnityEngine
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
         public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-        public Component[] GetComponentsInChildren(Type type) => transform.GetComponentsInChildren(type);
+        public Component[] GetComponentsInChildren(Type type)
+        {
+            var found = transform.SelfAndDescendants().SelectMany(t => t.gameObject.components).Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
+            var result = System.Array.CreateInstance(type, found.Length);
+            System.Array.Copy(found, result, found.Length);
+            return (Component[])result;
+        }
         public Rigidbody rigidbody => GetComponent<Rigidbody>();
         public Renderer renderer => GetComponent<Renderer>();
         public AudioSource audio => GetComponent<AudioSource>();
@@ -99,11 +98,6 @@ namespace UnityEngine
         public Camera camera => owner.camera;
         public Collider collider => owner.collider;
         public ParticleEmitter particleEmitter => owner.particleEmitter;
-    }
-
-    public class Behaviour : Component
-    {
-        public bool enabled = true;
     }
 
     public class Transform : Component
@@ -144,7 +138,7 @@ namespace UnityEngine
             set => localRotation = parentTransform == null ? value : parentTransform.rotation.inverse * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles { set => localRotation = Quaternion.Euler(value); }
         public Vector3 lossyScale => parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale);
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
@@ -166,13 +160,6 @@ namespace UnityEngine
         }
         public Transform Find(string name) => children.FirstOrDefault(c => !c.gameObject.destroyed && c.name == name);
         internal IEnumerable<Transform> SelfAndDescendants() => new[] { this }.Concat(children.ToList().SelectMany(c => c.SelfAndDescendants()));
-        public new Component[] GetComponentsInChildren(Type type)
-        {
-            var found = SelfAndDescendants().SelectMany(t => t.gameObject.components).Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray();
-            var result = System.Array.CreateInstance(type, found.Length);
-            System.Array.Copy(found, result, found.Length);
-            return (Component[])result;
-        }
     }
 
     public class Coroutine
@@ -180,7 +167,6 @@ namespace UnityEngine
         internal IEnumerator routine;
         internal MonoBehaviour owner;
         internal float resumeAt;
-        internal bool done;
     }
 
     public sealed class WaitForSeconds
@@ -189,7 +175,7 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         internal bool awoken, started;
         public static void print(object message) => Debug.Log(message);

@@ -15,7 +15,7 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled = true, isTrigger;
+        public bool isTrigger;
         // The box: centred on the position, as large as the lossy scale.
         internal Vector3 Min => transform.position - Renderer.Abs(transform.lossyScale) / 2;
         internal Vector3 Max => transform.position + Renderer.Abs(transform.lossyScale) / 2;
@@ -31,7 +31,7 @@ namespace UnityEngine
                 return null;
             }
         }
-        internal bool Live => enabled && !destroyed && gameObject.InScene;
+        internal bool Live => !destroyed && gameObject.InScene;
     }
 
     public class BoxCollider : Collider { }
@@ -103,7 +103,7 @@ namespace UnityEngine
         static void Tell(Collider self, Collider other, string message)
         {
             if (self.destroyed || other.destroyed) return;
-            foreach (var mb in self.gameObject.components.OfType<MonoBehaviour>().Where(m => m.enabled).ToList())
+            foreach (var mb in self.gameObject.components.OfType<MonoBehaviour>().ToList())
                 World.Send(mb, message, other);
         }
 
@@ -132,7 +132,7 @@ namespace UnityEngine
                     miss = near > far;
                 }
                 if (!miss && near <= distance && near < hit.distance)
-                    hit = new RaycastHit { collider = c, distance = near, point = ray.GetPoint(near) };
+                    hit = new RaycastHit { collider = c, distance = near };
             }
             return hit.collider != null;
         }

@@ -50,9 +50,8 @@ namespace UnityEngine
                 if (!instanced) { shared = shared == null ? new Material("Default-Diffuse") : new Material(shared); instanced = true; }
                 return shared;
             }
-            set { shared = value; instanced = true; }
         }
-        public Bounds bounds => new Bounds(transform.position, Abs(transform.lossyScale));
+        public Bounds bounds => new Bounds { size = Abs(transform.lossyScale) };
         internal static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
     }
 
@@ -67,19 +66,8 @@ namespace UnityEngine
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
-        public Bounds bounds { get; private set; }
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0) { bounds = new Bounds(); return; }
-            Vector3 min = vertices[0], max = vertices[0];
-            foreach (var v in vertices)
-            {
-                min = new Vector3(Math.Min(min.x, v.x), Math.Min(min.y, v.y), Math.Min(min.z, v.z));
-                max = new Vector3(Math.Max(max.x, v.x), Math.Max(max.y, v.y), Math.Max(max.z, v.z));
-            }
-            bounds = new Bounds((min + max) / 2, max - min);
-        }
+        public int[] triangles;
+        public void RecalculateBounds() { }
     }
 
     public class MeshFilter : Component
@@ -87,14 +75,10 @@ namespace UnityEngine
         Mesh current;
         public Mesh sharedMesh;
         // The filter's own copy of the shared mesh, made on first use.
-        public Mesh mesh
+        public Mesh mesh => current ?? (current = sharedMesh = sharedMesh == null ? new Mesh() : new Mesh
         {
-            get => current ?? (current = sharedMesh = sharedMesh == null ? new Mesh() : new Mesh
-            {
-                vertices = (Vector3[])sharedMesh.vertices.Clone(), triangles = (int[])sharedMesh.triangles.Clone()
-            });
-            set => current = sharedMesh = value;
-        }
+            vertices = (Vector3[])sharedMesh.vertices.Clone()
+        });
     }
 
     public class TextMesh : Component
@@ -118,7 +102,7 @@ namespace UnityEngine
 
     public enum CameraClearFlags { Skybox = 1, Depth = 3 }
 
-    public class Camera : Behaviour
+    public class Camera : Component
     {
         public bool orthographic = true;
         public float orthographicSize = 5;
@@ -143,17 +127,16 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length { get; internal set; }
+        public float length { get; }
         public AudioClip(string name, float length) { this.name = name; this.length = length; }
     }
 
-    public class AudioSource : Behaviour
+    public class AudioSource : Component
     {
         public float volume = 1, pitch = 1, time;
         public AudioClip clip;
         public bool loop, playOnAwake = true;
-        internal bool woken;
-        public bool isPlaying { get; internal set; }
+        internal bool woken, isPlaying;
         public int plays { get; internal set; }
         public void Play() { isPlaying = true; time = 0; plays++; }
         internal void Advance(float seconds)
@@ -167,7 +150,7 @@ namespace UnityEngine
         }
     }
 
-    public class AudioListener : Behaviour
+    public static class AudioListener
     {
         public static float volume = 1;
         public static bool pause;
@@ -178,31 +161,29 @@ namespace UnityEngine
     public enum ScaleMode { StretchToFill, ScaleToFit }
     public enum FontStyle { Normal }
 
-    [Serializable]
     public class GUIStyleState
     {
         public Color textColor = Color.black;
     }
 
-    [Serializable]
     public class GUIStyle
     {
         public Font font;
         public int fontSize;
         public FontStyle fontStyle;
-        public bool richText, wordWrap, stretchWidth, stretchHeight;
+        public bool richText, stretchWidth, stretchHeight;
         public GUIStyleState normal = new GUIStyleState();
         float Size => fontSize > 0 ? fontSize : 16;
         // Plain measure: each character is half the font size wide, a line is the font size high.
         public Vector2 CalcSize(GUIContent content)
         {
-            var lines = (content?.text ?? "").Split('\n');
+            var lines = (content.text ?? "").Split('\n');
             return new Vector2(lines.Max(l => l.Length) * Size * 0.5f, lines.Length * Size);
         }
         public float CalcHeight(GUIContent content, float width)
         {
             float total = 0;
-            foreach (var line in (content?.text ?? "").Split('\n'))
+            foreach (var line in (content.text ?? "").Split('\n'))
                 total += Math.Max(1, (float)Math.Ceiling(line.Length * Size * 0.5f / Math.Max(width, 1))) * Size;
             return total;
         }
@@ -244,7 +225,7 @@ namespace UnityEngine
             drawing.Add(new GUIDrawn { Kind = kind, Rect = Place(r), Text = text, Texture = tex, Color = color });
 
         public static void BeginGroup(Rect r) => groups.Push(new Vector2(Offset.x + r.x, Offset.y + r.y));
-        public static void EndGroup() { if (groups.Count > 0) groups.Pop(); }
+        public static void EndGroup() => groups.Pop();
         public static void Label(Rect r, string text) => Record("Label", r, text, null);
         public static void Label(Rect r, string text, GUIStyle style) => Record("Label", r, text, null);
         public static void DrawTexture(Rect r, Texture image) => Record("Texture", r, null, image);

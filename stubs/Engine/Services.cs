@@ -23,7 +23,7 @@ namespace UnityEngine
         internal static void Reset() { timeScale = 1; time = deltaTime = realtimeSinceStartup = 0; }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended }
+    public enum TouchPhase { Began, Stationary }
     public enum KeyCode { Escape = 27 }
 
     public struct Touch
@@ -35,7 +35,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal class Finger { public int id; public Vector2 position; public bool began, ended, moved, gone; }
+        internal class Finger { public int id; public Vector2 position; public bool began, ended, gone; }
         internal static readonly List<Finger> fingers = new List<Finger>();
         internal static readonly HashSet<string> buttons = new HashSet<string>(), buttonsBefore = new HashSet<string>(), buttonsDown = new HashSet<string>();
         internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysBefore = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
@@ -49,9 +49,9 @@ namespace UnityEngine
             current = fingers.Select(f => new Touch
             {
                 fingerId = f.id, position = f.position,
-                phase = f.began ? TouchPhase.Began : f.ended ? TouchPhase.Ended : f.moved ? TouchPhase.Moved : TouchPhase.Stationary
+                phase = f.began ? TouchPhase.Began : TouchPhase.Stationary
             }).ToArray();
-            foreach (var f in fingers) { f.began = false; f.moved = false; f.gone = f.ended; }
+            foreach (var f in fingers) { f.began = false; f.gone = f.ended; }
             buttonsDown.Clear(); buttonsDown.UnionWith(buttons.Except(buttonsBefore));
             buttonsBefore.Clear(); buttonsBefore.UnionWith(buttons);
             keysDown.Clear(); keysDown.UnionWith(keys.Except(keysBefore));
@@ -70,7 +70,7 @@ namespace UnityEngine
         public static bool GetButtonDown(string name) => buttonsDown.Contains(name);
         public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
         public static float GetAxis(string name) => axes.TryGetValue(name, out var v) ? v : 0;
-        public static string[] GetJoystickNames() => (string[])joysticks.Clone();
+        public static string[] GetJoystickNames() => joysticks;
     }
 
     public static class Screen
@@ -85,8 +85,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0);
-        public static float GetFloat(string key, float defaultValue) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
+        public static float GetFloat(string key) => values.TryGetValue(key, out var v) && v is float f ? f : 0;
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetFloat(string key, float value) => values[key] = value;
         public static bool HasKey(string key) => values.ContainsKey(key);
@@ -96,8 +95,7 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random generator = new System.Random(0);
-        static int currentSeed;
-        public static int seed { get => currentSeed; set { currentSeed = value; generator = new System.Random(value); } }
+        internal static void Reset() => generator = new System.Random(0);
         public static float value => (float)generator.NextDouble();
         public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
         public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
@@ -129,7 +127,7 @@ namespace UnityEngine
                 return new Texture2D(w, h) { name = Path.GetFileName(path) };
             }
             if (File.Exists(file + ".mat")) return new Material(Path.GetFileName(path));
-            if (File.Exists(file + ".ttf") || File.Exists(file + ".fontsettings")) return new Font(Path.GetFileName(path));
+            if (File.Exists(file + ".ttf")) return new Font(Path.GetFileName(path));
             return null;
         }
     }

@@ -16,7 +16,7 @@ namespace UnityEngine.SocialPlatforms
     public interface IAchievement
     {
         string id { get; set; }
-        double percentCompleted { get; set; }
+        double percentCompleted { set; }
         void ReportProgress(Action<bool> callback);
     }
 }
@@ -35,14 +35,13 @@ namespace UnityEngine
         {
             public string id { get; set; }
             public double percentCompleted { get; set; }
-            public void ReportProgress(Action<bool> callback) => Social.ReportProgress(id, percentCompleted, callback);
+            public void ReportProgress(Action<bool> callback) { reports.Add((id, percentCompleted)); callback(false); }
         }
 
         public static readonly List<(string id, double progress)> reports = new List<(string, double)>();
         public static int authenticationTries, overlaysShown;
         public static ILocalUser localUser { get; } = new NobodySignedIn();
         public static IAchievement CreateAchievement() => new Achievement();
-        public static void ReportProgress(string id, double progress, Action<bool> callback) { reports.Add((id, progress)); callback?.Invoke(false); }
         public static void ShowAchievementsUI() => overlaysShown++;
         internal static void Reset() { reports.Clear(); authenticationTries = overlaysShown = 0; }
     }

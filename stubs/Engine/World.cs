@@ -30,7 +30,7 @@ namespace UnityEngine
         {
             if (methods.TryGetValue((type, name), out var m)) return m;
             for (Type t = type; t != null && m == null; t = t.BaseType)
-                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
             return methods[(type, name)] = m;
         }
@@ -42,7 +42,7 @@ namespace UnityEngine
             if (m == null || mb.destroyed) return;
             try
             {
-                object result = m.Invoke(m.IsStatic ? null : mb, m.GetParameters().Length == 1 ? new[] { arg } : null);
+                object result = m.Invoke(mb, m.GetParameters().Length == 1 ? new[] { arg } : null);
                 if (result is IEnumerator e) mb.StartCoroutine(e);
             }
             catch (TargetInvocationException ex)
@@ -55,15 +55,13 @@ namespace UnityEngine
         internal static void Added(MonoBehaviour mb)
         {
             if (building) { waking.Add(mb); return; }
-            if (mb.gameObject.InScene) Wake(mb);
+            if (mb.gameObject.InScene) Wake(new List<MonoBehaviour> { mb });
         }
 
-        static void Wake(MonoBehaviour mb)
+        static void Wake(List<MonoBehaviour> list)
         {
-            if (mb.awoken) return;
-            mb.awoken = true;
-            Send(mb, "Awake");
-            Send(mb, "Main");
+            foreach (var mb in list) { mb.awoken = true; Send(mb, "Awake"); }
+            foreach (var mb in list) Send(mb, "Main");
         }
 
         internal static void Build(Action builder)
@@ -73,44 +71,26 @@ namespace UnityEngine
             finally { building = false; }
             var list = waking.Where(m => m.gameObject.InScene).ToList();
             waking.Clear();
-            foreach (var mb in list) { mb.awoken = true; Send(mb, "Awake"); }
-            foreach (var mb in list) Send(mb, "Main");
+            Wake(list);
         }
 
         internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
-            GameObject source = original as GameObject ?? ((Component)original).gameObject;
+            GameObject source = (GameObject)original;
             var map = new Dictionary<Object, Object>();
-            bool wasBuilding = building;
-            building = true;
-            GameObject copy;
-            try
-            {
-                copy = CloneTree(source.transform, null, map).gameObject;
-                foreach (var pair in map.ToList())
-                    if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
-            }
-            finally { building = wasBuilding; }
+            GameObject copy = CloneTree(source.transform, null, map).gameObject;
+            foreach (var pair in map.ToList())
+                if (pair.Key is Component c && !(c is Transform)) CopyFields(c, (Component)pair.Value, map);
             copy.name = source.name + "(Clone)";
             if (position.HasValue) copy.transform.position = position.Value;
             if (rotation.HasValue) copy.transform.rotation = rotation.Value;
-            var scripts = copy.transform.SelfAndDescendants().SelectMany(t => t.gameObject.components).OfType<MonoBehaviour>().ToList();
-            waking.RemoveAll(scripts.Contains);
-            if (!building)
-            {
-                foreach (var mb in scripts) { mb.awoken = true; Send(mb, "Awake"); }
-                foreach (var mb in scripts) Send(mb, "Main");
-            }
-            else waking.AddRange(scripts);
-            return original is GameObject ? copy : map[original];
+            Wake(copy.transform.SelfAndDescendants().SelectMany(t => t.gameObject.components).OfType<MonoBehaviour>().ToList());
+            return copy;
         }
 
         static Transform CloneTree(Transform source, Transform parent, Dictionary<Object, Object> map)
         {
-            bool prefab = makingPrefab;
-            makingPrefab = false;
             var go = new GameObject(source.name) { tag = source.gameObject.tag, layer = source.gameObject.layer };
-            makingPrefab = prefab;
             map[source.gameObject] = go;
             map[source] = go.transform;
             if (parent != null) { go.transform.parent = parent; }
@@ -137,17 +117,17 @@ namespace UnityEngine
                     bool engine = t.Namespace == "UnityEngine" || !(from is MonoBehaviour);
                     if (!engine && !f.IsPublic) continue;
                     if (f.Name == "awoken" || f.Name == "started" || f.Name == "woken" || f.Name == "current") continue;
-                    f.SetValue(to, CopyValue(f.GetValue(from), map, engine));
+                    f.SetValue(to, CopyValue(f.GetValue(from), map));
                 }
         }
 
-        static object CopyValue(object v, Dictionary<Object, Object> map, bool engine)
+        static object CopyValue(object v, Dictionary<Object, Object> map)
         {
             if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
-            if (v is System.Array a && !(v is string))
+            if (v is System.Array a)
             {
                 var c = (System.Array)a.Clone();
-                for (int i = 0; i < c.Length; i++) c.SetValue(CopyValue(c.GetValue(i), map, engine), i);
+                for (int i = 0; i < c.Length; i++) c.SetValue(CopyValue(c.GetValue(i), map), i);
                 return c;
             }
             return v;
@@ -175,18 +155,17 @@ namespace UnityEngine
                 invokes.RemoveAll(i => i.owner == c);
                 coroutines.RemoveAll(r => r.owner == c);
             }
-            else obj.destroyed = true;
         }
 
         internal static void StepCoroutine(Coroutine c)
         {
             try
             {
-                if (!c.routine.MoveNext()) { c.done = true; coroutines.Remove(c); return; }
+                if (!c.routine.MoveNext()) { coroutines.Remove(c); return; }
             }
             catch (Exception ex)
             {
-                c.done = true; coroutines.Remove(c);
+                coroutines.Remove(c);
                 Debug.LogError("coroutine: " + ex);
                 UnityEngine.Host.EngineHost.Errors.Add("coroutine: " + ex.Message);
                 return;
@@ -201,26 +180,24 @@ namespace UnityEngine
             foreach (var a in SceneObjects().SelectMany(g => g.components).OfType<AudioSource>().Where(a => !a.woken).ToList())
             {
                 a.woken = true;
-                if (a.enabled && a.playOnAwake && a.clip != null) a.Play();
+                if (a.playOnAwake && a.clip != null) a.Play();
             }
-            foreach (var mb in Scripts().Where(m => m.enabled && !m.started)) { mb.started = true; Send(mb, "Start"); }
+            foreach (var mb in Scripts().Where(m => !m.started)) { mb.started = true; Send(mb, "Start"); }
             if (Time.timeScale > 0)
             {
-                foreach (var mb in Scripts().Where(m => m.enabled)) Send(mb, "FixedUpdate");
+                foreach (var mb in Scripts()) Send(mb, "FixedUpdate");
                 Physics.Step(Time.deltaTime);
             }
-            foreach (var mb in Scripts().Where(m => m.enabled)) Send(mb, "Update");
+            foreach (var mb in Scripts()) Send(mb, "Update");
             foreach (var i in invokes.Where(i => i.due <= Time.time).ToList())
             {
-                if (i.owner.destroyed) continue;
-                if (i.repeat >= 0) i.due += Math.Max(i.repeat, 0.0001f); else invokes.Remove(i);
+                if (i.repeat >= 0) i.due += i.repeat; else invokes.Remove(i);
                 Send(i.owner, i.method);
             }
-            foreach (var c in coroutines.Where(c => c.resumeAt <= Time.time && !c.done).ToList())
-                if (!c.owner.destroyed) StepCoroutine(c);
+            foreach (var c in coroutines.Where(c => c.resumeAt <= Time.time).ToList()) StepCoroutine(c);
             foreach (var a in SceneObjects().SelectMany(g => g.components).OfType<AudioSource>().ToList()) a.Advance(Time.step);
             GUI.BeginPass();
-            foreach (var mb in Scripts().Where(m => m.enabled)) Send(mb, "OnGUI");
+            foreach (var mb in Scripts()) Send(mb, "OnGUI");
             GUI.EndPass();
             foreach (var d in doomed.ToList()) { doomed.Remove(d); DestroyNow(d); }
             if (pendingLevel != null) { var level = pendingLevel; pendingLevel = null; Load(level); }
@@ -238,7 +215,6 @@ namespace UnityEngine
         {
             foreach (var go in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
             objects.Clear(); invokes.Clear(); coroutines.Clear(); doomed.Clear(); waking.Clear();
-            building = makingPrefab = false;
             pendingLevel = null;
             scenes.Clear(); sceneOrder.Clear();
         }
