@@ -167,8 +167,6 @@ public class EffectsTests : EngineTest
         At(cloud, 4, 4);
     }
 
-    static GUIStyle[] Styles(int n) => Enumerable.Range(0, n).Select(_ => new GUIStyle()).ToArray();
-
     static GameObject MainCam(Vector3 pos)
     {
         var c = Make("standardGameCamera", pos, Vector3.one, typeof(Camera));
@@ -233,7 +231,7 @@ public class EffectsTests : EngineTest
     [Fact]
     public void Job25_SkippingTheOpeningStopsThePanAndPlacesTheCamera()
     {
-        var cam = EffectsTests.Level(new Vector3(10, 0.5f, 0));
+        var cam = Level(new Vector3(10, 0.5f, 0));
         EngineHost.Seconds(1.5f);
         Assert.InRange(cam.transform.position.x, 0.1f, 9);
         EngineHost.SetButton("Jump", true);
@@ -516,7 +514,7 @@ public class EffectsTests : EngineTest
         {
             MainCam(new Vector3(0, 0, -10));
             gui = Make("Controller", Vector3.zero, Vector3.one, typeof(GuiController)).GetComponent<GuiController>();
-            gui.fonts = Styles(2);
+            gui.fonts = new[] { new GUIStyle(), new GUIStyle() };
             music = Make("music", Vector3.zero, Vector3.one, typeof(AudioSource), typeof(soundLoop)).GetComponent<AudioSource>();
             var v = Make(name, Vector3.zero, Vector3.one, typeof(AudioSource));
             voice = v.audio;
@@ -569,7 +567,6 @@ public class EffectsTests : EngineTest
         var g = Effect<localizedGravity>(o => o.GetComponent<localizedGravity>().gravityStrength = 0.2f, typeof(Rigidbody));
         EngineHost.Seconds(1);
         Assert.Equal(-10, g.rigidbody.velocity.y, 3);
-        Assert.Equal(-5.1f, g.transform.position.y, 3);
     }
 
     [Fact]

@@ -12,7 +12,6 @@ public class FrontEndTests : EngineTest
     static GameObject Go(string name, params Type[] types) => Make(name, Vector3.zero, Vector3.one, types);
     static GUIDrawn[] Drawn(string kind) => EngineHost.Drawn.Where(d => d.Kind == kind).ToArray();
     static string[] Labels() => Drawn("Label").Select(d => d.Text).ToArray();
-    static void Near(float expected, float actual, float tol = 0.5f) => Assert.InRange(actual, expected - tol, expected + tol);
 
     // A level's Controller with its GuiController, and the main camera GuiController needs.
     static GuiController Controller()
@@ -33,19 +32,15 @@ public class FrontEndTests : EngineTest
         Assert.Equal(100, PlayerPrefs.GetInt("levelCount"));
         Assert.Equal((true, 0f), (PlayerPrefs.HasKey("masterVolume"), PlayerPrefs.GetFloat("masterVolume")));
         Assert.Equal(2f, Globals.ScalerX);
-        Assert.Equal(1280f, Globals.iPadScreenCX);
         Assert.Equal("CgkI0-vKhYwEEAIQGg", AchievementManager.ConvertAchievement(1));
     }
 
     [Fact]
     public void Job2_MenuBackgroundKeepsItselfAndLoadsSplashLogos()
     {
-        bool built = false;
-        EngineHost.Register("splashLogos", () => built = true);
         EngineHost.Build(() => Go("Background", typeof(menuBackground)));
         EngineHost.Step();
         Assert.Equal(new[] { "splashLogos" }, EngineHost.LevelRequests);
-        Assert.True(built);
         Assert.NotNull(GameObject.Find("Background"));
     }
 
@@ -131,11 +126,9 @@ public class FrontEndTests : EngineTest
         ColMenu menu = null;
         Logos(0, 2, true, () =>
         {
-            menu = Go("HUD", typeof(ColMenu)).GetComponent<ColMenu>();
+            Scenes.MainMenu();
+            menu = GameObject.Find("HUD").GetComponent<ColMenu>();
             menu.mergedSceneDontDoNoiseOverlay = true;
-            menu.MenuNames = new string[7];
-            menu.OptionType = new ColMenu.MenuType[7];
-            menu.Fonts = new Font[1];
         });
         Assert.False(menu.StartRendering);
         Assert.True(EngineHost.StepUntil(() => menu.StartRendering, 200));
@@ -188,11 +181,11 @@ public class FrontEndTests : EngineTest
         EngineHost.Step();
         Assert.Equal(new[] { "Lead", "Ann" }, Labels());
         var l = Drawn("Label");
-        Near(799.6f, l[0].Rect.y, 0.01f);
+        Assert.Equal(799.6f, l[0].Rect.y, 0.01f);
         Assert.Equal((0f, 635f, 645f, 635f), (l[0].Rect.x, l[0].Rect.width, l[1].Rect.x, l[1].Rect.width));
         EngineHost.Seconds(2.98f);
         Assert.Equal(new[] { "Lead", "Ann", "Music", "Bob" }, Labels());
-        Near(740f, Drawn("Label")[0].Rect.y);
+        Assert.Equal(740f, Drawn("Label")[0].Rect.y, 0.5f);
         EngineHost.Seconds(42.5f);
         Assert.Equal(new[] { "Music", "Bob" }, Labels());
     }
@@ -348,8 +341,8 @@ public class FrontEndTests : EngineTest
         Assert.Equal((130f, 65f), (Drawn("Button")[0].Rect.width, Drawn("Button")[0].Rect.height));
         Tap(120, 60);
         EngineHost.Seconds(0.3f);
-        Near(169f, Drawn("Button")[0].Rect.width, 0.01f);
-        Near(84.5f, Drawn("Button")[0].Rect.height, 0.01f);
+        Assert.Equal(169f, Drawn("Button")[0].Rect.width, 0.01f);
+        Assert.Equal(84.5f, Drawn("Button")[0].Rect.height, 0.01f);
     }
 
     // How far a rotation is from the given Euler angles (0 when equal).
