@@ -240,7 +240,7 @@ public class LevelTests : EngineTest
         EngineHost.TouchDown(0, ball.x * Screen.width, ball.y * Screen.height);
         EngineHost.Step();
         Assert.Equal(2, GC.DetectCharacterPress());
-        EngineHost.TouchMove(0, ball.x, 790);
+        EngineHost.TouchMove(0, ball.x * Screen.width, 790);
         EngineHost.Step();
         Assert.Equal(1, GC.DetectCharacterPress());
     }

@@ -37,7 +37,6 @@ public class MenuTests : EngineTest
 
     static float RowY(ColMenu m, int row) => m.YMenuOffset + row * 45 + 10;
     static void TapRow(ColMenu m, int row, float x = 700) => Tap(x, RowY(m, row));
-    static void Hold(float x, float y) { EngineHost.TouchDown(0, x, 800 - y); EngineHost.Step(2); EngineHost.TouchUp(0); EngineHost.Step(2); }
 
     // Grid tiles at rest (12 chapters: six 128 px tiles a row; level grid: five a row).
     static void TapChapter(int i) { Tap(73 + 201 * (i % 6) + 64, i < 6 ? 340 : 540); EngineHost.Step(30); }
@@ -235,7 +234,7 @@ public class MenuTests : EngineTest
         var m = Menu(Options, OptionRows, B, S, S, S);
         TapRow(m, 2);
         Assert.NotNull(Label("70"));
-        Hold(320, RowY(m, 2) + 10);
+        Tap(320, RowY(m, 2) + 10);
         Assert.Equal(0.5f, PlayerPrefs.GetFloat("FXVolume"), 3);
         Assert.NotNull(Label("50"));
         TapRow(m, 0);
@@ -252,7 +251,7 @@ public class MenuTests : EngineTest
         PlayerPrefs.SetFloat(key, 0.5f);
         var m = Menu(Options, OptionRows, B, S, S, S);
         TapRow(m, row);
-        Hold(x, RowY(m, row) + 10);
+        Tap(x, RowY(m, row) + 10);
         Assert.Equal(stored, PlayerPrefs.GetFloat(key), 3);
     }
 
@@ -407,7 +406,7 @@ public class MenuTests : EngineTest
     {
         var m = Paused();
         TapRow(m, 3);
-        Hold(409.6f + 76.8f, RowY(m, 3) + 10);
+        Tap(409.6f + 76.8f, RowY(m, 3) + 10);
         Assert.Equal(0.5f, PlayerPrefs.GetFloat("MusicVolume"), 2);
     }
 
