@@ -1,13 +1,9 @@
 // Stands in for the Google Play Games plug-in: nobody signs in here.
-using System.Collections.Generic;
 
 namespace GooglePlayGames
 {
     public class PlayGamesPlatform
     {
-        /// <summary>Every question asked of the platform, in order ("IsAuthenticated").</summary>
-        public static readonly List<string> Calls = new List<string>();
-
         static readonly PlayGamesPlatform instance = new PlayGamesPlatform();
 
         public static PlayGamesPlatform Instance
@@ -17,7 +13,6 @@ namespace GooglePlayGames
 
         public bool IsAuthenticated()
         {
-            Calls.Add("IsAuthenticated");
             return false;
         }
     }

@@ -15,7 +15,7 @@ public class iTween : MonoBehaviour
     private float delay;
     private float passed;
     private LeanTweenType ease;
-    private bool started;
+    private bool begun;
     private bool stopped;
     private float?[] axes;
     private bool fromGiven;
@@ -94,9 +94,9 @@ public class iTween : MonoBehaviour
         passed += Time.deltaTime;
         if (passed < delay)
             return;
-        if (!started)
+        if (!begun)
         {
-            started = true;
+            begun = true;
             Begin();
         }
         float ratio = time > 0f ? Mathf.Clamp01((passed - delay) / time) : 1f;

@@ -498,20 +498,12 @@ public class LevelTests : EngineTest
     [Fact]
     public void Level_WideScreenSwapsFontsForRetinaOnes()
     {
-        var dir = Path.Combine(AppContext.BaseDirectory, "Resources", "RetinaFonts");
-        bool made = !Directory.Exists(dir);
-        Directory.CreateDirectory(dir);
-        File.WriteAllText(dir + "/font1_R.ttf", "");
-        try
-        {
-            EngineHost.SetScreen(2560, 1600);
-            Level();
-            Assert.Equal(new[] { null, "font1_R", null, null }, Gui.fonts.Select(f => f.font?.name));
-            Assert.Equal(new[] { null, "font1_R", null }, GC.textCont.fonts.Select(f => f.font?.name));
-            EngineHost.Step();
-            Assert.Single(Tex("loading_retina"));
-        }
-        finally { File.Delete(dir + "/font1_R.ttf"); if (made) Directory.Delete(dir); }
+        EngineHost.SetScreen(2560, 1600);
+        Level();
+        Assert.Equal(new[] { "font0_R", "font1_R", "font2_R", "font3_R" }, Gui.fonts.Select(f => f.font?.name));
+        Assert.Equal(new[] { "font0_R", "font1_R", "font2_R" }, GC.textCont.fonts.Select(f => f.font?.name));
+        EngineHost.Step();
+        Assert.Single(Tex("loading_retina"));
     }
 
     [Theory]

@@ -31,7 +31,7 @@ namespace UnityEngine.Host
             Random.Reset();
             Debug.messages.Clear();
             Errors.Clear();
-            FlurryAnalytics.Events.Clear(); UniRate.Events.Clear(); GooglePlayGames.PlayGamesPlatform.Calls.Clear();
+            FlurryAnalytics.Events.Clear(); UniRate.Events.Clear();
             com.amazon.device.gamecircle.AGSClient.Calls.Clear(); com.amazon.device.gamecircle.achievement.AGSAchievementsClient.Calls.Clear();
         }
 
