@@ -1,7 +1,7 @@
 // The host's part of the Unity engine stand-in: what the engine's player and its scene files do
 // around the scripts. Only the example and the tests call it: register scene builders by level
 // name, load a scene, step frames, set touches, buttons, keys, axes, joysticks, the screen and the
-// device, and read what the GUI drew and which levels were asked for.
+// device and the GUI events, and read what the GUI drew and which levels were asked for.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,5 +84,8 @@ namespace UnityEngine.Host
         public static void SetJoysticks(params string[] names) => Input.joysticks = names;
         public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
         public static void SetDeviceModel(string model) => SystemInfo.deviceModel = model;
+        // Unity sends OnGUI once per GUI event: with this on, each frame sends a Layout event
+        // before the Repaint event, as the engine does; off, the Repaint event alone.
+        public static void SetLayoutEvent(bool on) => World.layoutEvent = on;
     }
 }

@@ -195,6 +195,15 @@ namespace UnityEngine
         public GUIContent(string text) { this.text = text; }
     }
 
+    public enum EventType { Layout, Repaint }
+
+    // The GUI event that OnGUI is handling: a frame sends Layout (when the host asks), then Repaint.
+    public class Event
+    {
+        public static readonly Event current = new Event();
+        public EventType type = EventType.Repaint;
+    }
+
     public class GUIDrawn
     {
         public string Kind, Text;
@@ -235,7 +244,7 @@ namespace UnityEngine
         {
             Record("Button", r, text, null);
             Rect placed = Place(r);
-            return Input.touches.Any(t => t.phase == TouchPhase.Began && placed.Contains(new Vector2(t.position.x, Screen.height - t.position.y)));
+            return Event.current.type == EventType.Repaint && Input.touches.Any(t => t.phase == TouchPhase.Began && placed.Contains(new Vector2(t.position.x, Screen.height - t.position.y)));
         }
     }
 }

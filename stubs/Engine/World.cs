@@ -17,7 +17,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Object> doomed = new List<Object>();
         static readonly List<MonoBehaviour> waking = new List<MonoBehaviour>();
-        internal static bool building, makingPrefab;
+        internal static bool building, makingPrefab, layoutEvent;
         internal static string pendingLevel;
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static readonly List<string> sceneOrder = new List<string>();
@@ -196,6 +196,12 @@ namespace UnityEngine
             }
             foreach (var c in coroutines.Where(c => c.resumeAt <= Time.time).ToList()) StepCoroutine(c);
             foreach (var a in SceneObjects().SelectMany(g => g.components).OfType<AudioSource>().ToList()) a.Advance(Time.step);
+            if (layoutEvent)
+            {
+                Event.current.type = EventType.Layout;
+                foreach (var mb in Scripts()) Send(mb, "OnGUI");
+            }
+            Event.current.type = EventType.Repaint;
             GUI.BeginPass();
             foreach (var mb in Scripts()) Send(mb, "OnGUI");
             GUI.EndPass();
@@ -215,7 +221,7 @@ namespace UnityEngine
         {
             foreach (var go in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
             objects.Clear(); invokes.Clear(); coroutines.Clear(); doomed.Clear(); waking.Clear();
-            pendingLevel = null;
+            pendingLevel = null; layoutEvent = false;
             scenes.Clear(); sceneOrder.Clear();
         }
     }
