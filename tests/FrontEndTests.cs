@@ -177,6 +177,7 @@ public class FrontEndTests : EngineTest
     [Fact]
     public void Job11_NewCreditsRowsEnterAtTheBottomScrollUpAndLeave()
     {
+        EngineHost.SetLayoutEvent(true);
         Scroller();
         EngineHost.Step();
         Assert.Equal(new[] { "Lead", "Ann" }, Labels());

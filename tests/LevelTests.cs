@@ -458,6 +458,7 @@ public class LevelTests : EngineTest
     [Fact]
     public void Job32_QuoteCaptionWaitsGrowsHoldsShrinksAndGoes()
     {
+        EngineHost.SetLayoutEvent(true);
         string quote = new string('q', 60), by = "me"; // 480 px wide once drawn
         Level(() => { GC.quoteText = quote; GC.quoteAuthor = by; });
         float Width(float until) { Until(() => Time.time >= until, 1000); return Label(quote)?.Rect.width ?? -1; }

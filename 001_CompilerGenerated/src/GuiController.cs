@@ -655,6 +655,9 @@ public class GuiController : MonoBehaviour
         }
 
         int i;
+        // OnGUI runs once per GUI event; captions move, grow and shrink on the Repaint event only,
+        // once per frame.
+        float frameTime = Event.current.type == EventType.Repaint ? Time.deltaTime : 0;
         // Each caption is spread across parallel arrays at one shared index. Any array that gains
         // or loses an entry must do so at the same index in all the others, or a caption's text,
         // font, timing and position get paired with another caption's.
@@ -669,7 +672,7 @@ public class GuiController : MonoBehaviour
             // in pixels per second. For example, an xMove of 100 at 60 frames per second moves
             // about 1.7 pixels per frame. The label is drawn at the position from before this
             // step.
-            GuiTextLocation[ i ]= new Vector2(tempLocation[0]+moveX*Time.deltaTime , tempLocation.y + moveY*Time.deltaTime);
+            GuiTextLocation[ i ]= new Vector2(tempLocation[0]+moveX*frameTime , tempLocation.y + moveY*frameTime);
 
             // GUI STYLE
             string guiTextString = (  string  )GuiTextString[ i ];
@@ -707,12 +710,12 @@ public class GuiController : MonoBehaviour
                     } else {
                         // The width grows at growSpeed pixels per second. With the default of 200,
                         // a 300-pixel label takes 1.5 seconds to fully reveal.
-                        width += growSpeed*Time.deltaTime;
+                        width += growSpeed*frameTime;
                         GuiTextCurrentWidth[ i ] = (  float  )(width);
                     }
                 } else if( width > 0 ) {
                     // SHRINK TEXT
-                    width -= shrinkSpeed*Time.deltaTime;
+                    width -= shrinkSpeed*frameTime;
                     GuiTextCurrentWidth[ i ] = (  float  )(width);
                 } else {
                     // REMOVE TEXT

@@ -56,7 +56,8 @@ private int nextCredit;
 	}
 
 	public virtual void OnGUI(){
-		timeDelay += Time.deltaTime;
+		// OnGUI runs once per GUI event; the scroll time advances on the Repaint event only.
+		if(Event.current.type == EventType.Repaint) timeDelay += Time.deltaTime;
 		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Globals.ScalerX, Globals.ScalerY, 1));
 		int k_iter = 0;
 		while((k_iter < creditRole.Length)){

@@ -45,7 +45,8 @@ public class textController : MonoBehaviour {
 			if(levelNumberFade > 0) {
 				// Alpha falls from 1 to 0 over 5 seconds once play leaves "Starting"; it never
 				// rises again.
-				levelNumberFade -= Time.deltaTime / 5;
+				// Stepped on the Repaint event only, once per frame.
+				if(Event.current.type == EventType.Repaint) levelNumberFade -= Time.deltaTime / 5;
 				Color fadeColor = GUI.color;
 				fadeColor.a = levelNumberFade;
 				GUI.color = fadeColor;
