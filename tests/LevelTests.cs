@@ -301,6 +301,28 @@ public class LevelTests : EngineTest
         Go(1);
         Assert.True(Until(() => { most = Math.Max(most, gc.charsLocated); return Cube.transform.position.x > 12; }, 300));
         Assert.Equal(0, most);
+        Assert.Empty(EngineHost.Errors);
+    }
+
+    [Fact]
+    public void Level_MatchTargetCountsOneCharacterAtATime()
+    {
+        Level(() =>
+        {
+            AddChar("Ball", -2, -4);
+            Cube.GetComponent<playerScript>().match = GameObject.Find("Ball").GetComponent<playerScript>().match = true;
+        });
+        var gc = GC;
+        Play();
+        var at = GameObject.Find("BallTarget").transform.Find("targetTrigger").position;
+        void Put(GameObject who, float dx) { who.transform.position = new Vector3(at.x + dx, 0.5f, 0); EngineHost.Step(2); }
+        Put(Cube, -0.7f);
+        Assert.Equal(1, gc.charsLocated);
+        Put(GameObject.Find("Ball"), 0.7f);
+        Assert.Equal(1, gc.charsLocated);
+        Put(Cube, -5);
+        Assert.Equal(0, gc.charsLocated);
+        Assert.Equal("Gameplay", State);
     }
 
     // ---- Job 27: achievements ----

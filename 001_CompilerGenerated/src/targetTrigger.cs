@@ -25,9 +25,9 @@ public class targetTrigger : MonoBehaviour {
 		}
 		playerScript otherScript = (playerScript)other.GetComponent(typeof(playerScript));
 		// The located count only changes during Gameplay, so entries in any other state do not
-		// count.
+		// count; a target counts one character at a time.
 		if((other.name == charName || (charName == "Match" && otherScript.match))){
-			if((gameController.playState == "Gameplay")){
+			if((gameController.playState == "Gameplay") && targetCharacter == null){
 				targetCharacter = other.gameObject;
 				PScr = otherScript;
 				CTarg.inflate();
@@ -41,9 +41,8 @@ public class targetTrigger : MonoBehaviour {
 		if(!other.CompareTag("Player")){
 			return;
 		}
-		if((other.name == charName || (charName == "Match" && ((playerScript)other.GetComponent(typeof(playerScript))).match))){
-			// PScr is assigned only by a Gameplay entry, so it stays null until a character has
-			// been counted here.
+		// Only the counted character is kept lit; PScr is that character's script.
+		if(other.gameObject == targetCharacter && (other.name == charName || (charName == "Match" && ((playerScript)other.GetComponent(typeof(playerScript))).match))){
 			PScr.lightUp();
 		}
 	}
@@ -58,7 +57,7 @@ public class targetTrigger : MonoBehaviour {
 		if((other.gameObject == targetCharacter)){
 			if((other.name == charName || (charName == "Match" && otherScript.match))){
 				if((gameController.playState == "Gameplay")){
-					targetCharacter = other.gameObject;
+					targetCharacter = null;
 					CTarg.deflate();
 					otherScript.darkDown();
 					GC.charsLocated = (GC.charsLocated - 1);
