@@ -613,4 +613,15 @@ public class LevelTests : EngineTest
         EngineHost.Step(20);
         Assert.Equal(new[] { -25f, 1230 }, IconsX());
     }
+
+    [Fact]
+    public void Level_NineCaptionsOnScreenLeaveTheGuiDrawing()
+    {
+        Level(() => AddChar("Ball", -2, -4));
+        Play();
+        for (int i = 0; i < 9; i++) Gui.spawnText("c" + i, 0, 0, 0, 0, 1, 1, 0, 0, "left");
+        EngineHost.Step(2);
+        Assert.Empty(EngineHost.Errors);
+        Assert.NotEmpty(Tex("loading_normal"));
+    }
 }

@@ -756,10 +756,8 @@ public class GuiController : MonoBehaviour
 
             DrawJoypadArrows();
 
-            // After the caption loop, i equals the number of captions left, so this reads
-            // IconScales at that index. The nine entries pushed in Main bound it, and it throws
-            // once nine or more captions are still on screen.
-            float oldIconScale = Convert.ToSingle(IconScales[ i ]);   // CHARACTER BUTTON LOCATION AND SIZE
+            // Each character's icon scale is read from IconScales at its own index below.
+            float oldIconScale = 0;   // CHARACTER BUTTON LOCATION AND SIZE
             int gcLength = GC.charList.Length;
             float charSize = 50*(Screen.width/1280f);
             // Example: at a width of 1280, charSize is 50. With 4 characters the column starts 100
@@ -822,7 +820,7 @@ public class GuiController : MonoBehaviour
                                 // The icon's scale grows by 0.5 per GUI event and is capped at
                                 // charSize. IconScales must hold an entry for every character
                                 // index.
-                                oldIconScale += 0.5f;
+                                oldIconScale = Convert.ToSingle(IconScales[ i ]) + 0.5f;
                                 IconScales[i] = oldIconScale;
                                 if( left == true )
                                 {
