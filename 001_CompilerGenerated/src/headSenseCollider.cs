@@ -17,7 +17,7 @@ public class headSenseCollider : MonoBehaviour
 			GameObject ohno = other.gameObject;
 				
 				// Skips the owning character's own collider.
-				if(ohno == transform.parent) return;
+				if(ohno == transform.parent.gameObject) return;
 				
 				if(ps == null)ps = transform.parent.GetComponent (typeof(playerScript)) as playerScript;
 				
@@ -31,7 +31,7 @@ public class headSenseCollider : MonoBehaviour
 
 		if(other.CompareTag ("Environment")|| other.CompareTag ("Player")){ GameObject ohno = other.gameObject;
 				
-				if(ohno == transform.parent) return;
+				if(ohno == transform.parent.gameObject) return;
 				
 				ps.headColiders-=1;
 		}
