@@ -167,6 +167,7 @@ public class GuiController : MonoBehaviour
         camPos.x = 12.8f;
         camPos.y = 9.4f;
         camPos.z = 10;
+        UICam.transform.position = camPos;
 
         GC = (  gameController  )FindObjectOfType( typeof(gameController) );
 

@@ -46,10 +46,10 @@ public class achievementTrigger : MonoBehaviour {
 	}
 	//trigger trip
 	public void OnTriggerEnter (Collider other) {
-		// Tweens stop on any trigger contact, even when the collider is not the player.
-		LeanTween.cancel(this.gameObject);
 		if (!dead) {
 			if(!other.CompareTag("Player")) return; //not the player then return
+			// Tweens stop when the player picks it up.
+			LeanTween.cancel(this.gameObject);
 			if (isPickup) {
 				GameObject effect = null;
 				effect = (GameObject)Instantiate(pickupEffect,new Vector3(gameObject.transform.position[0],gameObject.transform.position[1],gameObject.transform.position[2]+10), Quaternion.identity); //do a pickup explosion emitter

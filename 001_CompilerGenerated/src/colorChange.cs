@@ -32,7 +32,7 @@ public class colorChange : MonoBehaviour {
 		// at once.
 		if ( (awake == true) && (internalTime > startDelay) && (starting == true)  ) {
 			// Targets are given as 0 to 255 and divided down, so 127.5 becomes 0.5.
-			iTween.ColorTo(xObj , iTween.Hash("r", targetR/255, "g", targetG/255 , "b", targetB/255, "a", targetA/255   ,  "time", timeToChange  , "easeType", tweenType , "delay", startDelay ));
+			iTween.ColorTo(xObj , iTween.Hash("r", targetR/255, "g", targetG/255 , "b", targetB/255, "a", targetA/255   ,  "time", timeToChange  , "easeType", tweenType , "delay", 0 ));
 
 			starting = false;
 		}

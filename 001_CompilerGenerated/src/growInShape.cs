@@ -31,7 +31,7 @@ public class growInShape : MonoBehaviour {
 	public virtual void FixedUpdate () {
 		// internalTime runs from the first FixedUpdate, so waking after startDelay scales at once.
 		if ( (awake == true) && (internalTime > startDelay) && (starting == true)) {
-			LeanTween.scale( gameObject, new Vector3(targetSize[0], targetSize[1], transform.localScale.z   ), scaleDuration ).setEase( LeanTweenType.easeInOutQuad ).setDelay( startDelay );
+			LeanTween.scale( gameObject, new Vector3(targetSize[0], targetSize[1], transform.localScale.z   ), scaleDuration ).setEase( LeanTweenType.easeInOutQuad ).setDelay( 0 );
 			// Cleared so the scale tween starts only once.
 			starting = false;
 		}

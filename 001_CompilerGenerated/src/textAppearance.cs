@@ -162,9 +162,9 @@ public class textAppearance : MonoBehaviour {
 						object __temp12 = this.scriptTypos[this.currentWord];
 						if (!((__temp12 is string))) __temp12 = RuntimeServices.Coerce(__temp12, typeof(string));
 						word = (string)__temp12;
-						// The typo is removed by its length from the end, so the text must still
-						// end with that typo.
-						this.TM.text = this.TM.text.Remove(this.TM.text.Length - word.Length, word.Length);
+						// The typo is removed by its length from the end; removal after
+						// textDuration may have left less text than that, and then all of it goes.
+						this.TM.text = this.TM.text.Remove(Math.Max(0, this.TM.text.Length - word.Length));
 						this.TM.text = ((string)RuntimeServices.op_Addition(this.TM.text, RuntimeServices.op_Addition(this.scriptLine[this.currentWord], " ")));
 					}
 					if (this.currentWord < this.scriptLine.length - 1)
