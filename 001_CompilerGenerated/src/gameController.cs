@@ -30,8 +30,8 @@ public class gameController : MonoBehaviour
 	//Static Variables:
 	public static float deathFade = 3f;
 	/// <summary>
-	/// Static, so it keeps its value across scene loads; textController's Awake sets it back to 1
-	/// in each level.
+	/// Static, so it keeps its value across scene loads; Awake does not reset it, so a level with
+	/// fewer characters than the last one would index past the end.
 	/// </summary>
 	public static int charCurrentNo = 1;
 	public static string playState = "Start";

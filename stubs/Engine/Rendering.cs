@@ -244,7 +244,7 @@ namespace UnityEngine
         {
             Record("Button", r, text, null);
             Rect placed = Place(r);
-            return Event.current.type == EventType.Repaint && Input.touches.Any(t => t.phase == TouchPhase.Began && placed.Contains(new Vector2(t.position.x, Screen.height - t.position.y)));
+            return Input.touches.Any(t => t.phase == TouchPhase.Began && placed.Contains(new Vector2(t.position.x, Screen.height - t.position.y)));
         }
     }
 }
