@@ -5,7 +5,8 @@ using UnityEngine;
 using UnityEngine.Host;
 using Xunit;
 
-// Jobs 23-26, 28, 29, 31 and the small effects 37-49.
+// Moving objects, patrollers, the camera, shadows, colour change and grow-in, typed text,
+// commentary and the small effects.
 public class EffectsTests : EngineTest
 {
     static GameObject Trig(string name, Vector3 pos, Type script)
@@ -52,7 +53,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job23_TriggerWakesPlatformOnceAndItMovesThroughItsLocations()
+    public void TriggerWakesPlatformOnceAndItMovesThroughItsLocations()
     {
         var m = Platform(new[] { new Vector2(2, 0), new Vector2(2, 3) }, o => o.isMultiMove = true, A);
         EngineHost.Seconds(0.7f);
@@ -70,7 +71,7 @@ public class EffectsTests : EngineTest
     [InlineData(false, false)]
     [InlineData(true, false)]
     [InlineData(true, true)]
-    public void Job23_DeviceChoosesTheTweenerAndWeakDevicesGetExtraTime(bool crap, bool overrideLimiter)
+    public void DeviceChoosesTheTweenerAndWeakDevicesGetExtraTime(bool crap, bool overrideLimiter)
     {
         PerformanceLimiter.CrapDevice = crap;
         var m = Platform(new[] { new Vector2(2, 0) }, o => { o.OverridePerformanceLimiter = overrideLimiter; o.AddMoreTimeForCrapDevice = 0.5f; }, A);
@@ -86,7 +87,7 @@ public class EffectsTests : EngineTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void Job23_LoopingRestartsTheCycle(bool looping)
+    public void LoopingRestartsTheCycle(bool looping)
     {
         var m = Platform(new[] { new Vector2(2, 0), Vector2.zero }, o => { o.looping = looping; o.movementDuration = o.pauseDuration = 0.25f; }, A);
         EngineHost.Seconds(1.1f);
@@ -98,7 +99,7 @@ public class EffectsTests : EngineTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void Job23_MultiMoveOffsetsTheNextWakeFromWhereItStopped(bool multi)
+    public void MultiMoveOffsetsTheNextWakeFromWhereItStopped(bool multi)
     {
         var m = Platform(new[] { new Vector2(2, 1) }, o => o.isMultiMove = multi, A, B);
         EngineHost.Seconds(1.5f);
@@ -109,7 +110,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job23_MultiDirectionalMakesOneLegPerWake()
+    public void MultiDirectionalMakesOneLegPerWake()
     {
         var m = Platform(new[] { new Vector2(2, 0), new Vector2(0, 3) }, o => o.isMultiDirectionalMove = true, A, B);
         EngineHost.Seconds(1);
@@ -125,7 +126,7 @@ public class EffectsTests : EngineTest
     [InlineData("All", "Player", true)]
     [InlineData("Light", "LightBox", true)]
     [InlineData("Light", "Player", false)]
-    public void Job23_TriggerTakesPlayersAndLightBoxesAndSwitchesPickTheirEntrant(string target, string tag, bool wakes)
+    public void TriggerTakesPlayersAndLightBoxesAndSwitchesPickTheirEntrant(string target, string tag, bool wakes)
     {
         var m = Platform(new[] { new Vector2(2, 0) }, o =>
         {
@@ -142,7 +143,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job24_PatrollerFollowsItsPathOnceWoken()
+    public void PatrollerFollowsItsPathOnceWoken()
     {
         Transform cloud = null;
         EngineHost.Build(() =>
@@ -198,7 +199,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job25_CameraPansToTheHeroThenFollowsAndZoomsInZones()
+    public void CameraPansToTheHeroThenFollowsAndZoomsInZones()
     {
         EngineHost.SetJoysticks("pad");
         var cam = Level(new Vector3(10, 0.5f, 0), () =>
@@ -229,7 +230,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job25_SkippingTheOpeningStopsThePanAndPlacesTheCamera()
+    public void SkippingTheOpeningStopsThePanAndPlacesTheCamera()
     {
         var cam = Level(new Vector3(10, 0.5f, 0));
         EngineHost.Seconds(1.5f);
@@ -256,7 +257,7 @@ public class EffectsTests : EngineTest
     [Theory]
     [InlineData(50f, -50f, 8f, -8f)]
     [InlineData(1.5f, -1.5f, 0f, 0f)]
-    public void Job25_FollowIsClampedToTheLocksAndStillInsideTheDeadZone(float tx, float ty, float x, float y)
+    public void FollowIsClampedToTheLocksAndStillInsideTheDeadZone(float tx, float ty, float x, float y)
     {
         var g = Cam(new Vector2(tx, ty), c => c.camState = "Game");
         EngineHost.Step(600);
@@ -265,7 +266,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job25_DeadOnlyZooms()
+    public void DeadOnlyZooms()
     {
         var g = Cam(new Vector2(9, 0), c => c.camState = "Dead");
         g.targetCamSize = 7;
@@ -275,7 +276,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job25_ParallaxLayerStartsPulledToTheCameraAndMovesByItsShare()
+    public void ParallaxLayerStartsPulledToTheCameraAndMovesByItsShare()
     {
         var g = Cam(new Vector2(4, 4), c => { c.openingCamDelay = 0; c.openingCamDuration = 0.5f; });
         Transform layer = null;
@@ -287,7 +288,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job25_BackgroundTilesTwoLayersOverTheLocks()
+    public void BackgroundTilesTwoLayersOverTheLocks()
     {
         var tile = EngineHost.Prefab("tile");
         tile.transform.localScale = new Vector3(5, 5, 1);
@@ -305,7 +306,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job25_BackgroundCanPickEveryEffect()
+    public void BackgroundCanPickEveryEffect()
     {
         var effects = new[] { EngineHost.Prefab("first"), EngineHost.Prefab("last") };
         foreach (var e in effects) e.AddComponent<parallaxObject>();
@@ -338,7 +339,7 @@ public class EffectsTests : EngineTest
     static Vector3[] Quad(int i = 0) => EngineHost.SceneObjects.Where(o => o.name == "shadowPlane(Clone)").ElementAt(i).GetComponent<shadow>().mesh.vertices;
 
     [Fact]
-    public void Job26_ShadowQuadIsTintedFromTheCameraAndCastAwayFromTheLight()
+    public void ShadowQuadIsTintedFromTheCameraAndCastAwayFromTheLight()
     {
         Shadows(false, false, Vector3.zero);
         EngineHost.Step();
@@ -359,7 +360,7 @@ public class EffectsTests : EngineTest
     [InlineData(false, false, false)]
     [InlineData(true, false, true)]
     [InlineData(false, true, true)]
-    public void Job26_ShadowFollowsTheLightUnlessBothAreStatic(bool blockDynamic, bool lightDynamic, bool follows)
+    public void ShadowFollowsTheLightUnlessBothAreStatic(bool blockDynamic, bool lightDynamic, bool follows)
     {
         var light = Shadows(blockDynamic, lightDynamic, Vector3.zero);
         EngineHost.Step(2);
@@ -369,7 +370,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job26_LightInsideTheBlockGivesTheFullShadow()
+    public void LightInsideTheBlockGivesTheFullShadow()
     {
         var light = Shadows(true, false, Vector3.zero);
         light.transform.position = new Vector3(0.5f, 0.5f, 0);
@@ -378,7 +379,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job26_EachCasterKeepsItsOwnShadowMesh()
+    public void EachCasterKeepsItsOwnShadowMesh()
     {
         Shadows(false, false, Vector3.zero, new Vector3(10, 0, 0));
         EngineHost.Step();
@@ -386,7 +387,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job28_TriggersChangeColourAndGrowShapesForPlayersOnly()
+    public void TriggersChangeColourAndGrowShapesForPlayersOnly()
     {
         GameObject tint = null, grow = null;
         EngineHost.Build(() =>
@@ -432,7 +433,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job29_TextTypesWithTypoAndBreaksThenDeletesAfterTheKillTrigger()
+    public void TextTypesWithTypoAndBreaksThenDeletesAfterTheKillTrigger()
     {
         var tm = Text("Hello, world|Bye", ta => { ta.awake = false; ta.triggerDelay = 0.035f; });
         EngineHost.Build(() =>
@@ -457,7 +458,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job29_TypoCanDropTheLastLetterAndUseTheLastTypo()
+    public void TypoCanDropTheLastLetterAndUseTheLastTypo()
     {
         var typos = Enumerable.Range(0, 400).Select(i => Text("abcd", ta => ta.triggerDelay = 0.025f)).ToList();
         EngineHost.Step();
@@ -470,7 +471,7 @@ public class EffectsTests : EngineTest
     [InlineData("Hey, you", 0.37f)]
     [InlineData("Hey. you", 0.62f)]
     [InlineData("Hey... you", 1.18f)]
-    public void Job29_PunctuationPausesBeforeTheNextWord(string line, float at)
+    public void PunctuationPausesBeforeTheNextWord(string line, float at)
     {
         var tm = Text(line, ta => { });
         Assert.True(EngineHost.StepUntil(() => tm.text.Contains("you "), 100));
@@ -478,7 +479,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job29_DeletionFromTheBottomKeepsTheStart()
+    public void DeletionFromTheBottomKeepsTheStart()
     {
         var tm = Text("Hey there you", ta => { ta.killsSelf = true; ta.deleteFromTop = false; });
         const string full = "Hey there you \n";
@@ -490,7 +491,7 @@ public class EffectsTests : EngineTest
     [Theory]
     [InlineData("Ann", "Bob", false)]
     [InlineData("Ann", "Ann", true)]
-    public void Job29_AppearTriggerWaitsForItsCharacter(string who, string entrant, bool shows)
+    public void AppearTriggerWaitsForItsCharacter(string who, string entrant, bool shows)
     {
         var tm = Text("Hi", ta => ta.awake = false);
         EngineHost.Build(() =>
@@ -526,7 +527,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job31_MusicDipsAroundTheCommentAndItsVolumeFollowsTheSetting()
+    public void MusicDipsAroundTheCommentAndItsVolumeFollowsTheSetting()
     {
         var (gui, music, voice) = Commentary("director");
         EngineHost.Seconds(0.8f);
@@ -541,7 +542,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job31_ObjectNamedCommentaryDropsTheScript()
+    public void ObjectNamedCommentaryDropsTheScript()
     {
         var (gui, music, voice) = Commentary("commentary");
         EngineHost.Seconds(0.8f);
@@ -562,7 +563,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job37_LocalizedGravityAddsItsStrengthEachStep()
+    public void LocalizedGravityAddsItsStrengthEachStep()
     {
         var g = Effect<localizedGravity>(o => o.GetComponent<localizedGravity>().gravityStrength = 0.2f, typeof(Rigidbody));
         EngineHost.Seconds(1);
@@ -570,7 +571,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job38_SpringIsHeldInItsLimitsAndSettlesBack()
+    public void SpringIsHeldInItsLimitsAndSettlesBack()
     {
         var s = Effect<d>(o => o.rigidbody.velocity = new Vector3(100, 0, 0), typeof(Rigidbody));
         EngineHost.Step();
@@ -584,7 +585,7 @@ public class EffectsTests : EngineTest
     [Theory]
     [InlineData(false, true)]
     [InlineData(true, false)]
-    public void Job39_SpinStartsAfterItsDelayWhichWeakDevicesStretch(bool crap, bool spins)
+    public void SpinStartsAfterItsDelayWhichWeakDevicesStretch(bool crap, bool spins)
     {
         PerformanceLimiter.CrapDevice = crap;
         var s = Effect<delayedSpin>(o => o.GetComponent<delayedSpin>().delay = 0.5f);
@@ -595,7 +596,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job40_EmitterStopsAtItsTimeAndGoesSevenSecondsLater()
+    public void EmitterStopsAtItsTimeAndGoesSevenSecondsLater()
     {
         var e = Effect<destroyAfterTimer>(o => o.GetComponent<destroyAfterTimer>().AliveFor = 1, typeof(ParticleEmitter));
         EngineHost.Seconds(0.9f);
@@ -611,7 +612,7 @@ public class EffectsTests : EngineTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void Job41_ParticlesArePreRunAndPausedWhenAsked(bool pause)
+    public void ParticlesArePreRunAndPausedWhenAsked(bool pause)
     {
         var p = Effect<particlePreRun>(o => { o.GetComponent<particlePreRun>().warmupTime = 3; o.GetComponent<particlePreRun>().pauseOnDone = pause; }, typeof(ParticleEmitter));
         EngineHost.Step();
@@ -622,7 +623,7 @@ public class EffectsTests : EngineTest
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void Job42_RainScrollsDiagonallyAndIsDroppedOnWeakDevices(bool crap)
+    public void RainScrollsDiagonallyAndIsDroppedOnWeakDevices(bool crap)
     {
         PerformanceLimiter.CrapDevice = crap;
         var r = Effect<rainScript>(o => o.GetComponent<rainScript>().scrollSpeed = 2, typeof(MeshRenderer));
@@ -635,7 +636,7 @@ public class EffectsTests : EngineTest
     [Theory]
     [InlineData(false, 24)]
     [InlineData(true, 12)]
-    public void Job43_ScreenFillAnimatesAfterItsDelayThenHolds(bool crap, int tiles)
+    public void ScreenFillAnimatesAfterItsDelayThenHolds(bool crap, int tiles)
     {
         PerformanceLimiter.CrapDevice = crap;
         var f = Effect<screenFill>(o => o.GetComponent<screenFill>().delay = 1, typeof(MeshRenderer));
@@ -651,7 +652,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job44_ScriptedColourTintsOnlyItsOwnObject()
+    public void ScriptedColourTintsOnlyItsOwnObject()
     {
         var shared = new Material("wall");
         MeshRenderer other = null;
@@ -667,7 +668,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job45_WallIsRebuiltFromPiecesThenShownAgain()
+    public void WallIsRebuiltFromPiecesThenShownAgain()
     {
         var w = Effect<selfBuildWall>(o =>
         {
@@ -689,7 +690,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job46_PickupPulsesAndKeepsLooping()
+    public void PickupPulsesAndKeepsLooping()
     {
         var p = Effect<pickup>().transform;
         foreach (var (t, s) in new[] { (0.5f, 1.5f), (0.5f, 1f), (0.5f, 1.5f), (0.5f, 1f) })
@@ -700,7 +701,7 @@ public class EffectsTests : EngineTest
     }
 
     [Fact]
-    public void Job47_DarkMatterRemovesItselfWhenLoaded()
+    public void DarkMatterRemovesItselfWhenLoaded()
     {
         Effect<darkMatter>();
         EngineHost.Step();

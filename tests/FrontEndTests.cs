@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.Host;
 using Xunit;
 
-// Front end (jobs 1-3, 10-12), audio (job 36) and the tween demos (job 50).
+// Front end (setup, menu background, logos, credits, cutscene), audio and the tween demos.
 public class FrontEndTests : EngineTest
 {
     static GameObject Go(string name, params Type[] types) => Make(name, Vector3.zero, Vector3.one, types);
@@ -25,7 +25,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job1_SetupStoresDefaultsAnalysesDeviceSetsGlobalsAndInitsAchievements()
+    public void SetupStoresDefaultsAnalysesDeviceSetsGlobalsAndInitsAchievements()
     {
         EngineHost.SetScreen(2560, 1600);
         EngineHost.Build(() => Go("Setup", typeof(gameSetupScript)));
@@ -36,7 +36,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job2_MenuBackgroundKeepsItselfAndLoadsSplashLogos()
+    public void MenuBackgroundKeepsItselfAndLoadsSplashLogos()
     {
         EngineHost.Build(() => Go("Background", typeof(menuBackground)));
         EngineHost.Step();
@@ -45,7 +45,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job2_MenuAmbienceKeepsItselfUnpausesAudioAndDestroyThisRemovesIt()
+    public void MenuAmbienceKeepsItselfUnpausesAudioAndDestroyThisRemovesIt()
     {
         AudioListener.pause = true;
         EngineHost.Build(() => Go("Ambience", typeof(menuAmbience)));
@@ -76,7 +76,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job3_LogosFadeInTurnThenParticlesStopAndNewMenuLoads()
+    public void LogosFadeInTurnThenParticlesStopAndNewMenuLoads()
     {
         PlayerPrefs.SetFloat("masterVolume", 0.25f);
         var lp = Logos(1);
@@ -100,7 +100,7 @@ public class FrontEndTests : EngineTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void Job3_HeldTouchShortensTheHoldOnlyOnceUnlockedLevelIsSaved(bool saved)
+    public void HeldTouchShortensTheHoldOnlyOnceUnlockedLevelIsSaved(bool saved)
     {
         if (saved) PlayerPrefs.SetInt("UnlockedLevel", 0);
         Logos(10);
@@ -112,7 +112,7 @@ public class FrontEndTests : EngineTest
     [InlineData(1280, 0, 200)]
     [InlineData(2560, 0, 400)]   // wider than 1280: double size
     [InlineData(1280, 4, 800)]   // fifth logo on: a square the screen's height
-    public void Job3_LogoDrawSize(int width, int index, float size)
+    public void LogoDrawSize(int width, int index, float size)
     {
         EngineHost.SetScreen(width, 800);
         var lp = Logos(0, 5);
@@ -121,7 +121,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job3_NewSetupStartsTheHudMenuInsteadOfLoading()
+    public void NewSetupStartsTheHudMenuInsteadOfLoading()
     {
         ColMenu menu = null;
         Logos(0, 2, true, () =>
@@ -137,7 +137,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job10_CreditsSpawnRoleAndNameEachSlotSkippingEmptyEntries()
+    public void CreditsSpawnRoleAndNameEachSlotSkippingEmptyEntries()
     {
         EngineHost.Build(() =>
         {
@@ -175,7 +175,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job11_NewCreditsRowsEnterAtTheBottomScrollUpAndLeave()
+    public void NewCreditsRowsEnterAtTheBottomScrollUpAndLeave()
     {
         EngineHost.SetLayoutEvent(true);
         Scroller();
@@ -192,7 +192,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job11_WriteCreditsArraysWritesRolesThenNames()
+    public void WriteCreditsArraysWritesRolesThenNames()
     {
         var n = Scroller();
         var dir = Directory.CreateTempSubdirectory().FullName;
@@ -206,7 +206,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job12_CutsceneUnlocksAchievement1ThenLoadsItsLevel()
+    public void CutsceneUnlocksAchievement1ThenLoadsItsLevel()
     {
         EngineHost.Build(() => { Go("Setup", typeof(gameSetupScript)); Go("Cutscene", typeof(cutsceneController)); });
         EngineHost.Seconds(14.9f);
@@ -232,7 +232,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job36_SoundLoopRescalesTheInspectorVolumeEveryHalfSecond()
+    public void SoundLoopRescalesTheInspectorVolumeEveryHalfSecond()
     {
         var a = Loop("Music");
         EngineHost.Seconds(0.6f);
@@ -253,7 +253,7 @@ public class FrontEndTests : EngineTest
     [InlineData("Music", 1f, 0.5f, 0.1f)]
     [InlineData("Music", 0.9f, 0.1f, 0.2f)]  // at 0.9 and 0.1: musicVolume only
     [InlineData("Music", 0f, 0.5f, 0.05f)]   // musicVolume times commentary
-    public void Job36_SoundLoopMixCases(string type, float voVolume, float comment, float expected)
+    public void SoundLoopMixCases(string type, float voVolume, float comment, float expected)
     {
         PlayerPrefs.SetFloat("VOVolume", voVolume);
         PlayerPrefs.SetFloat("CommentVolume", comment);
@@ -288,7 +288,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job36_MusicHandlerStartsTracksAtBarsWhenTheirChannelIsFree()
+    public void MusicHandlerStartsTracksAtBarsWhenTheirChannelIsFree()
     {
         NewMusicHandler h = null;
         EngineHost.Build(() => { Controller(); h = Handler(Go("Music"), "A", 8, 4); });
@@ -301,7 +301,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job36_NewestMusicHandlerRemovesTheOtherAndIsKeptAcrossLoads()
+    public void NewestMusicHandlerRemovesTheOtherAndIsKeptAcrossLoads()
     {
         EngineHost.Build(() => { Controller(); Handler(Go("Old"), "A", 8); });
         EngineHost.Build(() => Handler(Go("New"), "B", 8));
@@ -312,7 +312,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job36_GenericControllerKeepsTheSameMusicAndReplacesAnother()
+    public void GenericControllerKeepsTheSameMusicAndReplacesAnother()
     {
         var a = EngineHost.Prefab("MusicA");
         Handler(a, "MusicA", 8);
@@ -333,7 +333,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job50_MenuSimpleEachClickScalesTheButtonBy1_3()
+    public void MenuSimpleEachClickScalesTheButtonBy1_3()
     {
         EngineHost.Build(() => Go("Menu", typeof(MenuSimpleJS)));
         EngineHost.Step();
@@ -352,7 +352,7 @@ public class FrontEndTests : EngineTest
         (t.rotation * Vector3.up - Quaternion.Euler(euler) * Vector3.up).magnitude;
 
     [Fact]
-    public void Job50_PunchRotationRestartsItself()
+    public void PunchRotationRestartsItself()
     {
         Transform t = null;
         EngineHost.Build(() => t = Go("Punch", typeof(ExamplePunchJS)).transform);
@@ -361,7 +361,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job50_CurvePathReturnsHomeAndRunsOnWhileTimeIsFrozen()
+    public void CurvePathReturnsHomeAndRunsOnWhileTimeIsFrozen()
     {
         Transform logo = null, cube = null;
         EngineHost.Build(() =>
@@ -389,7 +389,7 @@ public class FrontEndTests : EngineTest
     }
 
     [Fact]
-    public void Job50_SlideImageEasesFromOffLeftToTheCentre()
+    public void SlideImageEasesFromOffLeftToTheCentre()
     {
         EngineHost.Build(() => Go("Slide", typeof(SlideImageIn)).GetComponent<SlideImageIn>().grumpy = new Texture2D(200, 100));
         EngineHost.Step();

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.Host;
 using Xunit;
 
-// Level jobs 13, 14, 15, 27, 30, 32, 34, 35: example's level0, tweaked per test.
+// The level: example's level0, tweaked per test.
 public class LevelTests : EngineTest
 {
     // The front end (setup scene or menu) has initialised the achievements before any level.
@@ -56,10 +56,10 @@ public class LevelTests : EngineTest
         GC.charList = GC.charList.Append(name).ToArray();
     }
 
-    // ---- Job 13: the level's flow ----
+    // ---- The level's flow ----
 
     [Fact]
-    public void Job13_WinSavesNextLevelAndLoadsIt()
+    public void WinSavesNextLevelAndLoadsIt()
     {
         PlayerPrefs.SetInt("NextLevel", 4);
         Level();
@@ -183,10 +183,10 @@ public class LevelTests : EngineTest
         Assert.Equal("level1", EngineHost.LevelRequests.Single());
     }
 
-    // ---- Job 14: switching characters ----
+    // ---- Switching characters ----
 
     [Fact]
-    public void Job14_TouchingACharacterButtonHandsControlToIt()
+    public void TouchingACharacterButtonHandsControlToIt()
     {
         Level(() => AddChar("Ball", -2, -4));
         var ball = GameObject.Find("Ball");
@@ -245,10 +245,10 @@ public class LevelTests : EngineTest
         Assert.Equal(1, GC.DetectCharacterPress());
     }
 
-    // ---- Job 15: targets ----
+    // ---- Targets ----
 
     [Fact]
-    public void Job15_TargetCountsItsCharacterInAndOutAndLightsIt()
+    public void TargetCountsItsCharacterInAndOutAndLightsIt()
     {
         Level(() => AddChar("Ball", -2, -4));
         var gc = GC;
@@ -325,10 +325,10 @@ public class LevelTests : EngineTest
         Assert.Equal("Gameplay", State);
     }
 
-    // ---- Job 27: achievements ----
+    // ---- Achievements ----
 
     [Fact]
-    public void Job27_JumpTickerUnlocksAtItsCountOnce()
+    public void JumpTickerUnlocksAtItsCountOnce()
     {
         PlayerPrefs.SetInt("2", 99);
         Level();
@@ -395,7 +395,7 @@ public class LevelTests : EngineTest
         Assert.Equal(amazon ? 0 : 1, Social.overlaysShown);
     }
 
-    // ---- Job 30: subtitles ----
+    // ---- Subtitles ----
 
     static void Subtitle(float clip, string line)
     {
@@ -411,7 +411,7 @@ public class LevelTests : EngineTest
     }
 
     [Fact]
-    public void Job30_SubtitlePlaysItsVoiceOnceDipsMusicFadesAndDrops()
+    public void SubtitlePlaysItsVoiceOnceDipsMusicFadesAndDrops()
     {
         Level(() => Subtitle(3, "mind the gap"));
         var gui = Gui;
@@ -433,10 +433,10 @@ public class LevelTests : EngineTest
         Assert.Equal(1, vo.plays);
     }
 
-    // ---- Job 35: the level's texts ----
+    // ---- The level's texts ----
 
     [Fact]
-    public void Job35_TitleShowsAtThePlayerWhileStartingThenFades()
+    public void TitleShowsAtThePlayerWhileStartingThenFades()
     {
         Level(() => GC.helpText = "jump!");
         EngineHost.Seconds(1f);
@@ -475,10 +475,10 @@ public class LevelTests : EngineTest
         Assert.Equal(new[] { x, y, width }, new[] { r.x, r.y, r.width }, (a, b) => Math.Abs(a - b) < 0.05f);
     }
 
-    // ---- Job 32: captions, fades, fonts ----
+    // ---- Captions, fades, fonts ----
 
     [Fact]
-    public void Job32_QuoteCaptionWaitsGrowsHoldsShrinksAndGoes()
+    public void QuoteCaptionWaitsGrowsHoldsShrinksAndGoes()
     {
         EngineHost.SetLayoutEvent(true);
         string quote = new string('q', 60), by = "me"; // 480 px wide once drawn
@@ -547,10 +547,10 @@ public class LevelTests : EngineTest
         Assert.Equal(new string('-', 21), lines[7]);
     }
 
-    // ---- Job 34: on-screen controls ----
+    // ---- On-screen controls ----
 
     [Fact]
-    public void Job34_DigitalArrowsAndJumpButtonSwellWhilePressed()
+    public void DigitalArrowsAndJumpButtonSwellWhilePressed()
     {
         Level(); // the pause menu makes digital controls the default
         Play();

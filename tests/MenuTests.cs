@@ -5,7 +5,7 @@ using Xunit;
 using static ColMenu.CurrentMenuName;
 using Sc = com.amazon.device.gamecircle.AGSClient;
 
-// ColMenu screens (jobs 4-9) and the in-level pause (job 33), on a 1280x800 screen.
+// ColMenu screens and the in-level pause, on a 1280x800 screen.
 public class MenuTests : EngineTest
 {
     const ColMenu.MenuType B = ColMenu.MenuType.StandardButton, S = ColMenu.MenuType.Slider;
@@ -44,7 +44,7 @@ public class MenuTests : EngineTest
     static GUIDrawn Tile(float x, float y) => EngineHost.Drawn.LastOrDefault(d => d.Kind == "Texture" && d.Rect.width == 128 && d.Rect.Contains(new Vector2(x, y)));
 
     [Fact]
-    public void Job4_MainMenuRowsSlideInThenTapOnNewGameSlidesOutAndStartsLevel0()
+    public void MainMenuRowsSlideInThenTapOnNewGameSlidesOutAndStartsLevel0()
     {
         PlayerPrefs.SetInt("resumeLevel", 5);
         PlayerPrefs.SetInt("NextLevel", 5);
@@ -74,7 +74,7 @@ public class MenuTests : EngineTest
     [InlineData(5, "newMenuControls", null, 0)]
     [InlineData(7, "newMenuCredits", null, 0)]
     [InlineData(8, "newMenu", "DLCUnlockedLevel", 20)]
-    public void Job4_EachMainMenuRowRunsItsAction(int row, string scene, string key, int value)
+    public void EachMainMenuRowRunsItsAction(int row, string scene, string key, int value)
     {
         PlayerPrefs.SetInt("resumeLevel", 7);
         var m = Menu(MainMenu, MainRows);
@@ -86,7 +86,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job4_PressLeftOfTheRowsPicksNothing()
+    public void PressLeftOfTheRowsPicksNothing()
     {
         var m = Menu(MainMenu, MainRows);
         Tap(300, RowY(m, 1));
@@ -98,7 +98,7 @@ public class MenuTests : EngineTest
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void Job4_AchievementsRowTriesALoginThenReloadsTheMenu(bool amazon)
+    public void AchievementsRowTriesALoginThenReloadsTheMenu(bool amazon)
     {
         AchievementManager.AmazonBuild = amazon;
         var m = Menu(MainMenu, MainRows);
@@ -111,7 +111,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job4_JoypadUpAndDownStepTheRowAndOnlyJumpPicksIt()
+    public void JoypadUpAndDownStepTheRowAndOnlyJumpPicksIt()
     {
         EngineHost.SetJoysticks("pad");
         var m = Menu(MainMenu, MainRows);
@@ -141,7 +141,7 @@ public class MenuTests : EngineTest
     [Theory]
     [InlineData(25, 0, 2, 6, 4, 24)]
     [InlineData(0, 3, 10, 4, 3, 104)]
-    public void Job5_UnlockedLevelTileIsSavedAndLoadedWhileALockedOneDoesNothing(int unlocked, int dlc, int chapter, int locked, int tile, int level)
+    public void UnlockedLevelTileIsSavedAndLoadedWhileALockedOneDoesNothing(int unlocked, int dlc, int chapter, int locked, int tile, int level)
     {
         PlayerPrefs.SetInt("UnlockedLevel", unlocked);
         PlayerPrefs.SetInt("DLCUnlockedLevel", dlc);
@@ -160,7 +160,7 @@ public class MenuTests : EngineTest
     [InlineData(34, 0, 2, "level29")]
     [InlineData(92, 7, 9, "level92")]
     [InlineData(0, 3, 10, "level104")]
-    public void Job5_PadRightStopsAtTheLastUnlockedTileAndJumpLoadsIt(int unlocked, int dlc, int chapter, string level)
+    public void PadRightStopsAtTheLastUnlockedTileAndJumpLoadsIt(int unlocked, int dlc, int chapter, string level)
     {
         PlayerPrefs.SetInt("UnlockedLevel", unlocked);
         PlayerPrefs.SetInt("DLCUnlockedLevel", dlc);
@@ -174,7 +174,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job5_ChapterTilesFollowProgressLockedTapsDoNothingAndUnlockedChapterOpensItsLevels()
+    public void ChapterTilesFollowProgressLockedTapsDoNothingAndUnlockedChapterOpensItsLevels()
     {
         PlayerPrefs.SetInt("UnlockedLevel", 25);
         PlayerPrefs.SetInt("DLCUnlockedLevel", 9);
@@ -196,7 +196,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job5_OddChapterCountTapsTheBottomRowWhereItIsDrawn()
+    public void OddChapterCountTapsTheBottomRowWhereItIsDrawn()
     {
         PlayerPrefs.SetInt("UnlockedLevel", 75);
         Menu(LevelSelect, Chapters.Take(11).ToArray(), ChapterTypes);
@@ -207,7 +207,7 @@ public class MenuTests : EngineTest
     }
 
     [Theory, InlineData(true), InlineData(false)]
-    public void Job5_EscapeOrTheBackTileOnTheLevelGridSlidesBackToTheChapters(bool escape)
+    public void EscapeOrTheBackTileOnTheLevelGridSlidesBackToTheChapters(bool escape)
     {
         PlayerPrefs.SetInt("UnlockedLevel", 25);
         Menu(LevelSelect, Chapters, ChapterTypes);
@@ -219,7 +219,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job5_BackTileOnTheChapterGridReturnsToTheMainMenu()
+    public void BackTileOnTheChapterGridReturnsToTheMainMenu()
     {
         Menu(LevelSelect, Chapters, ChapterTypes);
         Tap(150, 200);
@@ -228,7 +228,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job6_OptionsSliderOpensAtStoredVolumeStoresTouchAndBackRowReturns()
+    public void OptionsSliderOpensAtStoredVolumeStoresTouchAndBackRowReturns()
     {
         PlayerPrefs.SetFloat("FXVolume", 0.3f);
         var m = Menu(Options, OptionRows, B, S, S, S);
@@ -246,7 +246,7 @@ public class MenuTests : EngineTest
     [Theory]
     [InlineData(1, 140, "VOVolume", 1f)]
     [InlineData(3, 500, "MusicVolume", 0f)]
-    public void Job6_SliderSnapsItsOuterFivePercentToTheEnds(int row, float x, string key, float stored)
+    public void SliderSnapsItsOuterFivePercentToTheEnds(int row, float x, string key, float stored)
     {
         PlayerPrefs.SetFloat(key, 0.5f);
         var m = Menu(Options, OptionRows, B, S, S, S);
@@ -256,7 +256,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job6_JoypadOpensTheSliderAndRightStepsItUpToNinetyNine()
+    public void JoypadOpensTheSliderAndRightStepsItUpToNinetyNine()
     {
         EngineHost.SetJoysticks("pad");
         PlayerPrefs.SetFloat("VOVolume", 0.5f);
@@ -275,7 +275,7 @@ public class MenuTests : EngineTest
     [Theory]
     [InlineData(1, 1, 0)]
     [InlineData(2, 0, 1)]
-    public void Job7_ControlsRowStoresSchemeAtOnceMovesMarkerAndReturnsAfterHalfASecond(int row, int before, int after)
+    public void ControlsRowStoresSchemeAtOnceMovesMarkerAndReturnsAfterHalfASecond(int row, int before, int after)
     {
         PlayerPrefs.SetInt("TouchControlType", before);
         var m = Menu(Controls, new[] { "BACK", "ANALOGUE", "DIGITAL" });
@@ -293,7 +293,7 @@ public class MenuTests : EngineTest
     [Theory]
     [InlineData("PC")]
     [InlineData("samsung Nexus 10")]
-    public void Job8_CreditsRiseEachGuiPassAndTheirEndLoadsTheMainMenu(string device)
+    public void CreditsRiseEachGuiPassAndTheirEndLoadsTheMainMenu(string device)
     {
         EngineHost.SetDeviceModel(device);
         Menu(Credits, new[] { "BACK" });
@@ -306,7 +306,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job8_CreditsBackRowLeavesBeforeTheEnd()
+    public void CreditsBackRowLeavesBeforeTheEnd()
     {
         var m = Menu(Credits, new[] { "BACK" });
         TapRow(m, 0, 1050);
@@ -336,7 +336,7 @@ public class MenuTests : EngineTest
     static Texture Icon => GameObject.Find("PauseIcon").renderer.sharedMaterial.mainTexture;
 
     [Fact]
-    public void Job9_PauseMenuIsHiddenUntilPausedSlidesInAndResumeHidesIt()
+    public void PauseMenuIsHiddenUntilPausedSlidesInAndResumeHidesIt()
     {
         var m = PlayLevel();
         Assert.Null(Label("RESUME"));
@@ -363,7 +363,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job9_SwitchControlsRowTogglesTheSchemeAndResumes()
+    public void SwitchControlsRowTogglesTheSchemeAndResumes()
     {
         PlayerPrefs.SetInt("TouchControlType", 1);
         var m = Paused();
@@ -376,7 +376,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job9_RestartRowFadesOutThenReloadsTheLevelOnce()
+    public void RestartRowFadesOutThenReloadsTheLevelOnce()
     {
         var m = Paused();
         TapRow(m, 5);
@@ -390,7 +390,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job9_QuitRowSavesTheLevelAsResumePointAndLoadsTheMenu()
+    public void QuitRowSavesTheLevelAsResumePointAndLoadsTheMenu()
     {
         var m = Paused();
         PlayerPrefs.SetInt("resumeLevel", 0);
@@ -402,7 +402,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job9_PauseSliderStoresItsVolume()
+    public void PauseSliderStoresItsVolume()
     {
         var m = Paused();
         TapRow(m, 3);
@@ -411,7 +411,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job33_PauseButtonTogglesPauseAndItsIcon()
+    public void PauseButtonTogglesPauseAndItsIcon()
     {
         PlayLevel();
         Assert.Same(GuiController.PauseIconTex, Icon);
@@ -431,7 +431,7 @@ public class MenuTests : EngineTest
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void Job33_JoypadPauseButtonOrEscapePausesAndResumes(bool escape)
+    public void JoypadPauseButtonOrEscapePausesAndResumes(bool escape)
     {
         EngineHost.SetJoysticks("pad");
         PlayLevel();
@@ -447,7 +447,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job33_PauseButtonIsIgnoredWhileTheLevelFadesIn()
+    public void PauseButtonIsIgnoredWhileTheLevelFadesIn()
     {
         EngineHost.Register("level3", Level);
         EngineHost.Load("level3");
@@ -458,7 +458,7 @@ public class MenuTests : EngineTest
     }
 
     [Fact]
-    public void Job33_PopupMenuLaunchStopsTimeAndExitRestartsIt()
+    public void PopupMenuLaunchStopsTimeAndExitRestartsIt()
     {
         popupMenu popup = null;
         EngineHost.Build(() => popup = Make("Popup", Vector3.zero, Vector3.one, typeof(popupMenu)).GetComponent<popupMenu>());

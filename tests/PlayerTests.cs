@@ -1,4 +1,4 @@
-// Jobs 16-22: the character (playerScript), its foot and head sensors, squashStretch, deathBox,
+// The character (playerScript), its foot and head sensors, squashStretch, deathBox,
 // respawnTrigger, stateChangeTrigger and switchTrigger, played in the example's level 0.
 using System;
 using System.Linq;
@@ -115,10 +115,10 @@ public class PlayerTests : EngineTest
         return top;
     }
 
-    // ---- Job 16: playerScript movement ----
+    // ---- PlayerScript movement ----
 
     [Fact]
-    public void Job16_PadRunsUpToMoveSpeedJumpsAndLandsAgain()
+    public void PadRunsUpToMoveSpeedJumpsAndLandsAgain()
     {
         var p = Play();
         Pad(1);
@@ -388,10 +388,10 @@ public class PlayerTests : EngineTest
         Run(() => p.jumpSound.plays == 1);
     }
 
-    // ---- Job 17: footprintCollider and headSenseCollider ----
+    // ---- FootprintCollider and headSenseCollider ----
 
     [Fact]
-    public void Job17_LandSoundPlaysOnceUntilTheFeetLeaveTheGround()
+    public void LandSoundPlaysOnceUntilTheFeetLeaveTheGround()
     {
         var p = Play(c => c.transform.position = new Vector3(2, 3, 0));
         EngineHost.Step(40);
@@ -439,10 +439,10 @@ public class PlayerTests : EngineTest
         Assert.Equal(1, p.jumpSound.plays);
     }
 
-    // ---- Job 18: squashStretch ----
+    // ---- SquashStretch ----
 
     [Fact]
-    public void Job18_JumpStretchesTheArtForAQuarterSecondThenSnapsBack()
+    public void JumpStretchesTheArtForAQuarterSecondThenSnapsBack()
     {
         var art = Play().visibleMesh.transform;
         Jump(true);
@@ -470,10 +470,10 @@ public class PlayerTests : EngineTest
         Assert.Equal(XYZ(Vector3.one), XYZ(art.localScale));
     }
 
-    // ---- Job 19: deathBox ----
+    // ---- DeathBox ----
 
     [Fact]
-    public void Job19_DeathWithRestartsSendsThePlayerBackToItsRespawnPoint()
+    public void DeathWithRestartsSendsThePlayerBackToItsRespawnPoint()
     {
         var p = Play(c => Death(6, false));
         Pad(1);
@@ -542,10 +542,10 @@ public class PlayerTests : EngineTest
         Assert.Equal(water ? 0 : 1, PlayerPrefs.GetInt("5"));
     }
 
-    // ---- Job 20: respawnTrigger ----
+    // ---- RespawnTrigger ----
 
     [Fact]
-    public void Job20_RespawnTriggerBuildsItsTilesAndCrossingItMovesTheRespawnPoint()
+    public void RespawnTriggerBuildsItsTilesAndCrossingItMovesTheRespawnPoint()
     {
         respawnTrigger r = null;
         var p = Play(c =>
@@ -570,14 +570,14 @@ public class PlayerTests : EngineTest
         Assert.Equal(XYZ(new Vector3(10, 4, 0)), XYZ(p.transform.position));
     }
 
-    // ---- Job 21: stateChangeTrigger ----
+    // ---- StateChangeTrigger ----
 
     [Theory]
     [InlineData("doubleJump", 0.318f, 0.180f, 0.475f)]
     [InlineData("invertGravity", 0.176f, 0.537f, 0.239f)]
     [InlineData("water", 0.173f, 0.318f, 0.455f)]
     [InlineData("bouncy", 0.639f, 0.212f, 0.318f)]
-    public void Job21_BlankPlayerTakesTheZoneEffectAndColour(string effect, float r, float g, float b)
+    public void BlankPlayerTakesTheZoneEffectAndColour(string effect, float r, float g, float b)
     {
         stateChangeTrigger zone = null;
         var p = Play(c => { Blank(c); zone = Zone(6, effect); });
@@ -613,10 +613,10 @@ public class PlayerTests : EngineTest
         Near(new Color(0.9f, 0.3f, 0.2f, 0.5f), p.colorZone.renderer.material.color);
     }
 
-    // ---- Job 22: switchTrigger ----
+    // ---- SwitchTrigger ----
 
     [Fact]
-    public void Job22_SwitchTintedToItsCharacterFlattensAndBlackensOnce()
+    public void SwitchTintedToItsCharacterFlattensAndBlackensOnce()
     {
         switchTrigger s = null;
         var p = Play(c => s = Switch(5, "Cube"));
