@@ -27,12 +27,11 @@ public class colorChange : MonoBehaviour {
 	}
 
 	public virtual void FixedUpdate () {
-		var xObj = gameObject;
 		// internalTime counts from the first FixedUpdate, not from waking, so a late wake starts
 		// at once.
 		if ( (awake == true) && (internalTime > startDelay) && (starting == true)  ) {
 			// Targets are given as 0 to 255 and divided down, so 127.5 becomes 0.5.
-			iTween.ColorTo(xObj , iTween.Hash("r", targetR/255, "g", targetG/255 , "b", targetB/255, "a", targetA/255   ,  "time", timeToChange  , "easeType", tweenType , "delay", 0 ));
+			iTween.ColorTo(gameObject , iTween.Hash("r", targetR/255, "g", targetG/255 , "b", targetB/255, "a", targetA/255   ,  "time", timeToChange  , "easeType", tweenType , "delay", 0 ));
 
 			starting = false;
 		}
