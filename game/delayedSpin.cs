@@ -27,7 +27,7 @@ public class delayedSpin : MonoBehaviour {
 	public virtual void Update()
 	{
 		this.timeSinceStart += Time.deltaTime;
-		if ((!(this.timeSinceStart <= this.delay))) this.transform.Rotate(new Vector3(((float)0), Time.deltaTime * 300, ((float)0)));
+		if ((!(this.timeSinceStart <= this.delay))) this.transform.Rotate(new Vector3(0, Time.deltaTime * 300, 0));
 	}
 
 	public virtual void Main()
