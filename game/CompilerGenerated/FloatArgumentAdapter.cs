@@ -6,7 +6,7 @@ namespace CompilerGenerated {
         /// <summary>
         /// Boxes the float; arg2 is always dropped.
         /// </summary>
-        public void Invoke(float arg1, object arg2) => Target.Invoke((object)arg1);
+        public void Invoke(float arg1, object arg2) => Target.Invoke(arg1);
         /// <summary>
         /// Each call allocates a new adapter.
         /// </summary>
