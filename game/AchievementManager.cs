@@ -437,21 +437,21 @@ public class AchievementManager : MonoBehaviour
 			{
 				// A percentCompleted of 100 makes ReportProgress an unlock rather than partial
 				// progress. The service identifier goes in id.
-				IAchievement achievemen = Social.CreateAchievement();
-				achievemen.percentCompleted = 100;
-				achievemen.id = achievement.android;
+				IAchievement socialAchievement = Social.CreateAchievement();
+				socialAchievement.percentCompleted = 100;
+				socialAchievement.id = achievement.android;
 
 				// The callback runs later. Its result only affects logging and does not undo the
 				// analytics event below.
-				achievemen.ReportProgress(result =>
+				socialAchievement.ReportProgress(result =>
 					{
 						if(result)
 						{
-							Debug.Log("Successfully reported progress for " + achievemen.id);
+							Debug.Log("Successfully reported progress for " + socialAchievement.id);
 						}
 						else
 						{
-							Debug.Log("Failed to report progress for " + achievemen.id);
+							Debug.Log("Failed to report progress for " + socialAchievement.id);
 						}
 					});
 
