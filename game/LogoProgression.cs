@@ -19,7 +19,7 @@ public class LogoProgression : MonoBehaviour {
 	/// </summary>
 	private float timeDelay = -2;
 	
-	private bool fuckFixedUpdate;
+	private bool showingLogo;
 	private bool SkipAllowed;
 	
 	//my resolution fixing doodat
@@ -61,12 +61,12 @@ public class LogoProgression : MonoBehaviour {
 		if((currentLogo == 0)){
 			if(!ColSet){
 				color.a = 1;
-				fuckFixedUpdate = true;
+				showingLogo = true;
 				ColSet = true;
 			}
 		} else {
 			if((timeDelay > 0)){
-				fuckFixedUpdate = true;
+				showingLogo = true;
 			}
 		}
 		if(SkipAllowed){
@@ -80,7 +80,7 @@ public class LogoProgression : MonoBehaviour {
 			}
 		}
 		
-		if((fuckFixedUpdate == true)){
+		if((showingLogo == true)){
 			// Time is added a second time while a logo is showing, so the hold runs at double
 			// speed.
 			timeDelay += Time.deltaTime;
@@ -109,7 +109,7 @@ public class LogoProgression : MonoBehaviour {
 		particles1.ClearParticles();
 		particles2.ClearParticles();
 		particles3.ClearParticles();
-		fuckFixedUpdate = false;
+		showingLogo = false;
 		// Steps back to the last valid index so OnGUI keeps indexing inside the arrays.
 		currentLogo--;
 		if((newSetup == true)){
@@ -122,7 +122,7 @@ public class LogoProgression : MonoBehaviour {
 	
 	public virtual void OnGUI(){
 		GUI.color = color;
-		if((fuckFixedUpdate == true)){
+		if((showingLogo == true)){
 			Rect position = default(Rect);
 			// Index 4 and above are drawn as squares the height of the screen and ignore logoSize.
 			if((currentLogo < 4)){
