@@ -9,7 +9,7 @@ public class MoveLocalCurveJS : MonoBehaviour {
 	public Transform pt5;
 	public AnimationCurve customAnimationCurve;
 
-	private Transform containingSphere;
+	private Transform containingCube;
 
 	private int exampleIter;
 	private System.Action[] exampleFunctions;
@@ -27,7 +27,7 @@ public class MoveLocalCurveJS : MonoBehaviour {
 	// Use this for initialization
 	public virtual void Start () {
 		ltLogo = GameObject.Find("LeanTweenLogo");
-		containingSphere = GameObject.Find("ContaingCube").transform;
+		containingCube = GameObject.Find("ContaingCube").transform;
 		
 		cycleThroughExamples();
 	}
@@ -39,7 +39,7 @@ public class MoveLocalCurveJS : MonoBehaviour {
 	// Update is called once per frame
 	public virtual void Update () {	
 		// Scaled by Time.deltaTime, so this spin halts whenever the time scale is zero.
-		containingSphere.transform.eulerAngles = containingSphere.transform.eulerAngles+new Vector3(0f, Time.deltaTime*100f, 0f);
+		containingCube.transform.eulerAngles = containingCube.transform.eulerAngles+new Vector3(0f, Time.deltaTime*100f, 0f);
 	}
     
 	public virtual void cycleThroughExamples (){
