@@ -64,8 +64,8 @@ public class MoveLocalCurveJS : MonoBehaviour {
 	public virtual void moveOnACurveExample () {
 		Debug.Log("moveOnACurveExample");
 		// The path starts and ends at the logo's local position, so each cycle returns it home.
-		Vector3[] array = new Vector3[]{ltLogo.transform.localPosition, pt1.position, pt2.position, pt3.position, pt3.position, pt4.position, pt5.position, ltLogo.transform.localPosition };
-		LeanTween.moveLocal( ltLogo, array, 3f).setEase( LeanTweenType.easeInQuad ).setOrientToPath(true).setUseEstimatedTime(useEstimatedTime);
+		Vector3[] path = new Vector3[]{ltLogo.transform.localPosition, pt1.position, pt2.position, pt3.position, pt3.position, pt4.position, pt5.position, ltLogo.transform.localPosition };
+		LeanTween.moveLocal( ltLogo, path, 3f).setEase( LeanTweenType.easeInQuad ).setOrientToPath(true).setUseEstimatedTime(useEstimatedTime);
 	}
 
 	public virtual void Main() {
