@@ -1400,21 +1400,21 @@ public class ColMenu : MonoBehaviour
         MenuTopY = TopLeft.y;
 
         Rect groupRect;
-        float padding = 0;
+        float tileSize = 0;
         float groupStart = 0;
         float groupY = 0;
-        float groupEnd = 0;
+        float columnCount = 0;
         float chapterXOffset = 0;
         float levelSpacing = 0;
-        // trueLength is the number of level tiles per row; sizeSquared is the alpha used for
+        // levelsPerRow is the number of level tiles per row; lockedAlpha is the alpha used for
         // locked tiles.
-        float trueLength = 5;
-        float sizeSquared = 0.7f;
-        Color temp = KeyColor;
+        float levelsPerRow = 5;
+        float lockedAlpha = 0.7f;
+        Color lockedColor = KeyColor;
         // x = each "column", y = each row
         int x = 0, y = 0;
         // Small downward nudge, in pixels, for tile numbers and titles.
-        int w = 5;
+        int nudge = 5;
 
         if (useNewMenu)
         {
@@ -1422,13 +1422,13 @@ public class ColMenu : MonoBehaviour
             // count rounded up, and the gaps share the leftover width evenly. For example, 1200 px
             // wide with 10 chapters gives 120 px tiles, 5 columns and a gap of (1200 - 600) / 6 =
             // 100, so the columns start at 100, 320, 540, 760 and 980.
-            padding = Mathf.Round(Screen.width * 0.1f);
-            groupEnd = Mathf.Ceil(MenuNames.Length * 0.5f); 
-            chapterXOffset = Mathf.Round((Screen.width - padding * groupEnd) / (groupEnd + 1));
+            tileSize = Mathf.Round(Screen.width * 0.1f);
+            columnCount = Mathf.Ceil(MenuNames.Length * 0.5f); 
+            chapterXOffset = Mathf.Round((Screen.width - tileSize * columnCount) / (columnCount + 1));
 
             // The back arrow sits above the top row, level with the title, at the first column.
-            Rect backArrow = new Rect(chapterXOffset, Mathf.Ceil(Screen.height * verticalOffset) - (padding + Mathf.Round(chapterXOffset * 0.5f)) - levelSelectBackArrow.height - w - Mathf.Round(chapterXOffset * 0.5f), levelSelectBackArrow.width, levelSelectBackArrow.height);
-            temp.a = sizeSquared;
+            Rect backArrow = new Rect(chapterXOffset, Mathf.Ceil(Screen.height * verticalOffset) - (tileSize + Mathf.Round(chapterXOffset * 0.5f)) - levelSelectBackArrow.height - nudge - Mathf.Round(chapterXOffset * 0.5f), levelSelectBackArrow.width, levelSelectBackArrow.height);
+            lockedColor.a = lockedAlpha;
             // The grid is drawn inside a group two screens wide and offset by TopLeft.x, so moving
             // MenuPos slides the chapter and level grids together; the level grid starts at x =
             // Screen.width inside the group.
@@ -1440,7 +1440,7 @@ public class ColMenu : MonoBehaviour
             Vector2 sizeOfTitle = GUIStyles[1].CalcSize(new GUIContent("CHAPTER SELECT"));
             // The title is right-aligned to the right edge of the last column, which in the 1200
             // px example is 1100.
-            Rect boxOfTitle = new Rect((padding + chapterXOffset) * groupEnd - sizeOfTitle.x, Mathf.Ceil(Screen.height * verticalOffset) - (padding + Mathf.Round(chapterXOffset * 0.5f)) - sizeOfTitle.y - w - Mathf.Round(chapterXOffset * 0.5f), sizeOfTitle.x, sizeOfTitle.y);
+            Rect boxOfTitle = new Rect((tileSize + chapterXOffset) * columnCount - sizeOfTitle.x, Mathf.Ceil(Screen.height * verticalOffset) - (tileSize + Mathf.Round(chapterXOffset * 0.5f)) - sizeOfTitle.y - nudge - Mathf.Round(chapterXOffset * 0.5f), sizeOfTitle.x, sizeOfTitle.y);
             GUI.Label(boxOfTitle, "CHAPTER SELECT", GUIStyles[1]);
         }
 
@@ -1449,19 +1449,19 @@ public class ColMenu : MonoBehaviour
             if (useNewMenu)
             {
 
-                groupStart = chapterXOffset + (padding + chapterXOffset) * x;
+                groupStart = chapterXOffset + (tileSize + chapterXOffset) * x;
                 // Row 0 sits above the centre line by half a gap plus one tile, and row 1 starts
                 // half a gap below it. At 800 px high with verticalOffset 0.55 and a 100 px gap,
                 // the rows start at y 270 and 490.
-                groupY = Mathf.Ceil(Screen.height * verticalOffset) + (y == 1 ? Mathf.Round(chapterXOffset * 0.5f) : -Mathf.Round((chapterXOffset * 0.5f) + padding));
-                groupRect = new Rect(groupStart, groupY, padding, padding);
+                groupY = Mathf.Ceil(Screen.height * verticalOffset) + (y == 1 ? Mathf.Round(chapterXOffset * 0.5f) : -Mathf.Round((chapterXOffset * 0.5f) + tileSize));
+                groupRect = new Rect(groupStart, groupY, tileSize, tileSize);
 
                 GUI.depth = 1;
                 // A main chapter is dimmed when its first level, i * 10, is past unlockedLevel;
                 // for example, with unlockedLevel 25 chapter 2 is lit and chapter 3 is dimmed.
                 // Chapters above 10 are compared with dlcUnlockedLevel using (i - 10) * 10.
                 if ((i * 10 > unlockedLevel && (i * 10 - 100) < 0) || (i > 10 && ((i - 10) * 10) > dlcUnlockedLevel))
-                    GUI.color = temp;
+                    GUI.color = lockedColor;
                 else
                     GUI.color = KeyColor;
 
@@ -1470,19 +1470,19 @@ public class ColMenu : MonoBehaviour
                 // Tile labels count from 0, so the first chapter tile reads "0.".
                 string str = i.ToString() + ".";
 
-                Vector2 sizeOfArius = GUIStyles[4].CalcSize(new GUIContent(str));
-                Rect boxOfArius = new Rect(groupRect.x + (padding - sizeOfArius.x) * 0.5f, groupRect.y + w + (padding - sizeOfArius.y) * 0.5f, sizeOfArius.x, sizeOfArius.y);
+                Vector2 sizeOfNumber = GUIStyles[4].CalcSize(new GUIContent(str));
+                Rect boxOfNumber = new Rect(groupRect.x + (tileSize - sizeOfNumber.x) * 0.5f, groupRect.y + nudge + (tileSize - sizeOfNumber.y) * 0.5f, sizeOfNumber.x, sizeOfNumber.y);
                 GUI.depth = 0;
                 GUI.color = Color.white;
                 GUIStyles[4].normal.textColor = Color.white;
-                GUI.Label(boxOfArius, str, GUIStyles[4]);
+                GUI.Label(boxOfNumber, str, GUIStyles[4]);
 
                 x++;
 
                 // After the last tile of the top row, x returns to 0 and drawing moves to the
                 // bottom row. With an odd count, the bottom row has one tile fewer; for example, 9
                 // chapters split into 5 and 4.
-                if (i == groupEnd - 1)
+                if (i == columnCount - 1)
                 {
                     x = 0;
                     y++;
@@ -1564,10 +1564,10 @@ public class ColMenu : MonoBehaviour
             GUI.depth = 0;
             GUI.color = KeyColor;
             x = y = 0;
-            groupEnd = trueLength;
+            columnCount = levelsPerRow;
             groupStart = 0;
-            levelSpacing = Mathf.Round((Screen.width - (padding * 5)) / 6);
-            Rect backArrow = new Rect(Screen.width + levelSpacing, Mathf.Ceil(Screen.height * verticalOffset) - (padding + Mathf.Round(chapterXOffset * 0.5f)) - levelSelectBackArrow.height - Mathf.Round(chapterXOffset * 0.5f), levelSelectBackArrow.width, levelSelectBackArrow.height);
+            levelSpacing = Mathf.Round((Screen.width - (tileSize * 5)) / 6);
+            Rect backArrow = new Rect(Screen.width + levelSpacing, Mathf.Ceil(Screen.height * verticalOffset) - (tileSize + Mathf.Round(chapterXOffset * 0.5f)) - levelSelectBackArrow.height - Mathf.Round(chapterXOffset * 0.5f), levelSelectBackArrow.width, levelSelectBackArrow.height);
             GUI.DrawTexture(backArrow, levelSelectBackArrow, ScaleMode.StretchToFill, true, 0);
 
             // Only refreshed while ChosenOption is 1 or more; otherwise the last heading is
@@ -1575,40 +1575,40 @@ public class ColMenu : MonoBehaviour
             if (ChosenOption >= 1)
                 title = selectedChapter + ". " + MenuNames[selectedChapter] + " - LEVEL SELECT";
             Vector2 sizeOfTitle = GUIStyles[1].CalcSize(new GUIContent(title));
-            Rect boxOfTitle = new Rect(Screen.width + (padding + levelSpacing) * groupEnd - sizeOfTitle.x, Mathf.Ceil(Screen.height * verticalOffset) - (padding + Mathf.Round(chapterXOffset * 0.5f)) - sizeOfTitle.y - w - Mathf.Round(chapterXOffset * 0.5f), sizeOfTitle.x, sizeOfTitle.y);
+            Rect boxOfTitle = new Rect(Screen.width + (tileSize + levelSpacing) * columnCount - sizeOfTitle.x, Mathf.Ceil(Screen.height * verticalOffset) - (tileSize + Mathf.Round(chapterXOffset * 0.5f)) - sizeOfTitle.y - nudge - Mathf.Round(chapterXOffset * 0.5f), sizeOfTitle.x, sizeOfTitle.y);
             GUI.Label(boxOfTitle, title, GUIStyles[1]);
 
             for (int i = 0; i < 10; i++)
             {
-                groupStart = Screen.width + levelSpacing + (padding + levelSpacing) * x;
-                groupY = Mathf.Ceil(Screen.height * verticalOffset) + (y == 1 ? Mathf.Round(chapterXOffset * 0.5f) : -Mathf.Round((chapterXOffset * 0.5f) + padding));
-                groupRect = new Rect(groupStart, groupY, padding, padding);
+                groupStart = Screen.width + levelSpacing + (tileSize + levelSpacing) * x;
+                groupY = Mathf.Ceil(Screen.height * verticalOffset) + (y == 1 ? Mathf.Round(chapterXOffset * 0.5f) : -Mathf.Round((chapterXOffset * 0.5f) + tileSize));
+                groupRect = new Rect(groupStart, groupY, tileSize, tileSize);
 
                 GUI.depth = 1;
                 // A tile is lit when its level is below unlockedLevel + 1. For example, chapter 2
                 // with unlockedLevel 25 lights tiles ".1" to ".6" (levels 20 to 25). From chapter
                 // 10 up, tiles also light up to dlcUnlockedLevel + 100, so chapter 10 with 3
                 // lights tiles ".1" to ".4".
-                int tru = unlockedLevel + 1;
-                if ((selectedChapter * 10 + i < tru) || (selectedChapter >= 10 && selectedChapter * 10 + i <= dlcUnlockedLevel + 100))
+                int firstLockedLevel = unlockedLevel + 1;
+                if ((selectedChapter * 10 + i < firstLockedLevel) || (selectedChapter >= 10 && selectedChapter * 10 + i <= dlcUnlockedLevel + 100))
                     GUI.color = KeyColor;
                 else
-                    GUI.color = temp;
+                    GUI.color = lockedColor;
 
                 GUI.DrawTexture(groupRect, BackgroundTexture, ScaleMode.StretchToFill, false, 0);
 
                 string str = "." + (i + 1).ToString();
 
-                Vector2 sizeOfArius = GUIStyles[4].CalcSize(new GUIContent(str));
-                Rect boxOfArius = new Rect(groupRect.x + (padding - sizeOfArius.x) * 0.5f, groupRect.y + w + (padding - sizeOfArius.y) * 0.5f, sizeOfArius.x, sizeOfArius.y);
+                Vector2 sizeOfNumber = GUIStyles[4].CalcSize(new GUIContent(str));
+                Rect boxOfNumber = new Rect(groupRect.x + (tileSize - sizeOfNumber.x) * 0.5f, groupRect.y + nudge + (tileSize - sizeOfNumber.y) * 0.5f, sizeOfNumber.x, sizeOfNumber.y);
                 GUI.depth = 0;
                 GUI.color = Color.white;
                 GUIStyles[4].normal.textColor = Color.white;
-                GUI.Label(boxOfArius, str, GUIStyles[4]);
+                GUI.Label(boxOfNumber, str, GUIStyles[4]);
 
                 x++;
 
-                if (i == groupEnd - 1)
+                if (i == columnCount - 1)
                 {
                     x = 0;
                     y++;
