@@ -2165,40 +2165,40 @@ public class ColMenu : MonoBehaviour
                     {
                         Rect ButtonRect;
 
-                        float padding = 0;
+                        float tileSize = 0;
                         float groupStart = 0;
                         float groupY = 0;
                         float chapterOffset = 0;
 
                         int x = 0, y = 0;
 
-                        int CHAPTERNUMBER;
+                        int tileCount;
 
                         // The chapter grid has one tile per chapter; the level grid always has
                         // ten.
                         if (ChapterSelectScreen)
-                            CHAPTERNUMBER = MenuNames.Length;
+                            tileCount = MenuNames.Length;
                         else
-                            CHAPTERNUMBER = 10; 
+                            tileCount = 10; 
 
                         // Rebuilds the tile rectangles with DrawMenu's formulas but without the
                         // group shift. The level grid is drawn one screen right and then shifted
                         // left by one screen, so while either grid is at rest its tiles sit where
                         // these rectangles are.
-                        float groupEnd = Mathf.Ceil(CHAPTERNUMBER * 0.5f);
+                        float columnCount = Mathf.Ceil(tileCount * 0.5f);
 
-                        padding = Mathf.Round(Screen.width * 0.1f);
-                        chapterOffset = Mathf.Round((Screen.width - padding * groupEnd) / (groupEnd + 1));
+                        tileSize = Mathf.Round(Screen.width * 0.1f);
+                        chapterOffset = Mathf.Round((Screen.width - tileSize * columnCount) / (columnCount + 1));
 
-                        for (int i = 0; i < CHAPTERNUMBER; i++)
+                        for (int i = 0; i < tileCount; i++)
                         {
-                            groupStart = chapterOffset + (padding + chapterOffset) * x;
-                            groupY = Mathf.Ceil(Screen.height * verticalOffset) + (y == 1 ? Mathf.Round(chapterOffset * 0.5f) : -Mathf.Round((chapterOffset * 0.5f) + padding));
-                            ButtonRect = new Rect(groupStart, groupY, padding, padding);
+                            groupStart = chapterOffset + (tileSize + chapterOffset) * x;
+                            groupY = Mathf.Ceil(Screen.height * verticalOffset) + (y == 1 ? Mathf.Round(chapterOffset * 0.5f) : -Mathf.Round((chapterOffset * 0.5f) + tileSize));
+                            ButtonRect = new Rect(groupStart, groupY, tileSize, tileSize);
 
                             x++;
 
-                            if (i == groupEnd - 1)
+                            if (i == columnCount - 1)
                             {
                                 x = 0;
                                 y++;
@@ -2231,9 +2231,9 @@ public class ColMenu : MonoBehaviour
                                     // Allowed levels start the exit directly. For example, chapter
                                     // 2 tile 4 gives level 24, while chapters from 10 up add one,
                                     // so chapter 10 tile 1 gives 102.
-                                    int tru = PlayerPrefs.GetInt("UnlockedLevel") + 1;
-                                    int dlc = PlayerPrefs.GetInt("DLCUnlockedLevel") + 100;
-                                    if ((selectedChapter * 10 + i < tru) || (selectedChapter >= 10 && selectedChapter * 10 + i <= dlc))
+                                    int firstLockedLevel = PlayerPrefs.GetInt("UnlockedLevel") + 1;
+                                    int lastDlcLevel = PlayerPrefs.GetInt("DLCUnlockedLevel") + 100;
+                                    if ((selectedChapter * 10 + i < firstLockedLevel) || (selectedChapter >= 10 && selectedChapter * 10 + i <= lastDlcLevel))
                                     {
                                         Exiting = true;
                                         if (selectedChapter >= 10)
@@ -2252,9 +2252,9 @@ public class ColMenu : MonoBehaviour
                         // The back tile sits one tile height above the top row in the first
                         // column. From the level grid it slides back to the chapters; from the
                         // chapter grid it returns 0, the back row.
-                        groupStart = chapterOffset + (padding + chapterOffset) * 0;
-                        groupY = Mathf.Ceil(Screen.height * verticalOffset) - Mathf.Round((chapterOffset * 0.5f) + (padding * 2));
-                        ButtonRect = new Rect(groupStart, groupY, padding, padding);
+                        groupStart = chapterOffset + (tileSize + chapterOffset) * 0;
+                        groupY = Mathf.Ceil(Screen.height * verticalOffset) - Mathf.Round((chapterOffset * 0.5f) + (tileSize * 2));
+                        ButtonRect = new Rect(groupStart, groupY, tileSize, tileSize);
 
                         if (ButtonRect.Contains(PressFirstTouch))
                         {
