@@ -1722,7 +1722,7 @@ public class ColMenu : MonoBehaviour
     /// <summary>
     /// Joypad cursor over the ten boxes, from 0 to 9.
     /// </summary>
-    int SelLevel1to10;
+    int BoxCursor;
     /// <summary>
     /// False until the first rightward joypad push after a touch; that push only puts the cursor on
     /// box 0.
@@ -1734,7 +1734,7 @@ public class ColMenu : MonoBehaviour
     /// </summary>
     float t;
 
-    void DrawMenuStrip(int NextLevelL)
+    void DrawMenuStrip(int FirstLockedLevel)
     {
         Rect Box;
         Rect ClickBox;
@@ -1749,12 +1749,12 @@ public class ColMenu : MonoBehaviour
             ButtonRects[i] = ClickBox;
             ButtonRects[i].y -= 20 * OptionScale;
             ButtonRects[i].height += 40 * OptionScale;
-            if (((((ChosenOption - 1) * 10 + i) < NextLevelL) || (((ChosenOption * 10) + i) >= (PlayerPrefs.GetInt("DLCUnlockedLevel") + 100))) && i == LastChoice)
+            if (((((ChosenOption - 1) * 10 + i) < FirstLockedLevel) || (((ChosenOption * 10) + i) >= (PlayerPrefs.GetInt("DLCUnlockedLevel") + 100))) && i == LastChoice)
             {
                 FPBPos = new Vector2(Box.x, Box.y);
                 DrawPlayButton(FPBPos);
             }
-            else if (((((ChosenOption - 1) * 10 + i) < NextLevelL) || (((ChosenOption * 10) + i) >= 100 && ((((ChosenOption - 1) * 10) + i) <= (PlayerPrefs.GetInt("DLCUnlockedLevel") + 100))))) DrawBox(new Vector2(Box.x, Box.y), true);
+            else if (((((ChosenOption - 1) * 10 + i) < FirstLockedLevel) || (((ChosenOption * 10) + i) >= 100 && ((((ChosenOption - 1) * 10) + i) <= (PlayerPrefs.GetInt("DLCUnlockedLevel") + 100))))) DrawBox(new Vector2(Box.x, Box.y), true);
                 else DrawBox(new Vector2(Box.x, Box.y), false);
             Box.x += ButSize;
             ClickBox.x += ButSize;
@@ -1770,7 +1770,7 @@ public class ColMenu : MonoBehaviour
     /// JoypadLevelSelect that touch handled this frame. On the grid, a touch only sets these flags,
     /// because DetectButtonPress handles the tiles.
     /// </summary>
-    void DetectLevelSelectBoxPress(int NextLevelL)
+    void DetectLevelSelectBoxPress(int FirstLockedLevel)
     {
         LSBypassJoypad = false;
         if ((Input.touchCount > 0) && (LevelSelectDebounce == false))
@@ -1786,7 +1786,7 @@ public class ColMenu : MonoBehaviour
                 {
                     // A box is allowed when its level is below the unlocked limit, or when it
                     // falls within the extra-chapter progress from 100 upward.
-                    if ((((ChosenOption - 1) * 10 + i) < NextLevelL) || ((((ChosenOption - 1) * 10) + i) >= 100 && ((((ChosenOption - 1) * 10) + i) <= (PlayerPrefs.GetInt("DLCUnlockedLevel") + 100))))
+                    if ((((ChosenOption - 1) * 10 + i) < FirstLockedLevel) || ((((ChosenOption - 1) * 10) + i) >= 100 && ((((ChosenOption - 1) * 10) + i) <= (PlayerPrefs.GetInt("DLCUnlockedLevel") + 100))))
                     {
                         if ((ButtonRects[i].Contains(TPos)) && (LevelSelectDebounce == false))
                         {
@@ -1834,7 +1834,7 @@ public class ColMenu : MonoBehaviour
     /// steps up to at most 9, and only while the unlock checks allow it. Returns the cursor, or
     /// NextLevel unchanged when nothing moved.
     /// </summary>
-    int JoypadLevelSelect(int NextLevelL)
+    int JoypadLevelSelect(int FirstLockedLevel)
     {
         if ((LSBypassJoypad == false) && (Joypad.Connected == true))
         {
@@ -1869,20 +1869,20 @@ public class ColMenu : MonoBehaviour
                 {
                     LSBDebounce = true;
                     HasHadJoypadInput = true;
-                    if(SelLevel1to10 > 0)
+                    if(BoxCursor > 0)
                     {
-                        SelLevel1to10 -= 1;
+                        BoxCursor -= 1;
                     }
                     
-                    LastChoice = SelLevel1to10;
-                    return SelLevel1to10;
+                    LastChoice = BoxCursor;
+                    return BoxCursor;
                 }
                 else if (HInput > 0)
                 {
                     if (JPHasBeenUsed == false)
                     {
                         JPHasBeenUsed = true;
-                        SelLevel1to10 = 0;
+                        BoxCursor = 0;
                         LastChoice = 0;
                         LSBDebounce = true;
                         HasHadJoypadInput = true;
@@ -1891,15 +1891,15 @@ public class ColMenu : MonoBehaviour
                     {
                         LSBDebounce = true;
                         HasHadJoypadInput = true;
-                        if(( ((SelLevel1to10  + (ChosenOption - 1) * 10 + 1) < NextLevelL) || 
-                        	( ((SelLevel1to10  + (ChosenOption - 1) * 10 + 1) <= 100 + PlayerPrefs.GetInt("DLCUnlockedLevel")) && (((SelLevel1to10  + (ChosenOption - 1) * 10 + 1) >= 100 )))) && (SelLevel1to10 < 9)) 
+                        if(( ((BoxCursor  + (ChosenOption - 1) * 10 + 1) < FirstLockedLevel) || 
+                        	( ((BoxCursor  + (ChosenOption - 1) * 10 + 1) <= 100 + PlayerPrefs.GetInt("DLCUnlockedLevel")) && (((BoxCursor  + (ChosenOption - 1) * 10 + 1) >= 100 )))) && (BoxCursor < 9)) 
                         {
-                            SelLevel1to10 += 1;
+                            BoxCursor += 1;
                         }
                         
-                        LastChoice = SelLevel1to10;
+                        LastChoice = BoxCursor;
                     }
-                    return SelLevel1to10;
+                    return BoxCursor;
                 }
             }
 
