@@ -1282,7 +1282,7 @@ public class ColMenu : MonoBehaviour
     /// </summary>
     private void DoCredits()
     {
-        bool done = false;
+        bool anyRowDrawn = false;
         float scalerX = Screen.width / BaseResolutionX;
         float scalerY = Screen.height / BaseResolutionY;
         for (int i = 0; i < creditRoles.Length; i++)
@@ -1296,7 +1296,7 @@ public class ColMenu : MonoBehaviour
                 // and the name starts exactly at CreditsCentre.
                 GUI.Label(new Rect(CreditsCentre - GUIStyles[1].CalcSize(content).x - 5f * scalerX, Screen.height + i * (CreditSpacing * scalerY) + CreditsOffset, CreditsCentre, OptionSpacing * scalerY), creditRoles[i], GUIStyles[1]);
                 GUI.Label(new Rect(CreditsCentre, Screen.height + i * (CreditSpacing * scalerY) + CreditsOffset, CreditsCentre, OptionSpacing * scalerY), creditNames[i], GUIStyles[3]);
-                done = true;
+                anyRowDrawn = true;
                 FoundOnce = true;
             }
         }
@@ -1310,7 +1310,7 @@ public class ColMenu : MonoBehaviour
             CreditsOffset -= 1;
         }
 
-        if ((!done) && (FoundOnce))
+        if ((!anyRowDrawn) && (FoundOnce))
         {
             ChosenOption = -1;
             Exiting = true;
@@ -1945,7 +1945,7 @@ public class ColMenu : MonoBehaviour
     {
         if (Input.touchCount > 0)
         {
-            float Return;
+            float Delta;
             Vector2 MyTouchPos = Input.touches[0].position;
 
             if (LastPosV.x == float.NegativeInfinity)
@@ -1956,9 +1956,9 @@ public class ColMenu : MonoBehaviour
             if (Mathf.Abs(LastPosV.y - MyTouchPos.y) > Mathf.Abs(LastPosV.x - MyTouchPos.x))
             {
 
-                Return = LastPosV.y - MyTouchPos.y;
+                Delta = LastPosV.y - MyTouchPos.y;
                 LastPosV = MyTouchPos;
-                return Return;
+                return Delta;
             }
             else
             {
@@ -1976,7 +1976,7 @@ public class ColMenu : MonoBehaviour
     {
         if (Input.touchCount > 0)
         {
-            float Return;
+            float Delta;
             Vector2 MyTouchPos = Input.touches[0].position;
 
             if (LastPosH.x == float.NegativeInfinity)
@@ -1987,9 +1987,9 @@ public class ColMenu : MonoBehaviour
             if (Mathf.Abs(LastPosH.x - MyTouchPos.x) > Mathf.Abs(LastPosH.y - MyTouchPos.y))
             {
 
-                Return = LastPosH.x - MyTouchPos.x;
+                Delta = LastPosH.x - MyTouchPos.x;
                 LastPosH = MyTouchPos;
-                return Return;
+                return Delta;
             }
             else
             {
