@@ -1038,9 +1038,9 @@ public class ColMenu : MonoBehaviour
 
         float menuXOppPos = Screen.width * 0.35f;
         float menuXNormal = Screen.width * 0.77f;
-        float controlsXPos = Screen.width * 0.32f;
+        float pauseSliderX = Screen.width * 0.32f;
         float sliderHWidth = Screen.width * 0.12f;
-        float sliderBaseY = Screen.width * 0.1f;
+        float sliderBaseX = Screen.width * 0.1f;
         float sliderRange = Screen.width * 0.2f;
 
         // The credits scroll on their own, independent of the entry and exit slides.
@@ -1154,11 +1154,11 @@ public class ColMenu : MonoBehaviour
         {
             if (CurrentMenu != CurrentMenuName.Pause)
             {
-                DrawSlider(new Vector2(sliderBaseY, YMenuOffset + OptionSpacing * ChosenOption - (6 * OptionScale) * 2), (halfScreenSize - sliderRange), 100, SliderVal, KeyColor);
+                DrawSlider(new Vector2(sliderBaseX, YMenuOffset + OptionSpacing * ChosenOption - (6 * OptionScale) * 2), (halfScreenSize - sliderRange), 100, SliderVal, KeyColor);
             }
             else
             {
-                DrawSlider(new Vector2(controlsXPos, YMenuOffset + OptionSpacing * ChosenOption - (6 * OptionScale) * 2), sliderHWidth, 100, SliderVal, KeyColor);
+                DrawSlider(new Vector2(pauseSliderX, YMenuOffset + OptionSpacing * ChosenOption - (6 * OptionScale) * 2), sliderHWidth, 100, SliderVal, KeyColor);
             }
         }
 
