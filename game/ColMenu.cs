@@ -2457,14 +2457,14 @@ public class ColMenu : MonoBehaviour
             SliderRect.width = (Width + 60) * OptionScale;
             SliderRect.height = OptionSpacing * 2;
         }
-        Vector2 TempVect = new Vector2();
+        Vector2 TouchPos = new Vector2();
         if (Input.touchCount > 0)
         {
             ASBypassJoypad = true;
             LevelSelectDebounce = true;
-            TempVect = Input.touches[0].position;
-            TempVect.y = Screen.height - TempVect.y;
-            if (SliderRect.Contains(TempVect))
+            TouchPos = Input.touches[0].position;
+            TouchPos.y = Screen.height - TouchPos.y;
+            if (SliderRect.Contains(TouchPos))
             {
                 AdjustingSlider = true;
                 OnBar = true;
@@ -2479,14 +2479,14 @@ public class ColMenu : MonoBehaviour
         if (OnBar == true)
         {
             Debug.Log("Touch is on bar");
-            float TempPos;
-            TempPos = Input.touches[0].position.x - Pos.x;
-            if (TempPos < Width && TempPos >= 0)
+            float OffsetOnBar;
+            OffsetOnBar = Input.touches[0].position.x - Pos.x;
+            if (OffsetOnBar < Width && OffsetOnBar >= 0)
             {
                 // Outer 5% snaps to the ends. For example, a bar at x 128 and 384 px wide: a
                 // finger at 320 gives 50, one at 140 gives 3.1 and snaps to 0, and one at 500
                 // gives 96.9 and snaps to 100.
-                float SliderVal = (TempPos / Width) * Range;
+                float SliderVal = (OffsetOnBar / Width) * Range;
                 if(SliderVal < Range * 0.05f){
                     SliderVal  = 0;
                 }else if(SliderVal > Range * 0.95f){
