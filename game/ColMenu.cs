@@ -1513,29 +1513,29 @@ public class ColMenu : MonoBehaviour
 
                     // The chosen row gets a KeyColor backdrop behind it, nudged up and left, with
                     // white text on top.
-                    Rect ButtonRect2;
-                    ButtonRect2 = new Rect();
-                    ButtonRect2 = ButtonRect;
+                    Rect BackdropRect;
+                    BackdropRect = new Rect();
+                    BackdropRect = ButtonRect;
                     float HSize = 10;
                     switch (OptionType[i])
                     {
                         case MenuType.StandardButton:
                         case MenuType.ReturnButton:
                         case MenuType.Slider:
-                            ButtonRect2.x -= 5 * OptionScale;
-                            ButtonRect2.y -= HSize * OptionScale;
+                            BackdropRect.x -= 5 * OptionScale;
+                            BackdropRect.y -= HSize * OptionScale;
                             break;
 
                         case MenuType.MultiOptionButton:
-                            ButtonRect2.x -= Screen.width / 2f;
-                            ButtonRect2.y -= HSize * OptionScale;
-                            ButtonRect2.width = Screen.width;
-                            ButtonRect2.x += ButtonRect2.x;
+                            BackdropRect.x -= Screen.width / 2f;
+                            BackdropRect.y -= HSize * OptionScale;
+                            BackdropRect.width = Screen.width;
+                            BackdropRect.x += BackdropRect.x;
                             break;
                     }
                     GUI.depth = 1;
                     GUI.color = KeyColor;
-                    GUI.DrawTexture(ButtonRect2, BackgroundTexture, ScaleMode.StretchToFill, false, 0);
+                    GUI.DrawTexture(BackdropRect, BackgroundTexture, ScaleMode.StretchToFill, false, 0);
                     GUI.depth = 0;
                     GUI.color = Color.white;
                     GUIStyles[Fnt].normal.textColor = Color.white;
