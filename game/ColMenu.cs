@@ -1377,8 +1377,7 @@ public class ColMenu : MonoBehaviour
     /// </summary>
     private void DrawMenu(Vector2 TopLeft, float BlockWidth, int Fnt)
     {
-        Rect ButtonRect;
-        ButtonRect = new Rect();
+        Rect ButtonRect = new Rect();
         int BackUpDepth = GUI.depth;
         GUI.depth = 1;
         int BackUpOption = ChosenOption;
@@ -1513,9 +1512,7 @@ public class ColMenu : MonoBehaviour
 
                     // The chosen row gets a KeyColor backdrop behind it, nudged up and left, with
                     // white text on top.
-                    Rect BackdropRect;
-                    BackdropRect = new Rect();
-                    BackdropRect = ButtonRect;
+                    Rect BackdropRect = ButtonRect;
                     float HSize = 10;
                     switch (OptionType[i])
                     {
@@ -1634,8 +1631,7 @@ public class ColMenu : MonoBehaviour
     {
         Color Original = GUI.color;
         int OrigDepth = GUI.depth;
-        Rect Box;
-        Box = new Rect();
+        Rect Box = new Rect();
         Box.x = Pos.x;
         Box.y = Pos.y;
         Box.width = 20 * OptionScale;
@@ -1651,8 +1647,7 @@ public class ColMenu : MonoBehaviour
     {
         Color Original = GUI.color;
         int OrigDepth = GUI.depth;
-        Rect Box;
-        Box = new Rect();
+        Rect Box = new Rect();
         Box.x = Pos.x - 5 * OptionScale;
         Box.y = Pos.y - 5 * OptionScale;
         Box.width = 30 * OptionScale;
@@ -1672,8 +1667,7 @@ public class ColMenu : MonoBehaviour
     {
         Color Original = GUI.color;
         int OrigDepth = GUI.depth;
-        Rect Box;
-        Box = new Rect();
+        Rect Box = new Rect();
         Box.x = Pos.x + 5;
         Box.y = Pos.y - 5 * OptionScale + 7;
         Box.width = (SelectionArrow.width / 2) * OptionScale;
@@ -2277,8 +2271,7 @@ public class ColMenu : MonoBehaviour
                     {
                         // List release test: each row's box starts slightly left of and above its
                         // text, and is MainButtonWidth wide and one row high.
-                        Rect ButtonRect;
-                        ButtonRect = new Rect();
+                        Rect ButtonRect = new Rect();
                         for (int i = 0; i < MenuNames.Length; i++)
                         {
                             ButtonRect.x = MenuPos.x - 5 * OptionScale;
@@ -2383,8 +2376,7 @@ public class ColMenu : MonoBehaviour
     /// </summary>
     void DrawSlider(Vector2 Pos, float Width, int Range, float CurrentVal, Color Col)
     {
-        Rect SliderRect;
-        SliderRect = new Rect();
+        Rect SliderRect = new Rect();
         int OrigDepth = GUI.depth;
         Color Original = GUI.color;
         GUI.depth = -2;
@@ -2441,8 +2433,7 @@ public class ColMenu : MonoBehaviour
     {
 
         ASBypassJoypad = false;
-        Rect SliderRect;
-        SliderRect = new Rect();
+        Rect SliderRect = new Rect();
         if (CurrentMenu != CurrentMenuName.Pause)
         {
             SliderRect.x = 0;
@@ -2479,8 +2470,7 @@ public class ColMenu : MonoBehaviour
         if (OnBar == true)
         {
             Debug.Log("Touch is on bar");
-            float OffsetOnBar;
-            OffsetOnBar = Input.touches[0].position.x - Pos.x;
+            float OffsetOnBar = Input.touches[0].position.x - Pos.x;
             if (OffsetOnBar < Width && OffsetOnBar >= 0)
             {
                 // Outer 5% snaps to the ends. For example, a bar at x 128 and 384 px wide: a
