@@ -544,76 +544,76 @@ public class playerScript : MonoBehaviour
 	public virtual void PlayerControl(object selected)
 	{
 		bool flag = true;
-		object obj = null;
-		bool flag2 = currentParent == null;
+		object rayLength = null;
+		bool noParent = currentParent == null;
 		lastMovement = nextMovement;
 		// The ray length is boxed in an object and unboxed at each cast. It is 0.17 when a light
 		// object exists and 0.11 otherwise, giving the longer reach for that case.
-		obj = ((!(lightObject == null)) ? ((object)0.17f) : ((object)0.11f));
+		rayLength = ((!(lightObject == null)) ? ((object)0.17f) : ((object)0.11f));
 		// The light object is put on layer 0 for the ground probes and restored to layer 2 after
 		// them. Layer 2 is Unity's Ignore Raycast layer, so the order of these two steps matters.
 		if (lightObject != null)
 		{
 			lightObject.layer = 0;
 		}
-		int num = 0;
+		int hits = 0;
 		// Ground probes start just inside the body's edge on the gravity side (half height minus
 		// 0.1) and cast toward gravity. With scale 1 and gravity -1, the origin is 0.4 below
 		// centre, so a 0.11 ray reaches 0.01 past the feet.
-		Vector3 vector = new Vector3(rigidbody.position.x - base.transform.localScale.x / 2f + 0.05f, rigidbody.position.y + gravityDirection * (0.5f * base.transform.localScale.y - 0.1f), 0f);
-		float y = rigidbody.velocity.y;
+		Vector3 leftCornerOrigin = new Vector3(rigidbody.position.x - base.transform.localScale.x / 2f + 0.05f, rigidbody.position.y + gravityDirection * (0.5f * base.transform.localScale.y - 0.1f), 0f);
+		float verticalSpeed = rigidbody.velocity.y;
 		// A hit counts as ground only if the body is not moving away from the surface fast. With
 		// gravity -1, an upward speed over 5 means a jump has just left the ground, so no landing
 		// is counted.
-		if (Physics.Raycast(vector, gravityDirection * base.transform.up, RuntimeServices.UnboxSingle(obj)))
+		if (Physics.Raycast(leftCornerOrigin, gravityDirection * base.transform.up, RuntimeServices.UnboxSingle(rayLength)))
 		{
-			if (!(gravityDirection >= 0f) && !(y > 5f))
+			if (!(gravityDirection >= 0f) && !(verticalSpeed > 5f))
 			{
-				num++;
+				hits++;
 			}
-			else if (!(gravityDirection <= 0f) && !(y < -5f))
+			else if (!(gravityDirection <= 0f) && !(verticalSpeed < -5f))
 			{
-				num++;
+				hits++;
 			}
 		}
-		Vector3 vector2;
+		Vector3 cornerOrigin;
 		// Probes run left corner, right corner, then interior points. Each later probe runs only
 		// if no earlier one found ground.
-		if (num <= 0)
+		if (hits <= 0)
 		{
-			vector2 = new Vector3(rigidbody.position.x + base.transform.localScale.x / 2f - 0.05f, rigidbody.position.y + gravityDirection * (0.5f * base.transform.localScale.y - 0.1f), 0f);
-			if (Physics.Raycast(vector2, gravityDirection * base.transform.up, RuntimeServices.UnboxSingle(obj)))
+			cornerOrigin = new Vector3(rigidbody.position.x + base.transform.localScale.x / 2f - 0.05f, rigidbody.position.y + gravityDirection * (0.5f * base.transform.localScale.y - 0.1f), 0f);
+			if (Physics.Raycast(cornerOrigin, gravityDirection * base.transform.up, RuntimeServices.UnboxSingle(rayLength)))
 			{
 				// The corner and interior probes accept speeds up to 7, while the left corner
 				// accepts only up to 5.
-				if (!(gravityDirection >= 0f) && !(y > 7f))
+				if (!(gravityDirection >= 0f) && !(verticalSpeed > 7f))
 				{
-					num++;
+					hits++;
 				}
-				else if (!(gravityDirection <= 0f) && !(y < -7f))
+				else if (!(gravityDirection <= 0f) && !(verticalSpeed < -7f))
 				{
-					num++;
+					hits++;
 				}
 			}
 		}
 		// There are three interior probes per unit of width. With scale x of 2, i runs from 1 to
 		// 5, so rays sit at 1/3, 2/3, … of a unit from the left edge.
-		int num2 = 3;
-		Vector3 vector3;
-		if (num <= 0)
+		int probesPerUnit = 3;
+		Vector3 probeOrigin;
+		if (hits <= 0)
 		{
-			for (int i = 1; (float)i < base.transform.localScale.x * (float)num2; i++)
+			for (int i = 1; (float)i < base.transform.localScale.x * (float)probesPerUnit; i++)
 			{
-				vector3 = new Vector3(rigidbody.position.x - base.transform.localScale.x / 2f + ((float)i + 0f) / (float)num2, rigidbody.position.y + gravityDirection * (0.5f * base.transform.localScale.y - 0.1f), 0f);
-				if (Physics.Raycast(vector3, gravityDirection * base.transform.up, RuntimeServices.UnboxSingle(obj)))
+				probeOrigin = new Vector3(rigidbody.position.x - base.transform.localScale.x / 2f + ((float)i + 0f) / (float)probesPerUnit, rigidbody.position.y + gravityDirection * (0.5f * base.transform.localScale.y - 0.1f), 0f);
+				if (Physics.Raycast(probeOrigin, gravityDirection * base.transform.up, RuntimeServices.UnboxSingle(rayLength)))
 				{
-					if (!(gravityDirection >= 0f) && !(y > 7f))
+					if (!(gravityDirection >= 0f) && !(verticalSpeed > 7f))
 					{
-						num++;
+						hits++;
 					}
-					else if (!(gravityDirection <= 0f) && !(y < -7f))
+					else if (!(gravityDirection <= 0f) && !(verticalSpeed < -7f))
 					{
-						num++;
+						hits++;
 					}
 				}
 			}
@@ -622,7 +622,7 @@ public class playerScript : MonoBehaviour
 		{
 			lightObject.layer = 2;
 		}
-		if (num > 0)
+		if (hits > 0)
 		{
 			grounded = true;
 			jumping = false;
@@ -637,7 +637,7 @@ public class playerScript : MonoBehaviour
 			nextMovement.y = 0f;
 			// While grounded on another character, this one takes the parent's vertical speed so
 			// it rides along. If both characters are unParentable, it does not.
-			if (!flag2 && (!unParentable || !currentParentPS.unParentable))
+			if (!noParent && (!unParentable || !currentParentPS.unParentable))
 			{
 				nextMovement.y = currentParent.rigidbody.velocity.y;
 			}
@@ -646,7 +646,7 @@ public class playerScript : MonoBehaviour
 		{
 			// In the air, gravity is added each call. Falling speed is clamped to 25 in the
 			// gravity direction, but rising speed is not.
-			nextMovement.y = y + globalGravity * gravityDirection;
+			nextMovement.y = verticalSpeed + globalGravity * gravityDirection;
 			if (gravityDirection == -1f && !(nextMovement.y >= -25f))
 			{
 				nextMovement = new Vector3(nextMovement.x, -25f, nextMovement.z);
@@ -698,12 +698,12 @@ public class playerScript : MonoBehaviour
 				marker = GameObject.Find("PlayerMarker(Clone)");
 			}
 			marker.transform.localPosition = new Vector3(0f, visibleMesh.transform.localPosition.y + visibleMesh.transform.localScale.y / 2f + 0.5f / base.transform.localScale.y, -20f);
-			float num3 = default(float);
+			float padInput = default(float);
 			gameController.CDetDebounce = false;
 			// The pad result is analog for the drag joypad (−1..1) and digital for the button
 			// layout (−1, 0, 1).
-			num3 = ((!Joypad.TouchControlOption) ? JoypadMotion() : DigitalJoypadMotion());
-			if (num3 == 0f)
+			padInput = ((!Joypad.TouchControlOption) ? JoypadMotion() : DigitalJoypadMotion());
+			if (padInput == 0f)
 			{
 				intendedMovement.x = 0f;
 			}
@@ -712,13 +712,13 @@ public class playerScript : MonoBehaviour
 				// Reversing input resets the speed to one acceleration step instead of slowing
 				// through zero. Otherwise speed builds by moveAcceleration per call and is clamped
 				// to ±moveSpeed.
-				if (!(num3 >= 0f) && intendedMovement.x > 0f || !(num3 <= 0f) && !(intendedMovement.x >= 0f))
+				if (!(padInput >= 0f) && intendedMovement.x > 0f || !(padInput <= 0f) && !(intendedMovement.x >= 0f))
 				{
-					intendedMovement.x = num3 * moveAcceleration;
+					intendedMovement.x = padInput * moveAcceleration;
 				}
 				else
 				{
-					intendedMovement.x += num3 * moveAcceleration;
+					intendedMovement.x += padInput * moveAcceleration;
 				}
 				if (!(intendedMovement.x <= moveSpeed))
 				{
@@ -741,16 +741,16 @@ public class playerScript : MonoBehaviour
 						// A jetpack launched from a rising platform starts at six times the
 						// platform's vertical speed. Launching also detaches the character from
 						// its platform and parent.
-						float num4 = ((!(currentPlatform.rigidbody == null)) ? currentPlatform.rigidbody.velocity.y : 0f);
-						if (num4 > 0f)
+						float platformRise = ((!(currentPlatform.rigidbody == null)) ? currentPlatform.rigidbody.velocity.y : 0f);
+						if (platformRise > 0f)
 						{
-							nextMovement.y = num4 * 6f;
+							nextMovement.y = platformRise * 6f;
 						}
 					}
 					currentPlatform = null;
 					currentParent = null;
 					currentParentPS = null;
-					flag2 = true;
+					noParent = true;
 					// The jetpack subtracts jump strength each call while held, so thrust builds
 					// on the current vertical speed.
 					nextMovement.y -= jumpStrength * gravityDirection;
@@ -827,35 +827,35 @@ public class playerScript : MonoBehaviour
 			isSelected = false;
 			nextMovement.x = 0f;
 		}
-		num = 0;
+		hits = 0;
 		// Side probes cast along the body's right. They start just inside the bottom and top edges
 		// and then at thirds up the height. They block only movement toward the wall they hit.
-		vector3 = new Vector3(rigidbody.position.x, rigidbody.position.y - base.transform.localScale.y / 2f + 0.01f, 0f);
-		if (Physics.Raycast(vector3, base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x <= 0f))
+		probeOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y - base.transform.localScale.y / 2f + 0.01f, 0f);
+		if (Physics.Raycast(probeOrigin, base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x <= 0f))
 		{
-			num++;
+			hits++;
 		}
-		vector2 = new Vector3(rigidbody.position.x, rigidbody.position.y + base.transform.localScale.y / 2f - 0.01f, 0f);
-		if (num == 0 && Physics.Raycast(vector2, base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x <= 0f))
+		cornerOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y + base.transform.localScale.y / 2f - 0.01f, 0f);
+		if (hits == 0 && Physics.Raycast(cornerOrigin, base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x <= 0f))
 		{
-			num++;
+			hits++;
 		}
-		if (num == 0)
+		if (hits == 0)
 		{
-			for (int j = 1; (float)j < base.transform.localScale.y * (float)num2; j++)
+			for (int j = 1; (float)j < base.transform.localScale.y * (float)probesPerUnit; j++)
 			{
-				vector3 = new Vector3(rigidbody.position.x, rigidbody.position.y - base.transform.localScale.y / 2f + ((float)j + 0f) / (float)num2, 0f);
-				if (Physics.Raycast(vector3, base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x <= 0f))
+				probeOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y - base.transform.localScale.y / 2f + ((float)j + 0f) / (float)probesPerUnit, 0f);
+				if (Physics.Raycast(probeOrigin, base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x <= 0f))
 				{
-					num++;
+					hits++;
 				}
-				if (num > 0)
+				if (hits > 0)
 				{
 					break;
 				}
 			}
 		}
-		if (num > 0)
+		if (hits > 0)
 		{
 			nextMovement.x = 0f;
 		}
@@ -865,35 +865,35 @@ public class playerScript : MonoBehaviour
 			// clear it is added twice.
 			nextMovement.x += waterForce.x;
 		}
-		num = 0;
-		vector3 = new Vector3(rigidbody.position.x, rigidbody.position.y - base.transform.localScale.y / 2f + 0.01f, 0f);
-		if (Physics.Raycast(vector3, -base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x >= 0f))
+		hits = 0;
+		probeOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y - base.transform.localScale.y / 2f + 0.01f, 0f);
+		if (Physics.Raycast(probeOrigin, -base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x >= 0f))
 		{
-			num++;
+			hits++;
 		}
-		vector2 = new Vector3(rigidbody.position.x, rigidbody.position.y + base.transform.localScale.y / 2f - 0.01f, 0f);
-		if (num == 0 && Physics.Raycast(vector2, -base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x >= 0f))
+		cornerOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y + base.transform.localScale.y / 2f - 0.01f, 0f);
+		if (hits == 0 && Physics.Raycast(cornerOrigin, -base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x >= 0f))
 		{
-			num++;
+			hits++;
 		}
-		if (num == 0)
+		if (hits == 0)
 		{
-			// This uses 3 where the right-side loop uses num2. Both are three probes per unit of
+			// This uses 3 where the right-side loop uses probesPerUnit. Both are three probes per unit of
 			// height.
 			for (int k = 1; (float)k < base.transform.localScale.y * 3f; k++)
 			{
-				vector3 = new Vector3(rigidbody.position.x, rigidbody.position.y - base.transform.localScale.y / 2f + ((float)k + 0f) / (float)num2, 0f);
-				if (Physics.Raycast(vector3, -base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x >= 0f))
+				probeOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y - base.transform.localScale.y / 2f + ((float)k + 0f) / (float)probesPerUnit, 0f);
+				if (Physics.Raycast(probeOrigin, -base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x >= 0f))
 				{
-					num++;
+					hits++;
 				}
-				if (num > 0)
+				if (hits > 0)
 				{
 					break;
 				}
 			}
 		}
-		if (num > 0)
+		if (hits > 0)
 		{
 			nextMovement.x = 0f;
 		}
@@ -901,7 +901,7 @@ public class playerScript : MonoBehaviour
 		{
 			nextMovement.x += waterForce.x;
 		}
-		if (!flag2)
+		if (!noParent)
 		{
 			// Comparing with flag (true) means a character carried by an unParentable parent, or
 			// one that is itself unParentable, gets only 75% of the parent's horizontal speed.
@@ -922,22 +922,22 @@ public class playerScript : MonoBehaviour
 		}
 		if (currentPlatform != null)
 		{
-			float num5 = 0f;
-			float num6 = 0f;
+			float platformSpeedX = 0f;
+			float platformSpeedY = 0f;
 			if (currentPlatform.rigidbody != null)
 			{
-				num5 = currentPlatform.rigidbody.velocity.x;
-				num6 = currentPlatform.rigidbody.velocity.y;
+				platformSpeedX = currentPlatform.rigidbody.velocity.x;
+				platformSpeedY = currentPlatform.rigidbody.velocity.y;
 			}
 			// A platform's vertical speed is added only when it moves against gravity, pushing the
 			// character up. A falling platform lets gravity act alone.
-			if (!(gravityDirection <= 0f) && num6 > 0f || !(gravityDirection >= 0f) && !(num6 >= 0f))
+			if (!(gravityDirection <= 0f) && platformSpeedY > 0f || !(gravityDirection >= 0f) && !(platformSpeedY >= 0f))
 			{
-				nextMovement = new Vector3(nextMovement.x + num5, nextMovement.y + num6, nextMovement.z);
+				nextMovement = new Vector3(nextMovement.x + platformSpeedX, nextMovement.y + platformSpeedY, nextMovement.z);
 			}
 			else
 			{
-				nextMovement = new Vector3(nextMovement.x + num5, nextMovement.y, nextMovement.z);
+				nextMovement = new Vector3(nextMovement.x + platformSpeedX, nextMovement.y, nextMovement.z);
 			}
 		}
 		// Vertical speeds within ±vertCap are zeroed to stop jitter on the ground.
