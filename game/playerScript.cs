@@ -544,12 +544,11 @@ public class playerScript : MonoBehaviour
 	public virtual void PlayerControl(object selected)
 	{
 		bool flag = true;
-		object rayLength = null;
 		bool noParent = currentParent == null;
 		lastMovement = nextMovement;
-		// The ray length is boxed in an object and unboxed at each cast. It is 0.17 when a light
+		// The ray length is 0.17 when a light
 		// object exists and 0.11 otherwise, giving the longer reach for that case.
-		rayLength = ((!(lightObject == null)) ? ((object)0.17f) : ((object)0.11f));
+		float rayLength = ((!(lightObject == null)) ? 0.17f : 0.11f);
 		// The light object is put on layer 0 for the ground probes and restored to layer 2 after
 		// them. Layer 2 is Unity's Ignore Raycast layer, so the order of these two steps matters.
 		if (lightObject != null)
@@ -565,7 +564,7 @@ public class playerScript : MonoBehaviour
 		// A hit counts as ground only if the body is not moving away from the surface fast. With
 		// gravity -1, an upward speed over 5 means a jump has just left the ground, so no landing
 		// is counted.
-		if (Physics.Raycast(leftCornerOrigin, gravityDirection * base.transform.up, RuntimeServices.UnboxSingle(rayLength)))
+		if (Physics.Raycast(leftCornerOrigin, gravityDirection * base.transform.up, rayLength))
 		{
 			if (!(gravityDirection >= 0f) && !(verticalSpeed > 5f))
 			{
@@ -582,7 +581,7 @@ public class playerScript : MonoBehaviour
 		if (hits <= 0)
 		{
 			cornerOrigin = new Vector3(rigidbody.position.x + base.transform.localScale.x / 2f - 0.05f, rigidbody.position.y + gravityDirection * (0.5f * base.transform.localScale.y - 0.1f), 0f);
-			if (Physics.Raycast(cornerOrigin, gravityDirection * base.transform.up, RuntimeServices.UnboxSingle(rayLength)))
+			if (Physics.Raycast(cornerOrigin, gravityDirection * base.transform.up, rayLength))
 			{
 				// The corner and interior probes accept speeds up to 7, while the left corner
 				// accepts only up to 5.
@@ -605,7 +604,7 @@ public class playerScript : MonoBehaviour
 			for (int i = 1; (float)i < base.transform.localScale.x * (float)probesPerUnit; i++)
 			{
 				probeOrigin = new Vector3(rigidbody.position.x - base.transform.localScale.x / 2f + ((float)i + 0f) / (float)probesPerUnit, rigidbody.position.y + gravityDirection * (0.5f * base.transform.localScale.y - 0.1f), 0f);
-				if (Physics.Raycast(probeOrigin, gravityDirection * base.transform.up, RuntimeServices.UnboxSingle(rayLength)))
+				if (Physics.Raycast(probeOrigin, gravityDirection * base.transform.up, rayLength))
 				{
 					if (!(gravityDirection >= 0f) && !(verticalSpeed > 7f))
 					{
