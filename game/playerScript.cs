@@ -302,8 +302,7 @@ public class playerScript : MonoBehaviour
 			bool flag = false;
 			for (int l = 0; l < Input.touchCount; l++)
 			{
-				Vector2 pos = default(Vector2);
-				pos = Input.touches[l].position;
+				Vector2 pos = Input.touches[l].position;
 				pos.y = (float)Screen.height - pos.y;
 				if (Joypad.JumpButton.Contains(pos))
 				{
@@ -543,7 +542,6 @@ public class playerScript : MonoBehaviour
 
 	public virtual void PlayerControl(object selected)
 	{
-		bool flag = true;
 		bool noParent = currentParent == null;
 		lastMovement = nextMovement;
 		// The ray length is 0.17 when a light
@@ -697,11 +695,10 @@ public class playerScript : MonoBehaviour
 				marker = GameObject.Find("PlayerMarker(Clone)");
 			}
 			marker.transform.localPosition = new Vector3(0f, visibleMesh.transform.localPosition.y + visibleMesh.transform.localScale.y / 2f + 0.5f / base.transform.localScale.y, -20f);
-			float padInput = default(float);
 			gameController.CDetDebounce = false;
 			// The pad result is analog for the drag joypad (−1..1) and digital for the button
 			// layout (−1, 0, 1).
-			padInput = ((!Joypad.TouchControlOption) ? JoypadMotion() : DigitalJoypadMotion());
+			float padInput = ((!Joypad.TouchControlOption) ? JoypadMotion() : DigitalJoypadMotion());
 			if (padInput == 0f)
 			{
 				intendedMovement.x = 0f;
@@ -902,9 +899,9 @@ public class playerScript : MonoBehaviour
 		}
 		if (!noParent)
 		{
-			// Comparing with flag (true) means a character carried by an unParentable parent, or
+			// Comparing with true means a character carried by an unParentable parent, or
 			// one that is itself unParentable, gets only 75% of the parent's horizontal speed.
-			if (unParentable || currentParentPS.unParentable == flag)
+			if (unParentable || currentParentPS.unParentable == true)
 			{
 				nextMovement = new Vector3(nextMovement.x + currentParent.rigidbody.velocity.x * 0.75f, nextMovement.y, nextMovement.z);
 			}
