@@ -187,9 +187,9 @@ public class playerScript : MonoBehaviour
 		// The spawn delay is random within the opening camera sequence, less one second.
 		spawnDelaySecs = UnityEngine.Random.Range(0f, gameCam.openingCamDelay + gameCam.openingCamDuration + gameCam.openingCamWait - 1f);
 		zoomSize = cam.camera.orthographicSize;
-		GameObject gameObject = GameObject.Find("Controller");
-		gameController gameController2 = (gameController)gameObject.GetComponent(typeof(gameController));
-		globalGravity = gameController2.gravityStrength;
+		GameObject controller = GameObject.Find("Controller");
+		gameController controllerScript = (gameController)controller.GetComponent(typeof(gameController));
+		globalGravity = controllerScript.gravityStrength;
 		originalSize = new Vector3(1f, 1f, 1f);
 		footprint = (GameObject)UnityEngine.Object.Instantiate(footprintPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
 		footprint.transform.parent = base.transform;
@@ -299,10 +299,10 @@ public class playerScript : MonoBehaviour
 		}
 		else if (Input.touchCount > 0)
 		{
-			bool flag = false;
-			for (int l = 0; l < Input.touchCount; l++)
+			bool onJumpButton = false;
+			for (int i = 0; i < Input.touchCount; i++)
 			{
-				Vector2 pos = Input.touches[l].position;
+				Vector2 pos = Input.touches[i].position;
 				pos.y = (float)Screen.height - pos.y;
 				if (Joypad.JumpButton.Contains(pos))
 				{
@@ -314,11 +314,11 @@ public class playerScript : MonoBehaviour
 						GuiController.JumpButtonScale = GuiController.MaxScaleJump;
 					}
 					gameController.CDetDebounce = true;
-					flag = true;
+					onJumpButton = true;
 					return true;
 				}
 			}
-			if (!flag)
+			if (!onJumpButton)
 			{
 				GuiController.JumpButtonScale -= 0.05f;
 				if (!(GuiController.JumpButtonScale >= GuiController.MinScaleJump))
@@ -345,7 +345,7 @@ public class playerScript : MonoBehaviour
 		{
 			if (!JoypadStarted)
 			{
-				int num = -1;
+				int touchIndex = -1;
 				for (int i = 0; i < Input.touchCount; i++)
 				{
 					// The joypad finger is a touch in the bottom-left quarter. The last such touch
@@ -353,14 +353,14 @@ public class playerScript : MonoBehaviour
 					if (!(Input.touches[i].position.x >= (float)(Screen.width / 2)) && !(Input.touches[i].position.y >= (float)(Screen.height / 2)) && !FingerSelected)
 					{
 						JoypadFingerID = Input.touches[i].fingerId;
-						num = i;
+						touchIndex = i;
 						gameController.CDetDebounce = true;
 					}
 				}
-				if (num != -1)
+				if (touchIndex != -1)
 				{
 					JoypadStarted = true;
-					JoypadOrigin = Input.touches[num].position;
+					JoypadOrigin = Input.touches[touchIndex].position;
 					if (GuiController.InitialJoypad.x == float.PositiveInfinity)
 					{
 						GuiController.InitialJoypad = JoypadOrigin;
@@ -370,45 +370,45 @@ public class playerScript : MonoBehaviour
 			}
 			else
 			{
-				int num2 = -1;
+				int touchIndex = -1;
 				for (int j = 0; j < Input.touchCount; j++)
 				{
 					if (Input.touches[j].fingerId == JoypadFingerID)
 					{
 						gameController.CDetDebounce = true;
-						num2 = j;
+						touchIndex = j;
 					}
 				}
-				if (num2 != -1)
+				if (touchIndex != -1)
 				{
 					// Dragging past JoypadWidth drags the origin along behind the finger and gives
 					// full ±1. Inside the width the output is distance/width. For example, 25 px
 					// with width 50 gives 0.5.
-					if (Vector2.Distance(Input.touches[num2].position, JoypadOrigin) > JoypadWidth)
+					if (Vector2.Distance(Input.touches[touchIndex].position, JoypadOrigin) > JoypadWidth)
 					{
-						if (Input.touches[num2].position.x < JoypadOrigin.x)
+						if (Input.touches[touchIndex].position.x < JoypadOrigin.x)
 						{
-							JoypadOrigin.x -= Vector2.Distance(Input.touches[num2].position, JoypadOrigin) - JoypadWidth;
-							JoypadOrigin.y = Input.touches[num2].position.y;
+							JoypadOrigin.x -= Vector2.Distance(Input.touches[touchIndex].position, JoypadOrigin) - JoypadWidth;
+							JoypadOrigin.y = Input.touches[touchIndex].position.y;
 							return -1f;
 						}
-						if (Input.touches[num2].position.x > JoypadOrigin.x)
+						if (Input.touches[touchIndex].position.x > JoypadOrigin.x)
 						{
-							JoypadOrigin.x += Vector2.Distance(Input.touches[num2].position, JoypadOrigin) - JoypadWidth;
-							JoypadOrigin.y = Input.touches[num2].position.y;
+							JoypadOrigin.x += Vector2.Distance(Input.touches[touchIndex].position, JoypadOrigin) - JoypadWidth;
+							JoypadOrigin.y = Input.touches[touchIndex].position.y;
 							return 1f;
 						}
 					}
 					else
 					{
-						if (Input.touches[num2].position.x < JoypadOrigin.x)
+						if (Input.touches[touchIndex].position.x < JoypadOrigin.x)
 						{
-							JoypadDist = -(1f / JoypadWidth * Vector2.Distance(Input.touches[num2].position, JoypadOrigin));
+							JoypadDist = -(1f / JoypadWidth * Vector2.Distance(Input.touches[touchIndex].position, JoypadOrigin));
 							return JoypadDist;
 						}
-						if (Input.touches[num2].position.x > JoypadOrigin.x)
+						if (Input.touches[touchIndex].position.x > JoypadOrigin.x)
 						{
-							JoypadDist = 1f / JoypadWidth * Vector2.Distance(Input.touches[num2].position, JoypadOrigin);
+							JoypadDist = 1f / JoypadWidth * Vector2.Distance(Input.touches[touchIndex].position, JoypadOrigin);
 							return JoypadDist;
 						}
 						JoypadDist = 0f;
@@ -433,22 +433,22 @@ public class playerScript : MonoBehaviour
 		{
 			// The gamepad axis is truncated to int, so only a fully pushed stick gives ±1. The
 			// second axis is used when the first reads zero.
-			int num3 = (int)Input.GetAxis("Horizontal");
-			if (num3 == 0)
+			int stickDirection = (int)Input.GetAxis("Horizontal");
+			if (stickDirection == 0)
 			{
-				num3 = (int)Input.GetAxis("Horizontal2");
+				stickDirection = (int)Input.GetAxis("Horizontal2");
 			}
-			switch (num3)
+			switch (stickDirection)
 			{
 			case 0:
 				JoypadDirection = 0;
 				break;
 			case -1:
 				JoypadDirection = -1;
-				return num3;
+				return stickDirection;
 			case 1:
 				JoypadDirection = 1;
-				return num3;
+				return stickDirection;
 			}
 		}
 		return 0f;
@@ -519,22 +519,22 @@ public class playerScript : MonoBehaviour
 		}
 		if (Joypad.Connected && !ColMenu.IsPaused)
 		{
-			int num = (int)Input.GetAxis("Horizontal");
-			if (num == 0)
+			int stickDirection = (int)Input.GetAxis("Horizontal");
+			if (stickDirection == 0)
 			{
-				num = (int)Input.GetAxis("Horizontal2");
+				stickDirection = (int)Input.GetAxis("Horizontal2");
 			}
-			switch (num)
+			switch (stickDirection)
 			{
 			case 0:
 				JoypadDirection = 0;
 				break;
 			case -1:
 				JoypadDirection = -1;
-				return num;
+				return stickDirection;
 			case 1:
 				JoypadDirection = 1;
-				return num;
+				return stickDirection;
 			}
 		}
 		return 0;
