@@ -246,14 +246,14 @@ public class playerScript : MonoBehaviour
 	{
 		// A touch on any character-select button suppresses jump completely, so choosing a
 		// character never jumps.
-		if (!RuntimeServices.EqualityOperator(GuiController.CharacterButtons, null))
+		if (GuiController.CharacterButtons != null)
 		{
 			for (int i = 0; i < GuiController.CharacterButtons.Length; i++)
 			{
 				for (int j = 0; j < Input.touchCount; j++)
 				{
 					Vector2 pos = Input.touches[j].position;
-					pos.y = (float)Screen.height - pos.y;
+					pos.y = Screen.height - pos.y;
 					if (GuiController.CharacterButtons[i].Contains(pos))
 					{
 						return false;
@@ -279,7 +279,7 @@ public class playerScript : MonoBehaviour
 						}
 						JumpFound = true;
 						JumpButtonPress = Input.touches[k].position;
-						JumpButtonPress.y = (float)Screen.height - JumpButtonPress.y;
+						JumpButtonPress.y = Screen.height - JumpButtonPress.y;
 						gameController.CDetDebounce = true;
 						return true;
 					}
@@ -303,7 +303,7 @@ public class playerScript : MonoBehaviour
 			for (int i = 0; i < Input.touchCount; i++)
 			{
 				Vector2 pos = Input.touches[i].position;
-				pos.y = (float)Screen.height - pos.y;
+				pos.y = Screen.height - pos.y;
 				if (Joypad.JumpButton.Contains(pos))
 				{
 					// The jump button grows 0.05 per call while pressed and shrinks while
@@ -467,7 +467,7 @@ public class playerScript : MonoBehaviour
 			for (int i = 0; i < Input.touchCount; i++)
 			{
 				pos = Input.touches[i].position;
-				pos.y = (float)Screen.height - pos.y;
+				pos.y = Screen.height - pos.y;
 				if (Joypad.LeftButton.Contains(pos))
 				{
 					gameController.CDetDebounce = true;
@@ -599,9 +599,9 @@ public class playerScript : MonoBehaviour
 		Vector3 probeOrigin;
 		if (hits <= 0)
 		{
-			for (int i = 1; (float)i < base.transform.localScale.x * (float)probesPerUnit; i++)
+			for (int i = 1; i < base.transform.localScale.x * probesPerUnit; i++)
 			{
-				probeOrigin = new Vector3(rigidbody.position.x - base.transform.localScale.x / 2f + ((float)i + 0f) / (float)probesPerUnit, rigidbody.position.y + gravityDirection * (0.5f * base.transform.localScale.y - 0.1f), 0f);
+				probeOrigin = new Vector3(rigidbody.position.x - base.transform.localScale.x / 2f + (i + 0f) / probesPerUnit, rigidbody.position.y + gravityDirection * (0.5f * base.transform.localScale.y - 0.1f), 0f);
 				if (Physics.Raycast(probeOrigin, gravityDirection * base.transform.up, rayLength))
 				{
 					if (!(gravityDirection >= 0f) && !(verticalSpeed > 7f))
@@ -838,9 +838,9 @@ public class playerScript : MonoBehaviour
 		}
 		if (hits == 0)
 		{
-			for (int j = 1; (float)j < base.transform.localScale.y * (float)probesPerUnit; j++)
+			for (int j = 1; j < base.transform.localScale.y * probesPerUnit; j++)
 			{
-				probeOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y - base.transform.localScale.y / 2f + ((float)j + 0f) / (float)probesPerUnit, 0f);
+				probeOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y - base.transform.localScale.y / 2f + (j + 0f) / probesPerUnit, 0f);
 				if (Physics.Raycast(probeOrigin, base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x <= 0f))
 				{
 					hits++;
@@ -876,9 +876,9 @@ public class playerScript : MonoBehaviour
 		{
 			// This uses 3 where the right-side loop uses probesPerUnit. Both are three probes per unit of
 			// height.
-			for (int k = 1; (float)k < base.transform.localScale.y * 3f; k++)
+			for (int k = 1; k < base.transform.localScale.y * 3f; k++)
 			{
-				probeOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y - base.transform.localScale.y / 2f + ((float)k + 0f) / (float)probesPerUnit, 0f);
+				probeOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y - base.transform.localScale.y / 2f + (k + 0f) / probesPerUnit, 0f);
 				if (Physics.Raycast(probeOrigin, -base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x >= 0f))
 				{
 					hits++;
