@@ -29,7 +29,7 @@ public class deathBox : MonoBehaviour {
                 // achievement.
                 if (watercheck && isWaterDeathBox) return;
 				playerScript playerObject = other.GetComponent<playerScript>();
-				controllerObject.GetComponent<achievements>().achievementTicker(5);
+				controllerObject.GetComponent<achievements>().achievementTicker(AchievementManager.HUGE_SUCCESS);
 				playerObject.dieSound.audio.volume = 0.3f;
 				playerObject.dieSound.audio.Play();
 	

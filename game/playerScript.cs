@@ -658,7 +658,7 @@ public class playerScript : MonoBehaviour
 		// jump cannot add to the same frame.
 		if (shouldBounce && headColiders == 0)
 		{
-			ach.achievementTicker(6);
+			ach.achievementTicker(AchievementManager.PART_OF_THE_PROBLEM);
 			nextMovement.y = -bounceStrength * gravityDirection;
 			jumping = false;
 			canJump = false;
@@ -764,9 +764,9 @@ public class playerScript : MonoBehaviour
 							nextMovement.y = 0f - jumpStrength * gravityDirection;
 							jumpSound.audio.pitch = soundPitch;
 							jumpSound.audio.Play();
-							ach.achievementTicker(2);
-							ach.achievementTicker(3);
-							ach.achievementTicker(4);
+							ach.achievementTicker(AchievementManager.ON_THE_HOP);
+							ach.achievementTicker(AchievementManager.EXPERIENCED_JUMPER);
+							ach.achievementTicker(AchievementManager.MARIO);
 							jumpUp = true;
 							squ.jumpStretch(squashAmount, gravityDirection);
 						}
