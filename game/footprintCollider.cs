@@ -19,16 +19,16 @@ public class footprintCollider : MonoBehaviour
 	public virtual void OnTriggerStay (Collider other)
 	{
 		if (other.CompareTag ("Player")) {
-			GameObject obj = other.gameObject;
+			GameObject otherObject = other.gameObject;
 			playerScript PS = (playerScript)transform.parent.GetComponent (typeof(playerScript));
 			// Only changes state while the character is not already standing on another one.
 			if (PS.currentParent == null) {
 				// The footprint can overlap its own character's collider, which must not count as
 				// standing on it.
-				if (obj == transform.parent.gameObject) {
+				if (otherObject == transform.parent.gameObject) {
 					return;
 				}
-				if (((playerScript)obj.GetComponent (typeof(playerScript))).isBouncePad) {
+				if (((playerScript)otherObject.GetComponent (typeof(playerScript))).isBouncePad) {
 					// Bounce pads block a normal jump and give a double jump back when allowed.
 					PS.canJump = false;
 					if (bounceSoundToggle) {
@@ -42,8 +42,8 @@ public class footprintCollider : MonoBehaviour
 					}
 					return;
 				} else {
-					PS.currentParent = obj;
-					PS.currentParentPS = (playerScript)obj.GetComponent (typeof(playerScript));
+					PS.currentParent = otherObject;
+					PS.currentParentPS = (playerScript)otherObject.GetComponent (typeof(playerScript));
 				}
 			}
 		}
@@ -61,11 +61,11 @@ public class footprintCollider : MonoBehaviour
 				PS.landSound.Play ();
 			}
 		}
-		GameObject obj;
+		GameObject otherObject;
 		if (other.CompareTag ("Player")) {
-			obj = other.gameObject;
-			if (obj != transform.parent.gameObject) {
-				if (((playerScript)obj.GetComponent (typeof(playerScript))).isBouncePad) {
+			otherObject = other.gameObject;
+			if (otherObject != transform.parent.gameObject) {
+				if (((playerScript)otherObject.GetComponent (typeof(playerScript))).isBouncePad) {
 					PS = (playerScript)transform.parent.GetComponent (typeof(playerScript));
 					PS.shouldBounce = true;
 				}
@@ -74,9 +74,9 @@ public class footprintCollider : MonoBehaviour
 		// Only sticky platforms carry the character along.
 		if (other.CompareTag ("MovingPlatform") && ((movingObject)other.GetComponent (typeof(movingObject))).isSticky) {
 			Debug.Log ("on moving platform...");
-			obj = other.gameObject;
+			otherObject = other.gameObject;
 			PS = (playerScript)transform.parent.GetComponent (typeof(playerScript));
-			PS.currentPlatform = obj;
+			PS.currentPlatform = otherObject;
 		}
 	}
 
@@ -85,19 +85,19 @@ public class footprintCollider : MonoBehaviour
 		playerScript PS = (playerScript)transform.parent.GetComponent (typeof(playerScript));
 		// Any exit turns the land sound back on, even from a collider that did not play it.
 		landSoundToggle = true;
-		GameObject obj = other.gameObject;
+		GameObject otherObject = other.gameObject;
 		if (other.CompareTag ("Player")) {
-			if (((playerScript)obj.GetComponent (typeof(playerScript))).isBouncePad) {
+			if (((playerScript)otherObject.GetComponent (typeof(playerScript))).isBouncePad) {
 				bounceSoundToggle = true;
 			}
-			if (obj == PS.currentParent) {
+			if (otherObject == PS.currentParent) {
 				PS.currentParent = null;
 			}
 		}
 		if (other.CompareTag ("MovingPlatform")) {
 			Debug.Log ("left moving platform...");
 			// Keeps the platform when the collider just left is also the current parent character.
-			if (obj == PS.currentParent) {
+			if (otherObject == PS.currentParent) {
 				return ;
 			}
 			PS.currentPlatform = null;

@@ -14,10 +14,10 @@ public class headSenseCollider : MonoBehaviour
 	public virtual void  OnTriggerEnter ( Collider  other ){
 
 		if(other.CompareTag ("Environment")|| other.CompareTag ("Player")){
-			GameObject ohno = other.gameObject;
+			GameObject otherObject = other.gameObject;
 				
 				// Skips the owning character's own collider.
-				if(ohno == transform.parent.gameObject) return;
+				if(otherObject == transform.parent.gameObject) return;
 				
 				if(ps == null)ps = transform.parent.GetComponent (typeof(playerScript)) as playerScript;
 				
@@ -29,9 +29,9 @@ public class headSenseCollider : MonoBehaviour
 
 	public virtual void  OnTriggerExit ( Collider  other ){
 
-		if(other.CompareTag ("Environment")|| other.CompareTag ("Player")){ GameObject ohno = other.gameObject;
+		if(other.CompareTag ("Environment")|| other.CompareTag ("Player")){ GameObject otherObject = other.gameObject;
 				
-				if(ohno == transform.parent.gameObject) return;
+				if(otherObject == transform.parent.gameObject) return;
 				
 				ps.headColiders-=1;
 		}
