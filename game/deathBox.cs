@@ -24,16 +24,16 @@ public class deathBox : MonoBehaviour {
 	public void OnTriggerEnter (Collider other) {
 		if (other.CompareTag("Player")) {
 			if(!hasKilled){
-                bool watercheck = other.GetComponent<playerScript>().canSwim;
+                bool canSwim = other.GetComponent<playerScript>().canSwim;
                 // Swimmers pass through water boxes untouched, before any sound, effect or
                 // achievement.
-                if (watercheck && isWaterDeathBox) return;
-				playerScript playerObject = other.GetComponent<playerScript>();
+                if (canSwim && isWaterDeathBox) return;
+				playerScript player = other.GetComponent<playerScript>();
 				controllerObject.GetComponent<achievements>().achievementTicker(AchievementManager.HUGE_SUCCESS);
-				playerObject.dieSound.audio.volume = 0.3f;
-				playerObject.dieSound.audio.Play();
+				player.dieSound.audio.volume = 0.3f;
+				player.dieSound.audio.Play();
 	
-				playerColor = playerObject.characterColor;
+				playerColor = player.characterColor;
 	
 				GameObject effect = null;
 				GameObject effectBang = null;
@@ -43,11 +43,11 @@ public class deathBox : MonoBehaviour {
 				// On weak devices particle counts are halved; only the first effect also gets a
 				// shorter lifetime.
 				if (PerformanceLimiter.CrapDevice){
-				ParticleEmitter emitterBang = effect.GetComponent<ParticleEmitter>();
-				emitterBang.minEmission = emitterBang.maxEmission = emitterBang.maxEmission * 0.5f;
-				emitterBang.maxEnergy = emitterBang.maxEnergy * 0.5f;
-				ParticleEmitter emitter = effectBang.GetComponent<ParticleEmitter>();
-				emitter.minEmission = emitter.maxEmission = emitter.maxEmission * 0.5f;
+				ParticleEmitter effectEmitter = effect.GetComponent<ParticleEmitter>();
+				effectEmitter.minEmission = effectEmitter.maxEmission = effectEmitter.maxEmission * 0.5f;
+				effectEmitter.maxEnergy = effectEmitter.maxEnergy * 0.5f;
+				ParticleEmitter bangEmitter = effectBang.GetComponent<ParticleEmitter>();
+				bangEmitter.minEmission = bangEmitter.maxEmission = bangEmitter.maxEmission * 0.5f;
 				}
 	
 	
@@ -55,13 +55,13 @@ public class deathBox : MonoBehaviour {
                 // With restarts on, the player is moved back to the last checkpoint and its mesh
                 // pops back from zero scale; hasKilled stays false so this box can kill again.
                 if (gc.allowRestarts){
-                    playerObject.jumping = false;
+                    player.jumping = false;
 					other.transform.rigidbody.velocity = Vector3.zero;
 					// Z keeps the current depth; only x and y come from the checkpoint.
-					other.transform.rigidbody.position = new Vector3(playerObject.respawnLocation[0],playerObject.respawnLocation[1],other.transform.rigidbody.position[2]);	
+					other.transform.rigidbody.position = new Vector3(player.respawnLocation[0],player.respawnLocation[1],other.transform.rigidbody.position[2]);	
 					// Stop earlier tweens so ScaleFrom is not fighting an unfinished one.
-					iTween.Stop(playerObject.visibleMesh);
-					iTween.ScaleFrom(playerObject.visibleMesh, iTween.Hash("x", 0, "y", 0, "time", 0.5f, "delay", 0, "easeType", "easeInOutBounce"));
+					iTween.Stop(player.visibleMesh);
+					iTween.ScaleFrom(player.visibleMesh, iTween.Hash("x", 0, "y", 0, "time", 0.5f, "delay", 0, "easeType", "easeInOutBounce"));
                 } 
                 else {
                     gameCamera gameCameraScript = cam.GetComponent<gameCamera>();
