@@ -51,8 +51,7 @@ public class achievementTrigger : MonoBehaviour {
 			// Tweens stop when the player picks it up.
 			LeanTween.cancel(this.gameObject);
 			if (isPickup) {
-				GameObject effect = null;
-				effect = (GameObject)Instantiate(pickupEffect,new Vector3(gameObject.transform.position[0],gameObject.transform.position[1],gameObject.transform.position[2]+10), Quaternion.identity); //do a pickup explosion emitter
+				GameObject effect = (GameObject)Instantiate(pickupEffect,new Vector3(gameObject.transform.position[0],gameObject.transform.position[1],gameObject.transform.position[2]+10), Quaternion.identity); //do a pickup explosion emitter
 				PickupAudio.audio.Play(); //play an audio effect
 			}
 			controllerLocation.GetComponent<achievements>().achievementTicker(targetAchievement); //unlocking an achievement ticks a counter in the controller, if all are reached complete the level

@@ -21,8 +21,7 @@ public class respawnTrigger : MonoBehaviour {
 			// crossed.
 			other.GetComponent<playerScript>().respawnLocation = new Vector2(transform.position.x, transform.position.y); //everywhere past here will respawn at this point
 			for (int i=0;i<planeArray.Count;i++){
-				GameObject po = null;
-				po = planeArray[i];
+				GameObject po = planeArray[i];
 				// Cancel first so a second crossing during the pulse restarts it instead of
 				// stacking tweens.
 				LeanTween.cancel(po);
@@ -43,17 +42,13 @@ public class respawnTrigger : MonoBehaviour {
 			for (int j = 0; j < transform.localScale.y/4; j++) {
 				for (int ii = 0; ii <2;ii ++) {
 					for (int jj = 0; jj <2; jj++) {
-						GameObject corner;
-						corner = null;
-						corner = (GameObject)Instantiate(TriggerCornerPlane, new Vector3(transform.position.x - transform.localScale.x/2 +2+i*4+2*(ii*2-1) ,transform.position.y - transform.localScale.y/2 +2+j*4 +2*(jj*2-1) ,9),Quaternion.identity);
+						GameObject corner = (GameObject)Instantiate(TriggerCornerPlane, new Vector3(transform.position.x - transform.localScale.x/2 +2+i*4+2*(ii*2-1) ,transform.position.y - transform.localScale.y/2 +2+j*4 +2*(jj*2-1) ,9),Quaternion.identity);
 		
 						corner.transform.localScale = new Vector3(0.4f,0.4f,1);
 						corner.transform.parent = transform;
 					} //jj
 				}//ii
-				GameObject plane;
-				plane = null;
-				plane = (GameObject)Instantiate(TriggerPlane, new Vector3(transform.position.x - transform.localScale.x/2 +2+i*4 ,transform.position.y - transform.localScale.y/2 +2+j*4 ,5.5f),Quaternion.identity);
+				GameObject plane = (GameObject)Instantiate(TriggerPlane, new Vector3(transform.position.x - transform.localScale.x/2 +2+i*4 ,transform.position.y - transform.localScale.y/2 +2+j*4 ,5.5f),Quaternion.identity);
 				plane.transform.localScale = new Vector3(1,1,1);
 				plane.transform.parent = transform;
 				// Only the centre tiles are kept for the pulse; corners are not animated.

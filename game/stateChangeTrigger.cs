@@ -33,16 +33,14 @@ public class stateChangeTrigger : MonoBehaviour {
 				// the tile centre, at z 9 behind the base tile at z 5.5.
 				for(int x = 0; (x < 2); x++){
 					for(int y = 0; (y < 2); y++){
-						GameObject cornerPlane = (GameObject) null;
-						cornerPlane = (GameObject) Instantiate(TriggerCornerPlane, new Vector3((((transform.position.x - (transform.localScale.x / 2)) + 2) + (i * 4)) + (2 * ((x * 2) - 1)), (((transform.position.y - (transform.localScale.y / 2)) + 2) + (j * 4)) + (2 * ((y * 2) - 1)), 9f), Quaternion.identity);
+						GameObject cornerPlane = (GameObject) Instantiate(TriggerCornerPlane, new Vector3((((transform.position.x - (transform.localScale.x / 2)) + 2) + (i * 4)) + (2 * ((x * 2) - 1)), (((transform.position.y - (transform.localScale.y / 2)) + 2) + (j * 4)) + (2 * ((y * 2) - 1)), 9f), Quaternion.identity);
 						cornerPlane.transform.localScale = new Vector3(0.4f, 0.4f, 1f);
 						cornerPlane.transform.parent = transform;
 					}
 				}
-				GameObject basePlane = null;
 				// Tile centres start 2 units in from the lower-left edge, so a tile's 4-unit span
 				// fits flush against the volume's border.
-				basePlane = (GameObject) Instantiate(TriggerPlane, new Vector3(((transform.position.x - (transform.localScale.x / 2)) + 2) + (i * 4), ((transform.position.y - (transform.localScale.y / 2)) + 2) + (j * 4), 5.5f), Quaternion.identity);
+				GameObject basePlane = (GameObject) Instantiate(TriggerPlane, new Vector3(((transform.position.x - (transform.localScale.x / 2)) + 2) + (i * 4), ((transform.position.y - (transform.localScale.y / 2)) + 2) + (j * 4), 5.5f), Quaternion.identity);
 				basePlane.transform.localScale = new Vector3(4f, 4f, 1f);
 				basePlane.transform.parent = transform;
 				planeArray.Push(basePlane);
@@ -66,8 +64,7 @@ public class stateChangeTrigger : MonoBehaviour {
 		charColor = new Color(planeColor.r, planeColor.g, planeColor.b, 1f);
 		int k_iter = 0;
 		while((k_iter < planeArray.length)){
-			Transform plane = null;
-			plane = ((GameObject)planeArray[k_iter]).transform;
+			Transform plane = ((GameObject)planeArray[k_iter]).transform;
 			plane.renderer.material.color = planeColor;
 			k_iter++;
 		}
@@ -78,8 +75,7 @@ public class stateChangeTrigger : MonoBehaviour {
 		float speed = (Time.time * 0.4f);
 		int k_iter_0 = 0;
 		while((k_iter_0 < planeArray.length)){
-			Transform plane = null;
-			plane = ((GameObject)planeArray[k_iter_0]).transform;
+			Transform plane = ((GameObject)planeArray[k_iter_0]).transform;
 			plane.renderer.material.SetTextureOffset("_MainTex", new Vector2(speed, (-(speed))));
 			k_iter_0++;
 		}
@@ -114,9 +110,8 @@ public class stateChangeTrigger : MonoBehaviour {
 			otherScript.colorZone.renderer.material.color = otherScript.characterColor;
 			float alpha = 0.5f;
 			Color newColor = otherScript.colorZone.renderer.material.color;
-			float a_5 = alpha;
 			Color newColorTemp = (newColor);
-			newColorTemp.a = a_5;
+			newColorTemp.a = alpha;
 			newColor = newColorTemp;
 			otherScript.colorZone.renderer.material.color = newColor;
 			otherScript.blankState = effectType;
