@@ -12,13 +12,13 @@ public class achievementTrigger : MonoBehaviour {
 	private float rand;
 	
 	private bool dead = false;
-	private GameObject controllerLocation;
+	private GameObject controllerObject;
 	private Vector3 startScale = Vector3.zero;
 	public bool crap;
 	
 	public void Awake () {
 		//in every level controller or achievements should be put in heirarchy tree
-		controllerLocation = GameObject.Find("Controller");
+		controllerObject = GameObject.Find("Controller");
 		//check for weak hardware
 		startScale = transform.localScale;
 		// Weak devices skip the tween loop and only spin in Update.
@@ -54,7 +54,7 @@ public class achievementTrigger : MonoBehaviour {
 				GameObject effect = (GameObject)Instantiate(pickupEffect,new Vector3(gameObject.transform.position[0],gameObject.transform.position[1],gameObject.transform.position[2]+10), Quaternion.identity); //do a pickup explosion emitter
 				PickupAudio.audio.Play(); //play an audio effect
 			}
-			controllerLocation.GetComponent<achievements>().achievementTicker(targetAchievement); //unlocking an achievement ticks a counter in the controller, if all are reached complete the level
+			controllerObject.GetComponent<achievements>().achievementTicker(targetAchievement); //unlocking an achievement ticks a counter in the controller, if all are reached complete the level
 			if(targetAchievement > 12 && targetAchievement < 33) AchievementManager.UnlockAchievement(targetAchievement); //only certain achievements are available as native iOS/GC items
 			// Destroy takes effect at the end of the frame, so the flag blocks a second unlock
 			// from another contact in the same frame.

@@ -21,14 +21,14 @@ public class respawnTrigger : MonoBehaviour {
 			// crossed.
 			other.GetComponent<playerScript>().respawnLocation = new Vector2(transform.position.x, transform.position.y); //everywhere past here will respawn at this point
 			for (int i=0;i<planeArray.Count;i++){
-				GameObject po = planeArray[i];
+				GameObject plane = planeArray[i];
 				// Cancel first so a second crossing during the pulse restarts it instead of
 				// stacking tweens.
-				LeanTween.cancel(po);
+				LeanTween.cancel(plane);
 				// Tiles are parented to the scaled trigger, so dividing by scale/4 undoes it;
 				// scale 8 gives 0.75 peak and 0.5 rest, a world size of 6 then 4.
-				LeanTween.scale(po, new Vector3(1.5f/(transform.localScale.x/4),1.5f/(transform.localScale.y/4),transform.localScale.z), 0.2f).setEase(LeanTweenType.easeInOutQuad);
-				LeanTween.scale(po, new Vector3(1/(transform.localScale.x/4),1/(transform.localScale.y/4),transform.localScale.z), 0.2f).setEase(LeanTweenType.easeInOutQuad).setDelay(0.25f);
+				LeanTween.scale(plane, new Vector3(1.5f/(transform.localScale.x/4),1.5f/(transform.localScale.y/4),transform.localScale.z), 0.2f).setEase(LeanTweenType.easeInOutQuad);
+				LeanTween.scale(plane, new Vector3(1/(transform.localScale.x/4),1/(transform.localScale.y/4),transform.localScale.z), 0.2f).setEase(LeanTweenType.easeInOutQuad).setDelay(0.25f);
 			}
 		}
 	}

@@ -62,22 +62,22 @@ public class stateChangeTrigger : MonoBehaviour {
 		// The character tint is the zone colour at full opacity, while the tiles stay half
 		// transparent.
 		charColor = new Color(planeColor.r, planeColor.g, planeColor.b, 1f);
-		int k_iter = 0;
-		while((k_iter < planeArray.length)){
-			Transform plane = ((GameObject)planeArray[k_iter]).transform;
+		int k = 0;
+		while((k < planeArray.length)){
+			Transform plane = ((GameObject)planeArray[k]).transform;
 			plane.renderer.material.color = planeColor;
-			k_iter++;
+			k++;
 		}
 	}
 	
 	public virtual void Update(){
 		// Offset grows with time in both axes, so the tile texture scrolls diagonally without end.
 		float speed = (Time.time * 0.4f);
-		int k_iter_0 = 0;
-		while((k_iter_0 < planeArray.length)){
-			Transform plane = ((GameObject)planeArray[k_iter_0]).transform;
+		int k = 0;
+		while((k < planeArray.length)){
+			Transform plane = ((GameObject)planeArray[k]).transform;
 			plane.renderer.material.SetTextureOffset("_MainTex", new Vector2(speed, (-(speed))));
-			k_iter_0++;
+			k++;
 		}
 	}
 	
@@ -86,10 +86,10 @@ public class stateChangeTrigger : MonoBehaviour {
 			return;
 		}
 		playerScript otherScript = (object)other.GetComponent(typeof(playerScript)) as playerScript;
-		int k_iter_1 = 0;
+		int k = 0;
 		GameObject plane;
-		while((k_iter_1 < planeArray.length)){
-			plane = ((GameObject)planeArray[k_iter_1]);
+		while((k < planeArray.length)){
+			plane = ((GameObject)planeArray[k]);
 			// Cancelling first stops a pulse that is still running from fighting a new one on the
 			// same tile.
 			LeanTween.cancel(plane);
@@ -97,7 +97,7 @@ public class stateChangeTrigger : MonoBehaviour {
 			// to twice its size, then shrinks back to size 1 after a 0.25 s delay.
 			LeanTween.scale(plane, new Vector3(2 / (transform.localScale[0] / 4), 2 / (transform.localScale[1] / 4), transform.localScale.z), 0.2f).setEase(LeanTweenType.easeInOutQuad);
 			LeanTween.scale(plane, new Vector3(1 / (transform.localScale[0] / 4), 1 / (transform.localScale[1] / 4), transform.localScale.z), 0.2f).setEase(LeanTweenType.easeInOutQuad).setDelay(0.25f);
-			k_iter_1++;
+			k++;
 		}
 		changeSound.audio.Play();
 		if(otherScript.blank){
