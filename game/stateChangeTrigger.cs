@@ -85,7 +85,7 @@ public class stateChangeTrigger : MonoBehaviour {
 		if(!other.CompareTag("Player")){
 			return;
 		}
-		playerScript otherScript = (object)other.GetComponent(typeof(playerScript)) as playerScript;
+		playerScript otherScript = other.GetComponent(typeof(playerScript)) as playerScript;
 		int k = 0;
 		GameObject plane;
 		while((k < planeArray.length)){
