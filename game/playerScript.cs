@@ -544,8 +544,8 @@ public class playerScript : MonoBehaviour
 	{
 		bool noParent = currentParent == null;
 		lastMovement = nextMovement;
-		// The ray length is 0.17 when a light
-		// object exists and 0.11 otherwise, giving the longer reach for that case.
+		// The ray length is 0.17 when a light object exists and 0.11 otherwise, giving the longer
+		// reach for that case.
 		float rayLength = ((!(lightObject == null)) ? 0.17f : 0.11f);
 		// The light object is put on layer 0 for the ground probes and restored to layer 2 after
 		// them. Layer 2 is Unity's Ignore Raycast layer, so the order of these two steps matters.
@@ -573,13 +573,13 @@ public class playerScript : MonoBehaviour
 				hits++;
 			}
 		}
-		Vector3 cornerOrigin;
+		Vector3 edgeOrigin;
 		// Probes run left corner, right corner, then interior points. Each later probe runs only
 		// if no earlier one found ground.
 		if (hits <= 0)
 		{
-			cornerOrigin = new Vector3(rigidbody.position.x + base.transform.localScale.x / 2f - 0.05f, rigidbody.position.y + gravityDirection * (0.5f * base.transform.localScale.y - 0.1f), 0f);
-			if (Physics.Raycast(cornerOrigin, gravityDirection * base.transform.up, rayLength))
+			edgeOrigin = new Vector3(rigidbody.position.x + base.transform.localScale.x / 2f - 0.05f, rigidbody.position.y + gravityDirection * (0.5f * base.transform.localScale.y - 0.1f), 0f);
+			if (Physics.Raycast(edgeOrigin, gravityDirection * base.transform.up, rayLength))
 			{
 				// The corner and interior probes accept speeds up to 7, while the left corner
 				// accepts only up to 5.
@@ -831,8 +831,8 @@ public class playerScript : MonoBehaviour
 		{
 			hits++;
 		}
-		cornerOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y + base.transform.localScale.y / 2f - 0.01f, 0f);
-		if (hits == 0 && Physics.Raycast(cornerOrigin, base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x <= 0f))
+		edgeOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y + base.transform.localScale.y / 2f - 0.01f, 0f);
+		if (hits == 0 && Physics.Raycast(edgeOrigin, base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x <= 0f))
 		{
 			hits++;
 		}
@@ -867,15 +867,15 @@ public class playerScript : MonoBehaviour
 		{
 			hits++;
 		}
-		cornerOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y + base.transform.localScale.y / 2f - 0.01f, 0f);
-		if (hits == 0 && Physics.Raycast(cornerOrigin, -base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x >= 0f))
+		edgeOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y + base.transform.localScale.y / 2f - 0.01f, 0f);
+		if (hits == 0 && Physics.Raycast(edgeOrigin, -base.transform.right, base.transform.localScale.x / 2f + 0.1f) && !(nextMovement.x >= 0f))
 		{
 			hits++;
 		}
 		if (hits == 0)
 		{
-			// This uses 3 where the right-side loop uses probesPerUnit. Both are three probes per unit of
-			// height.
+			// This uses 3 where the right-side loop uses probesPerUnit. Both are three probes per
+			// unit of height.
 			for (int k = 1; k < base.transform.localScale.y * 3f; k++)
 			{
 				probeOrigin = new Vector3(rigidbody.position.x, rigidbody.position.y - base.transform.localScale.y / 2f + (k + 0f) / probesPerUnit, 0f);
@@ -899,8 +899,8 @@ public class playerScript : MonoBehaviour
 		}
 		if (!noParent)
 		{
-			// Comparing with true means a character carried by an unParentable parent, or
-			// one that is itself unParentable, gets only 75% of the parent's horizontal speed.
+			// A character carried by an unParentable parent, or one that is itself unParentable,
+			// gets only 75% of the parent's horizontal speed.
 			if (unParentable || currentParentPS.unParentable == true)
 			{
 				nextMovement = new Vector3(nextMovement.x + currentParent.rigidbody.velocity.x * 0.75f, nextMovement.y, nextMovement.z);
