@@ -35,7 +35,6 @@ public class deathBox : MonoBehaviour {
 	
 				playerColor = player.characterColor;
 	
-	
 				GameObject effect = (GameObject)Instantiate(deathEffect,new Vector3(other.transform.position[0],other.transform.position[1],other.transform.position[2]+10), Quaternion.identity);
 				GameObject effectBang = (GameObject)Instantiate(deathEffectBang,new Vector3(other.transform.position[0],other.transform.position[1],other.transform.position[2]+10), Quaternion.identity);
 				// On weak devices particle counts are halved; only the first effect also gets a

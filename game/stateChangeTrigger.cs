@@ -110,9 +110,7 @@ public class stateChangeTrigger : MonoBehaviour {
 			otherScript.colorZone.renderer.material.color = otherScript.characterColor;
 			float alpha = 0.5f;
 			Color newColor = otherScript.colorZone.renderer.material.color;
-			Color newColorTemp = (newColor);
-			newColorTemp.a = alpha;
-			newColor = newColorTemp;
+			newColor.a = alpha;
 			otherScript.colorZone.renderer.material.color = newColor;
 			otherScript.blankState = effectType;
 			// Gravity sign is +1 when inverted; otherwise it is -1 unless the player starts with
