@@ -3,7 +3,7 @@ using UnityEngine;
 public class darkMatter : MonoBehaviour {
 
 	/// <summary>
-	/// Main is not a Unity message, so the object is destroyed only when this is called explicitly.
+	/// Main runs as the scene loads (UnityScript's load-time body), so the object removes itself.
 	/// </summary>
 	public void Main () {
 		Destroy(gameObject);
