@@ -85,18 +85,14 @@ public class textAppearance : MonoBehaviour {
 			if (RuntimeServices.EqualityOperator(this.scriptLine[i], "nnn")) this.scriptTypos.Push("nnn");
 			else
 			{
-				object __temp3 = this.scriptLine[i];
-				if (!((__temp3 is string))) __temp3 = RuntimeServices.Coerce(__temp3, typeof(string));
-				string word = (string)__temp3;
+				string word = (string)this.scriptLine[i];
 				if (word.Length > 0)
 				{
 					// One random character is removed and one random typo string is inserted.
 					word = word.Remove(UnityEngine.Random.Range(0, word.Length), 1);
 					string temp_string = word;
 					int temp_index = UnityEngine.Random.Range(0, word.Length - 1);
-					object __temp4 = this.typeErrors[UnityEngine.Random.Range(0, this.typeErrors.length)];
-					if (!((__temp4 is string))) __temp4 = RuntimeServices.Coerce(__temp4, typeof(string));
-					word = temp_string.Insert(temp_index, (string)__temp4);
+					word = temp_string.Insert(temp_index, (string)this.typeErrors[UnityEngine.Random.Range(0, this.typeErrors.length)]);
 				}
 				this.scriptTypos.Push(word);
 			}
@@ -106,10 +102,7 @@ public class textAppearance : MonoBehaviour {
 		for (int i = 1; i < this.scriptLine.length; i++)
 		{
 			float extraTime = 0;
-			string word = null;
-			object __temp5 = this.scriptLine[i - 1];
-			if (!((__temp5 is string))) __temp5 = RuntimeServices.Coerce(__temp5, typeof(string));
-			word = (string)__temp5;
+			string word = (string)this.scriptLine[i - 1];
 			int index = word.IndexOf(".");
 			// Later matches overwrite earlier ones, so a comma anywhere wins with 0.5, and
 			// punctuation at position 0 is not counted.
@@ -122,16 +115,12 @@ public class textAppearance : MonoBehaviour {
 			if ((index > 0)) extraTime = 1;
 			index = word.IndexOf(",");
 			if ((index > 0)) extraTime = 0.5f;
-			object __temp6 = this.scriptLine[i];
-			if (!((__temp6 is string))) __temp6 = RuntimeServices.Coerce(__temp6, typeof(string));
-			word = (string)__temp6;
+			word = (string)this.scriptLine[i];
 			float lastTime = ((float)RuntimeServices.UnboxSingle(this.scriptTime[i - 1]));
 			if (word == "nnn") this.scriptTime.Push(lastTime + extraTime * this.punctuationPause);
 			else
 			{
-				object __temp7 = this.scriptLine[i - 1];
-				if (!((__temp7 is string))) __temp7 = RuntimeServices.Coerce(__temp7, typeof(string));
-				word = (string)__temp7;
+				word = (string)this.scriptLine[i - 1];
 				this.scriptTime.Push(lastTime + extraTime * this.punctuationPause + word.Length * this.speedOfType * this.oneCharDuration);
 			}
 		}
@@ -158,10 +147,7 @@ public class textAppearance : MonoBehaviour {
 					if (RuntimeServices.EqualityOperator(this.scriptLine[this.currentWord], "nnn")) this.TM.text = ((string)RuntimeServices.op_Addition(this.TM.text, "\n"));
 					else
 					{
-						string word = null;
-						object __temp12 = this.scriptTypos[this.currentWord];
-						if (!((__temp12 is string))) __temp12 = RuntimeServices.Coerce(__temp12, typeof(string));
-						word = (string)__temp12;
+						string word = (string)this.scriptTypos[this.currentWord];
 						// The typo is removed by its length from the end; removal after
 						// textDuration may have left less text than that, and then all of it goes.
 						this.TM.text = this.TM.text.Remove(Math.Max(0, this.TM.text.Length - word.Length));
