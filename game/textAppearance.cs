@@ -116,7 +116,7 @@ public class textAppearance : MonoBehaviour {
 			index = word.IndexOf(",");
 			if ((index > 0)) extraTime = 0.5f;
 			word = (string)this.scriptLine[i];
-			float lastTime = ((float)RuntimeServices.UnboxSingle(this.scriptTime[i - 1]));
+			float lastTime = RuntimeServices.UnboxSingle(this.scriptTime[i - 1]);
 			if (word == "nnn") this.scriptTime.Push(lastTime + extraTime * this.punctuationPause);
 			else
 			{
@@ -134,24 +134,24 @@ public class textAppearance : MonoBehaviour {
 			this.currentTime += Time.deltaTime;
 			if (!this.finished)
 			{
-				float nextTime = ((float)RuntimeServices.UnboxSingle(this.scriptTime[this.currentWord]));
+				float nextTime = RuntimeServices.UnboxSingle(this.scriptTime[this.currentWord]);
 				// The typo appears one character's time ahead of its word's time.
 				if ((!(nextTime >= this.currentTime + this.oneCharDuration) && !this.typoDone))
 				{
 					if (RuntimeServices.EqualityOperator(this.scriptLine[this.currentWord], "nnn")) { }
-					else this.TM.text = ((string)RuntimeServices.op_Addition(this.TM.text, this.scriptTypos[this.currentWord] as string));
+					else this.TM.text = this.TM.text + (this.scriptTypos[this.currentWord] as string);
 					this.typoDone = true;
 				}
 				if ((!(nextTime >= this.currentTime)))
 				{
-					if (RuntimeServices.EqualityOperator(this.scriptLine[this.currentWord], "nnn")) this.TM.text = ((string)RuntimeServices.op_Addition(this.TM.text, "\n"));
+					if (RuntimeServices.EqualityOperator(this.scriptLine[this.currentWord], "nnn")) this.TM.text = this.TM.text + "\n";
 					else
 					{
 						string word = (string)this.scriptTypos[this.currentWord];
 						// The typo is removed by its length from the end; removal after
 						// textDuration may have left less text than that, and then all of it goes.
 						this.TM.text = this.TM.text.Remove(Math.Max(0, this.TM.text.Length - word.Length));
-						this.TM.text = ((string)RuntimeServices.op_Addition(this.TM.text, RuntimeServices.op_Addition(this.scriptLine[this.currentWord], " ")));
+						this.TM.text = this.TM.text + RuntimeServices.op_Addition(this.scriptLine[this.currentWord], " ");
 					}
 					if (this.currentWord < this.scriptLine.length - 1)
 					{
