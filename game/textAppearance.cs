@@ -31,7 +31,7 @@ public class textAppearance : MonoBehaviour {
 
 	private bool finished;
 
-	private Array tempLine;
+	private Array lineWords;
 
 	private Array scriptLine;
 
@@ -61,7 +61,7 @@ public class textAppearance : MonoBehaviour {
 		this.speedOfType = 1;
 		this.oneCharDuration = 0.03f;
 		this.punctuationPause = 0.5f;
-		this.tempLine = new Array();
+		this.lineWords = new Array();
 		this.scriptLine = new Array();
 		this.scriptTypos = new Array();
 		this.scriptTime = new Array();
@@ -75,11 +75,11 @@ public class textAppearance : MonoBehaviour {
 		this.currentTime -= this.triggerDelay;
 		for (int i = 0; i < this.linesOfText.Length; i++)
 		{
-			this.tempLine = (Array)this.linesOfText[i].Split(new char[]{" "[0]});
+			this.lineWords = (Array)this.linesOfText[i].Split(new char[]{" "[0]});
 			// "nnn" marks the end of each line and turns into a newline; a word that is literally
 			// "nnn" would be taken as a marker.
-			this.tempLine.Push("nnn");
-			for (int j = 0; j < this.tempLine.length; j++) this.scriptLine.Push(this.tempLine[j]);
+			this.lineWords.Push("nnn");
+			for (int j = 0; j < this.lineWords.length; j++) this.scriptLine.Push(this.lineWords[j]);
 		}
 		for (int i = 0; i < this.scriptLine.length; i++)
 			if (RuntimeServices.EqualityOperator(this.scriptLine[i], "nnn")) this.scriptTypos.Push("nnn");
@@ -90,9 +90,9 @@ public class textAppearance : MonoBehaviour {
 				{
 					// One random character is removed and one random typo string is inserted.
 					word = word.Remove(UnityEngine.Random.Range(0, word.Length), 1);
-					string temp_string = word;
-					int temp_index = UnityEngine.Random.Range(0, word.Length - 1);
-					word = temp_string.Insert(temp_index, (string)this.typeErrors[UnityEngine.Random.Range(0, this.typeErrors.length)]);
+					string trimmedWord = word;
+					int typoIndex = UnityEngine.Random.Range(0, word.Length - 1);
+					word = trimmedWord.Insert(typoIndex, (string)this.typeErrors[UnityEngine.Random.Range(0, this.typeErrors.length)]);
 				}
 				this.scriptTypos.Push(word);
 			}
