@@ -66,7 +66,7 @@ public class NewMusicHandler : MonoBehaviour {
 		{
 			// trackChannel values are truncated to channel indexes and must be below
 			// channelProbability.Length.
-			int temp = ((int)RuntimeServices.UnboxInt32(this.channelTrackCount[(int)this.trackChannel[i]]));
+			int temp = RuntimeServices.UnboxInt32(this.channelTrackCount[(int)this.trackChannel[i]]);
 			temp ++;
 			this.channelTrackCount[(int)this.trackChannel[i]] = temp;
 		}
@@ -85,13 +85,13 @@ public class NewMusicHandler : MonoBehaviour {
 					// Each channel counts down the bars left in its current track.
 					for (int k = 0; k < this.channelPlaying.length; k++)
 					{
-						float temp = ((float)RuntimeServices.UnboxSingle(this.channelPlaying[k]));
+						float temp = RuntimeServices.UnboxSingle(this.channelPlaying[k]);
 						temp -= 1;
 						this.channelPlaying[k] = temp;
 					}
 					for (int k = 0; k < this.channelProbability.Length; k++)
 					{
-						float playTimer = ((float)RuntimeServices.UnboxSingle(this.channelPlaying[k]));
+						float playTimer = RuntimeServices.UnboxSingle(this.channelPlaying[k]);
 						if (playTimer < 0.1f)
 						{
 							// Floor of a random value times p is 0 with a chance of about 1/p when
@@ -100,7 +100,7 @@ public class NewMusicHandler : MonoBehaviour {
 							chanceToPlay = Mathf.Floor(chanceToPlay);
 							if (chanceToPlay == 0)
 							{
-								int numElements = ((int)RuntimeServices.UnboxInt32(this.channelTrackCount[k]));
+								int numElements = RuntimeServices.UnboxInt32(this.channelTrackCount[k]);
 								int elementToPlay = (int)(UnityEngine.Random.value * numElements);
 								elementToPlay = (int)Mathf.Floor(elementToPlay);
 								int numCounted = -1;
