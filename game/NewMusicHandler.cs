@@ -66,9 +66,9 @@ public class NewMusicHandler : MonoBehaviour {
 		{
 			// trackChannel values are truncated to channel indexes and must be below
 			// channelProbability.Length.
-			int temp = RuntimeServices.UnboxInt32(this.channelTrackCount[(int)this.trackChannel[i]]);
-			temp ++;
-			this.channelTrackCount[(int)this.trackChannel[i]] = temp;
+			int trackCount = RuntimeServices.UnboxInt32(this.channelTrackCount[(int)this.trackChannel[i]]);
+			trackCount ++;
+			this.channelTrackCount[(int)this.trackChannel[i]] = trackCount;
 		}
 		this.SL = (soundLoop)this.baseTrack.GetComponent(typeof(soundLoop));
 	}
@@ -85,9 +85,9 @@ public class NewMusicHandler : MonoBehaviour {
 					// Each channel counts down the bars left in its current track.
 					for (int k = 0; k < this.channelPlaying.length; k++)
 					{
-						float temp = RuntimeServices.UnboxSingle(this.channelPlaying[k]);
-						temp -= 1;
-						this.channelPlaying[k] = temp;
+						float barsLeft = RuntimeServices.UnboxSingle(this.channelPlaying[k]);
+						barsLeft -= 1;
+						this.channelPlaying[k] = barsLeft;
 					}
 					for (int k = 0; k < this.channelProbability.Length; k++)
 					{
