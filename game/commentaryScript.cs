@@ -56,7 +56,7 @@ public class commentaryScript : MonoBehaviour {
 
 	public virtual void changeMusicVolume(object i)
 	{
-		this.GUIC.musicVolumeCommentary = ((float)RuntimeServices.UnboxSingle(i));
+		this.GUIC.musicVolumeCommentary = RuntimeServices.UnboxSingle(i);
 	}
 
 	public virtual void Main()
