@@ -54,9 +54,9 @@ public class commentaryScript : MonoBehaviour {
 	{
 	}
 
-	public virtual void changeMusicVolume(object i)
+	public virtual void changeMusicVolume(object volume)
 	{
-		this.GUIC.musicVolumeCommentary = RuntimeServices.UnboxSingle(i);
+		this.GUIC.musicVolumeCommentary = RuntimeServices.UnboxSingle(volume);
 	}
 
 	public virtual void Main()
