@@ -24,7 +24,7 @@ public class soundLoop : MonoBehaviour
 
     public void Start()
     {
-        controllerObject = GameObject.Find("Controller") as GameObject;
+        controllerObject = GameObject.Find("Controller");
         GuiCont = controllerObject.GetComponent("GuiController") as GuiController;
         InvokeRepeating("InvokingUpdate", updateFreq, updateFreq);
     }
@@ -37,7 +37,7 @@ public class soundLoop : MonoBehaviour
 
         if (controllerObject == null)
         {
-            controllerObject = GameObject.Find("Controller") as GameObject;
+            controllerObject = GameObject.Find("Controller");
         }
 
         if (GuiCont == null)
