@@ -31,18 +31,18 @@ public class soundLoop : MonoBehaviour
 
     public virtual void InvokingUpdate()
     {
-        // This local hides the GuiCont field, so it is null on every call and the lookup below
-        // always runs.
-        GuiController GuiCont = null    ;
+        // This local is null on every call, so the lookup below always runs; the GuiCont field
+        // set in Start is not read.
+        GuiController gui = null    ;
 
         if (controllerObject == null)
         {
             controllerObject = GameObject.Find("Controller");
         }
 
-        if (GuiCont == null)
+        if (gui == null)
         {
-            GuiCont = controllerObject.GetComponent("GuiController") as GuiController;
+            gui = controllerObject.GetComponent("GuiController") as GuiController;
         }
 
         if ((audioType == "VO"))
@@ -51,7 +51,7 @@ public class soundLoop : MonoBehaviour
             // musicVolumeCommentary.
             if ((!(PlayerPrefs.GetFloat("CommentVolume") < 0.1f)))
             {
-                MasterVolume = GuiCont.musicVolumeCommentary;
+                MasterVolume = gui.musicVolumeCommentary;
             }
             else
             {
@@ -69,18 +69,18 @@ public class soundLoop : MonoBehaviour
                 }
                 else
                 {
-                    MasterVolume = GuiCont.musicVolumeCommentary;
+                    MasterVolume = gui.musicVolumeCommentary;
                 }
             }
             else
             {
                 if ((!(PlayerPrefs.GetFloat("CommentVolume") > 0.1f)))
                 {
-                    MasterVolume = GuiCont.musicVolume;
+                    MasterVolume = gui.musicVolume;
                 }
                 else
                 {
-                    MasterVolume = (GuiCont.musicVolume * GuiCont.musicVolumeCommentary);
+                    MasterVolume = (gui.musicVolume * gui.musicVolumeCommentary);
                 }
             }
         }
