@@ -24,31 +24,31 @@ private int nextCredit;
 
 	public virtual void Awake(){
 		// setup fonts
-		int k_iter = 0;
-		while((k_iter < fonts.Length)){
+		int i = 0;
+		while((i < fonts.Length)){
 			// A fontSize of 0 makes the style use the font's own size.
-			fonts[k_iter].fontSize = 0;
-			fonts[k_iter].richText = false;
-			fonts[k_iter].fontStyle = FontStyle.Normal;
-			k_iter++;
+			fonts[i].fontSize = 0;
+			fonts[i].richText = false;
+			fonts[i].fontStyle = FontStyle.Normal;
+			i++;
 		}
 	}
 	
 	public virtual void WriteCreditsArrays(string filepath){
 		// filepath is joined to the file name directly, so it must end with a separator.
 		StreamWriter stringWriter = new StreamWriter((filepath+"Credits.txt"));
-		int k_iter_0 = 0;
-		while((k_iter_0 < creditRole.Length)){
+		int roleIndex = 0;
+		while((roleIndex < creditRole.Length)){
 			// Writes each entry as a quoted literal with its index as a trailing comment, and a
 			// dashed line separates roles from names.
-			stringWriter.WriteLine(("'" + (creditRole[k_iter_0] + ("', //" + k_iter_0))));
-			k_iter_0++;
+			stringWriter.WriteLine(("'" + (creditRole[roleIndex] + ("', //" + roleIndex))));
+			roleIndex++;
 		}
 		stringWriter.WriteLine("------------------");
-		int k_iter_1 = 0;
-		while((k_iter_1 < creditName.Length)){
-			stringWriter.WriteLine(("'" + (creditName[k_iter_1] + ("', //" + k_iter_1))));
-			k_iter_1++;
+		int nameIndex = 0;
+		while((nameIndex < creditName.Length)){
+			stringWriter.WriteLine(("'" + (creditName[nameIndex] + ("', //" + nameIndex))));
+			nameIndex++;
 		}
 		stringWriter.WriteLine("---------------------");
 		stringWriter.Flush();
@@ -59,17 +59,17 @@ private int nextCredit;
 		// OnGUI runs once per GUI event; the scroll time advances on the Repaint event only.
 		if(Event.current.type == EventType.Repaint) timeDelay += Time.deltaTime;
 		GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(Globals.ScalerX, Globals.ScalerY, 1));
-		int k_iter = 0;
-		while((k_iter < creditRole.Length)){
+		int i = 0;
+		while((i < creditRole.Length)){
 			// Row y starts at the screen bottom and moves by scrollSpeed per second; rows are
 			// drawn only while y lies between -100 and the screen height.
-			if((((Screen.height + (k_iter * creditSpacing) + (timeDelay * scrollSpeed)) > -100)) && (((Screen.height + (k_iter * creditSpacing) + (timeDelay * scrollSpeed)) < Screen.height))){
+			if((((Screen.height + (i * creditSpacing) + (timeDelay * scrollSpeed)) > -100)) && (((Screen.height + (i * creditSpacing) + (timeDelay * scrollSpeed)) < Screen.height))){
 				// creditName is read with the roles' index, so it must be at least as long as
 				// creditRole.
-				GUI.Label(new Rect(0, (((Screen.height + (k_iter * creditSpacing) + (timeDelay * scrollSpeed)))), (centerLine-(creditGutter/2)), 200), (((string)creditRole[k_iter])), fonts[0]);
-				GUI.Label(new Rect((centerLine+(creditGutter/2)), (((Screen.height + (k_iter * creditSpacing) + (timeDelay * scrollSpeed)))), (Screen.width-centerLine-(creditGutter/2)), 200), (((string)creditName[k_iter])), fonts[1]);
+				GUI.Label(new Rect(0, (((Screen.height + (i * creditSpacing) + (timeDelay * scrollSpeed)))), (centerLine-(creditGutter/2)), 200), (((string)creditRole[i])), fonts[0]);
+				GUI.Label(new Rect((centerLine+(creditGutter/2)), (((Screen.height + (i * creditSpacing) + (timeDelay * scrollSpeed)))), (Screen.width-centerLine-(creditGutter/2)), 200), (((string)creditName[i])), fonts[1]);
 			}
-			k_iter++;
+			i++;
 		}
 	}
 	
