@@ -66,8 +66,8 @@ private int nextCredit;
 			if((((Screen.height + (i * creditSpacing) + (timeDelay * scrollSpeed)) > -100)) && (((Screen.height + (i * creditSpacing) + (timeDelay * scrollSpeed)) < Screen.height))){
 				// creditName is read with the roles' index, so it must be at least as long as
 				// creditRole.
-				GUI.Label(new Rect(0, (((Screen.height + (i * creditSpacing) + (timeDelay * scrollSpeed)))), (centerLine-(creditGutter/2)), 200), (((string)creditRole[i])), fonts[0]);
-				GUI.Label(new Rect((centerLine+(creditGutter/2)), (((Screen.height + (i * creditSpacing) + (timeDelay * scrollSpeed)))), (Screen.width-centerLine-(creditGutter/2)), 200), (((string)creditName[i])), fonts[1]);
+				GUI.Label(new Rect(0, (((Screen.height + (i * creditSpacing) + (timeDelay * scrollSpeed)))), (centerLine-(creditGutter/2)), 200), (creditRole[i]), fonts[0]);
+				GUI.Label(new Rect((centerLine+(creditGutter/2)), (((Screen.height + (i * creditSpacing) + (timeDelay * scrollSpeed)))), (Screen.width-centerLine-(creditGutter/2)), 200), (creditName[i]), fonts[1]);
 			}
 			i++;
 		}
