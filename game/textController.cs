@@ -76,14 +76,14 @@ public class textController : MonoBehaviour {
 			} else {
 				subtitleWidth = optimalSubtitleWidth;  // we are away from the screen edge so use the optimal width
 			}
-			GUIContent myStr = new GUIContent((string)GuiCont.subtitleQueueList[0]); // get the subtitle string at the front of the queue
-			float fontSize = fonts[1].CalcHeight(myStr,subtitleWidth);
+			GUIContent subtitleContent = new GUIContent((string)GuiCont.subtitleQueueList[0]); // get the subtitle string at the front of the queue
+			float textHeight = fonts[1].CalcHeight(subtitleContent,subtitleWidth);
 		
 			currentSubtitleTop = optimalSubtitleTop;
 			// Screen.height * viewPos[1] is the room below the anchor; when less than 15px would
 			// remain under the text, lift it by the shortfall, but never above 20.
-			if(Screen.height * viewPos[1] - currentSubtitleTop - fontSize < optimalSubtitleTop/2) {
-				currentSubtitleTop = optimalSubtitleTop/2 + (Screen.height * viewPos[1] - currentSubtitleTop - fontSize);
+			if(Screen.height * viewPos[1] - currentSubtitleTop - textHeight < optimalSubtitleTop/2) {
+				currentSubtitleTop = optimalSubtitleTop/2 + (Screen.height * viewPos[1] - currentSubtitleTop - textHeight);
 				if (currentSubtitleTop < 20) currentSubtitleTop = 20;
 			}
 			guiColor = GUI.color;
@@ -101,15 +101,15 @@ public class textController : MonoBehaviour {
 				guiColor.a = 1;
 				GUI.color = guiColor;
 			}
-			GUI.DrawTexture(new Rect(viewPos.x * Screen.width,Screen.height - viewPos.y * Screen.height+currentSubtitleTop, 2 , fontSize),whiteFill, ScaleMode.StretchToFill, false, 0);
-			string testStr = (string)GuiCont.subtitleQueueList[0];
+			GUI.DrawTexture(new Rect(viewPos.x * Screen.width,Screen.height - viewPos.y * Screen.height+currentSubtitleTop, 2 , textHeight),whiteFill, ScaleMode.StretchToFill, false, 0);
+			string subtitle = (string)GuiCont.subtitleQueueList[0];
 			// The label ends 10px left of the player; when that would start off-screen and the
 			// visible part is still wider than the minimum, it is clipped to x=0.
-			int startingWidth = (int)(viewPos.x * Screen.width - subtitleWidth-10);
-			if( startingWidth < 0 &&  (subtitleWidth - startingWidth > minimumSubtitleWidth)){ 
-				GUI.Label(new Rect(0,Screen.height - viewPos.y * Screen.height+currentSubtitleTop, subtitleWidth + startingWidth,fontSize/2),testStr,fonts[1]);
+			int labelLeft = (int)(viewPos.x * Screen.width - subtitleWidth-10);
+			if( labelLeft < 0 &&  (subtitleWidth - labelLeft > minimumSubtitleWidth)){ 
+				GUI.Label(new Rect(0,Screen.height - viewPos.y * Screen.height+currentSubtitleTop, subtitleWidth + labelLeft,textHeight/2),subtitle,fonts[1]);
 			} else {
-				GUI.Label(new Rect(viewPos.x * Screen.width - subtitleWidth -10 ,Screen.height - viewPos.y * Screen.height+currentSubtitleTop, subtitleWidth ,fontSize/2),testStr,fonts[1]);
+				GUI.Label(new Rect(viewPos.x * Screen.width - subtitleWidth -10 ,Screen.height - viewPos.y * Screen.height+currentSubtitleTop, subtitleWidth ,textHeight/2),subtitle,fonts[1]);
 			}
 		}
 	}		
