@@ -340,8 +340,7 @@ public class GuiController : MonoBehaviour
         {
             for ( int i=0; i<Input.touchCount; i++ )
             {
-                Vector3 TouchPos = new Vector3();
-                TouchPos = Input.touches[i].position;
+                Vector3 TouchPos = Input.touches[i].position;
                 // Touch positions have their origin at the bottom left, while GUI rects have it at
                 // the top left, so y is flipped before the hit test.
                 TouchPos.y = Screen.height - TouchPos.y;
@@ -665,8 +664,7 @@ public class GuiController : MonoBehaviour
         for( i=0; i<GuiTextString.length; i++ )
         {
             // LOCATION
-            Vector2 tempLocation = new Vector2();
-            tempLocation =  (  Vector2  )GuiTextLocation[ i ];
+            Vector2 tempLocation =  (  Vector2  )GuiTextLocation[ i ];
             float moveX = Convert.ToSingle(GuiTextXMove[ i ]);
             float moveY = Convert.ToSingle(GuiTextYMove[ i ]);   // xMove and yMove are both defined per second
             // The position is advanced by xMove and yMove scaled by deltaTime, so the speeds are
@@ -951,11 +949,9 @@ public class GuiController : MonoBehaviour
             {
                 // if here, then this is a new voice order to play - so play the VO
 
-                AudioSource VOsource = null;
-
                 // Each queued VO object must carry an AudioSource with a clip. Otherwise this
                 // throws inside FixedUpdate on every tick while the entry is at the head.
-                VOsource = ( VOQueueList[0] as GameObject ).GetComponent( typeof( AudioSource ) ) as AudioSource;
+                AudioSource VOsource = ( VOQueueList[0] as GameObject ).GetComponent( typeof( AudioSource ) ) as AudioSource;
 
                 currentSubtitleDuration = VOsource.clip.length;
 
