@@ -506,15 +506,15 @@ public class GuiController : MonoBehaviour
 
             // The touch zones split the screen at the joypad centre's x, left and right. They are
             // separate from the drawn arrow rects.
-            Joypad.LeftButton = new Rect( (  float  )0,(  float  )0,DigitalJoypadCentre.x*Globals.ScalerX,(  float  )Screen.height );
+            Joypad.LeftButton = new Rect( 0,0,DigitalJoypadCentre.x*Globals.ScalerX,Screen.height );
 
-            GUI.DrawTexture(positionL, DirectionArrow, ScaleMode.StretchToFill, true, (  float  )0);
+            GUI.DrawTexture(positionL, DirectionArrow, ScaleMode.StretchToFill, true, 0);
 
             TempPos.x = DigitalJoypadCentre.x*Globals.ScalerX;
 
-            Joypad.RightButton = new Rect( TempPos.x,(  float  )0,TempPos.x,(  float  )Screen.height );
+            Joypad.RightButton = new Rect( TempPos.x,0,TempPos.x,Screen.height );
 
-            GUI.DrawTexture(positionR, DirectionArrow, ScaleMode.StretchToFill, true, (  float  )0);
+            GUI.DrawTexture(positionR, DirectionArrow, ScaleMode.StretchToFill, true, 0);
 
             w = (JumpButton.width/2)*Globals.ScalerX;
             h = (JumpButton.height/2)*Globals.ScalerX;
@@ -529,9 +529,9 @@ public class GuiController : MonoBehaviour
                         (JumpButton.width/2)*Globals.JoypadScale*JumpButtonScale,
                         (JumpButton.height/2)*Globals.JoypadScale*JumpButtonScale );
 
-            GUI.DrawTexture(positionJ, JumpButton, ScaleMode.StretchToFill, true, (  float  )0);
+            GUI.DrawTexture(positionJ, JumpButton, ScaleMode.StretchToFill, true, 0);
 
-            Joypad.JumpButton = new Rect( TempPos.x - (JumpButton.width/2*Globals.ScalerX)/2,80*Globals.ScalerY,(JumpButton.width/2*Globals.ScalerX)*2,(float)Screen.height );
+            Joypad.JumpButton = new Rect( TempPos.x - (JumpButton.width/2*Globals.ScalerX)/2,80*Globals.ScalerY,(JumpButton.width/2*Globals.ScalerX)*2,Screen.height );
 
             GUI.color = lastColor;
             GUI.depth = lastDepth;
@@ -705,17 +705,17 @@ public class GuiController : MonoBehaviour
                     // beyond it, so the width cannot keep growing while an infinite caption stays
                     // up.
                     if( width > textSize[0] ) {
-                        GuiTextCurrentWidth[ i ] = (  float  )(textSize[0] + 1);
+                        GuiTextCurrentWidth[ i ] = textSize[0] + 1;
                     } else {
                         // The width grows at growSpeed pixels per second. With the default of 200,
                         // a 300-pixel label takes 1.5 seconds to fully reveal.
                         width += growSpeed*frameTime;
-                        GuiTextCurrentWidth[ i ] = (  float  )(width);
+                        GuiTextCurrentWidth[ i ] = width;
                     }
                 } else if( width > 0 ) {
                     // SHRINK TEXT
                     width -= shrinkSpeed*frameTime;
-                    GuiTextCurrentWidth[ i ] = (  float  )(width);
+                    GuiTextCurrentWidth[ i ] = width;
                 } else {
                     // REMOVE TEXT
                     CanDisplayCharacterChoice = true;
