@@ -273,11 +273,11 @@ public class GuiController : MonoBehaviour
         // path + "5.txt".
         StreamWriter outputFile = new StreamWriter( filepath + PlayerPrefs.GetInt("SkipSystem") + ".txt" );
 
-        GUIStyle[] fo = fonts;
-        if( fo.Length > 0 )
-            for( int i=0; i<fo.Length; i++ )
-                if( fo[i].font != null )
-                    outputFile.WriteLine("    Font = "+fo[i].font.name+"; Font Size = "+fo[i].fontSize+"; GUIController");
+        GUIStyle[] styles = fonts;
+        if( styles.Length > 0 )
+            for( int i=0; i<styles.Length; i++ )
+                if( styles[i].font != null )
+                    outputFile.WriteLine("    Font = "+styles[i].font.name+"; Font Size = "+styles[i].fontSize+"; GUIController");
 
         textController textCont = FindObjectOfType(typeof(textController)) as textController;
         if( textCont != null )
@@ -440,11 +440,11 @@ public class GuiController : MonoBehaviour
 
         // need to set width and height as zero if aligning right as otherwise width and height is unedeterminlabe at spawn time and for right aligned cant move it once you do know them:
         string guiTextString = (  string  )textString;
-        GUIContent guiTextString2 = new GUIContent( guiTextString );
+        GUIContent textContent = new GUIContent( guiTextString );
         // fontNo indexes fonts and must be in range. The text must also be a string, since the
         // cast throws for any other type.
         GUIStyle currentStyle = fonts[ Convert.ToInt32( fontNo ) ];
-        Vector2 textSize = currentStyle.CalcSize( guiTextString2 );
+        Vector2 textSize = currentStyle.CalcSize( textContent );
         // A right-aligned caption is anchored by its right edge. It is shifted left by its full
         // measured width now, because the drawn width starts at zero and grows, so the right edge
         // could not be found later.
@@ -545,11 +545,11 @@ public class GuiController : MonoBehaviour
                 joy.y = Screen.height - (joy.y + 50*Globals.ScalerY);
 
                 // for left or right button - numbers 1 and -1 cause this
-                float Button2Event = joy.x + playerScript.JoypadDist*playerScript.JoypadWidth*Globals.ScalerX*2 - 10*Globals.ScalerX + JumpButton.width/20*Globals.ScalerX;
+                float jumpButtonCentreX = joy.x + playerScript.JoypadDist*playerScript.JoypadWidth*Globals.ScalerX*2 - 10*Globals.ScalerX + JumpButton.width/20*Globals.ScalerX;
                 int Direction;
                 // The third diamond is drawn only on the side opposite to where the touch began,
                 // relative to the jump button's edge.
-                if( playerScript.JoypadOrigin.x < Button2Event )
+                if( playerScript.JoypadOrigin.x < jumpButtonCentreX )
                     Direction = 1;
                 else
                     Direction = -1;
@@ -664,26 +664,26 @@ public class GuiController : MonoBehaviour
         for( i=0; i<GuiTextString.length; i++ )
         {
             // LOCATION
-            Vector2 tempLocation =  (  Vector2  )GuiTextLocation[ i ];
+            Vector2 location =  (  Vector2  )GuiTextLocation[ i ];
             float moveX = Convert.ToSingle(GuiTextXMove[ i ]);
             float moveY = Convert.ToSingle(GuiTextYMove[ i ]);   // xMove and yMove are both defined per second
             // The position is advanced by xMove and yMove scaled by deltaTime, so the speeds are
             // in pixels per second. For example, an xMove of 100 at 60 frames per second moves
             // about 1.7 pixels per frame. The label is drawn at the position from before this
             // step.
-            GuiTextLocation[ i ]= new Vector2(tempLocation[0]+moveX*frameTime , tempLocation.y + moveY*frameTime);
+            GuiTextLocation[ i ]= new Vector2(location[0]+moveX*frameTime , location.y + moveY*frameTime);
 
             // GUI STYLE
             string guiTextString = (  string  )GuiTextString[ i ];
-            GUIContent guiTextString2 = new GUIContent( guiTextString );
+            GUIContent textContent = new GUIContent( guiTextString );
             GUIStyle currentStyle = fonts[ Convert.ToInt32( GuiTextFont[ i ] ) ];
-            Vector2 textSize = currentStyle.CalcSize( guiTextString2 );
+            Vector2 textSize = currentStyle.CalcSize( textContent );
             float currentWidth = Convert.ToSingle(GuiTextCurrentWidth[ i ]);
 
             string guiText = (  string  )GuiTextString[ i ];
             Color col = GUI.color;
             GUI.color = new Color(col.r,col.g,col.b,alpha);
-            GUI.Label( new Rect(tempLocation.x, tempLocation.y, currentWidth, textSize.y), guiText, currentStyle );
+            GUI.Label( new Rect(location.x, location.y, currentWidth, textSize.y), guiText, currentStyle );
             GUI.color = col;
 
             // CHECK TEXT string SHOULD BE DRAWN - IF NOT DELETE IT
@@ -756,7 +756,7 @@ public class GuiController : MonoBehaviour
             DrawJoypadArrows();
 
             // Each character's icon scale is read from IconScales at its own index below.
-            float oldIconScale = 0;   // CHARACTER BUTTON LOCATION AND SIZE
+            float iconScale = 0;   // CHARACTER BUTTON LOCATION AND SIZE
             int gcLength = GC.charList.Length;
             float charSize = 50*(Screen.width/1280f);
             // Example: at a width of 1280, charSize is 50. With 4 characters the column starts 100
@@ -819,14 +819,14 @@ public class GuiController : MonoBehaviour
                                 // The icon's scale grows by 0.5 per GUI event and is capped at
                                 // charSize. IconScales must hold an entry for every character
                                 // index.
-                                oldIconScale = Convert.ToSingle(IconScales[ i ]) + 0.5f;
-                                IconScales[i] = oldIconScale;
+                                iconScale = Convert.ToSingle(IconScales[ i ]) + 0.5f;
+                                IconScales[i] = iconScale;
                                 if( left == true )
                                 {
-                                    if( oldIconScale > charSize )
+                                    if( iconScale > charSize )
                                         IconScales[ i ] = charSize;
                                 } else {
-                                    if( oldIconScale > charSize*1.5f )
+                                    if( iconScale > charSize*1.5f )
                                         IconScales[ i ] = charSize*1.5f;
                                 }
 
@@ -984,19 +984,19 @@ public class GuiController : MonoBehaviour
         }
     }
 
-    public void changeMusicVolume( object i )
+    public void changeMusicVolume( object volume )
     {
-        musicVolume = Convert.ToSingle( i );
+        musicVolume = Convert.ToSingle( volume );
     }
 
-    public void changeBlackoutBox( object i )
+    public void changeBlackoutBox( object newAlpha )
     {
-        blackoutColor.a = Convert.ToSingle( i );
+        blackoutColor.a = Convert.ToSingle( newAlpha );
     }
 
-    public void changeBlackoutText( object i )
+    public void changeBlackoutText( object newAlpha )
     {
-        loadColor.a = Convert.ToSingle( i );
+        loadColor.a = Convert.ToSingle( newAlpha );
     }
 
     /// <summary>
