@@ -90,9 +90,8 @@ public class textAppearance : MonoBehaviour {
 				{
 					// One random character is removed and one random typo string is inserted.
 					word = word.Remove(UnityEngine.Random.Range(0, word.Length), 1);
-					string trimmedWord = word;
 					int typoIndex = UnityEngine.Random.Range(0, word.Length - 1);
-					word = trimmedWord.Insert(typoIndex, (string)this.typeErrors[UnityEngine.Random.Range(0, this.typeErrors.length)]);
+					word = word.Insert(typoIndex, (string)this.typeErrors[UnityEngine.Random.Range(0, this.typeErrors.length)]);
 				}
 				this.scriptTypos.Push(word);
 			}
