@@ -548,7 +548,7 @@ public class GuiController : MonoBehaviour
                 float jumpButtonCentreX = joy.x + playerScript.JoypadDist*playerScript.JoypadWidth*Globals.ScalerX*2 - 10*Globals.ScalerX + JumpButton.width/20*Globals.ScalerX;
                 int Direction;
                 // The third diamond is drawn only on the side opposite to where the touch began,
-                // relative to the jump button's edge.
+                // relative to the jump button's centre.
                 if( playerScript.JoypadOrigin.x < jumpButtonCentreX )
                     Direction = 1;
                 else
