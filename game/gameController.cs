@@ -39,7 +39,7 @@ public class gameController : MonoBehaviour
 	public static bool DLClevel;
 
 	//Private Variables:
-	private GameObject pausey;
+	private GameObject pauseMenu;
 	
 	private Array charSpawnTimes = new Array();
 	private Array charScaleX = new Array();
@@ -115,7 +115,7 @@ public class gameController : MonoBehaviour
 		standardGameCam = GameObject.Find ("standardGameCamera");
 		gameCam = standardGameCam.GetComponent (typeof(gameCamera)) as gameCamera;
 		
-		pausey = Instantiate (inGamePauseMenu, new Vector3 (0, 0, 0), Quaternion.identity) as GameObject;
+		pauseMenu = Instantiate (inGamePauseMenu, new Vector3 (0, 0, 0), Quaternion.identity) as GameObject;
 		
 		gameCam.currentTarget = new Vector2 (firstCharacter.transform.position[0], firstCharacter.transform.position[1] + gameCam.camVertOffset);
 		gameCam.currentTargetObject = firstCharacter;
@@ -131,9 +131,9 @@ public class gameController : MonoBehaviour
 		if (characterClouded != null)
 			characterCloudedPS = characterClouded.GetComponent (typeof(playerScript)) as playerScript;
 		if (quoteText != ""){
-			GUIContent oyear = new GUIContent(quoteText);
+			GUIContent quoteContent = new GUIContent(quoteText);
 			GUIStyle fontType = guiCont.fonts[1];
-			Vector2 boxSize = fontType.CalcSize(oyear);
+			Vector2 boxSize = fontType.CalcSize(quoteContent);
 			// Centres the quote vertically on screen: with a box 40 high the top sits at
 			// iPadScreenCY - 20, and the author line below starts at iPadScreenCY + 20,
 			// right-aligned to the quote's width.
@@ -389,12 +389,12 @@ public class gameController : MonoBehaviour
 					// openingCounter was reset to 0 above so Ending times from now.
 					playState = "Ending";
 			} else if (playState == "Ending"){
-				float camSpeed = 0;
+				float endTime = 0;
 
-				// Ending timeline, in seconds after End: characters shrink at camSpeed - 1, fade
-				// starts at camSpeed - 0.3, scene loads at camSpeed.
-				if(dying)camSpeed = deathFade;
-				 else camSpeed = winFade;
+				// Ending timeline, in seconds after End: characters shrink at endTime - 1, fade
+				// starts at endTime - 0.3, scene loads at endTime.
+				if(dying)endTime = deathFade;
+				 else endTime = winFade;
 				
 				openingCounter += Time.deltaTime;
 				if (openingCounter > characterDeathDelay){
@@ -421,7 +421,7 @@ public class gameController : MonoBehaviour
 				
 
 				
-				if (openingCounter > camSpeed-1f){
+				if (openingCounter > endTime-1f){
 					if (dying == false){	
 					for(int i = 0; i < charList.Length; i ++){
 						
@@ -434,7 +434,7 @@ public class gameController : MonoBehaviour
 					}
 				}
 
-				if(openingCounter > camSpeed-0.3f){
+				if(openingCounter > endTime-0.3f){
 					// fadeStarted keeps fadeOut from firing every step.
 					if(!fadeStarted){
 						Debug.Log ("Fadeout 2");
@@ -443,7 +443,7 @@ public class gameController : MonoBehaviour
 					}
 				}
 				//Load the next level after the anim has finished
-				if(openingCounter > camSpeed){
+				if(openingCounter > endTime){
 					
 					int nextLevel = PlayerPrefs.GetInt ("NextLevel");
 					
@@ -502,24 +502,24 @@ public class gameController : MonoBehaviour
 			// Each character must have an object named after it plus "Target"; the target's box is
 			// sized to the character and moved to its depth.
 			for(int i = 0; i < charList.Length; i ++){//for each character in the level
-				GameObject _chara = GameObject.Find (charList[i]);
-				GameObject _targ = GameObject.Find (charList[i] + "Target");
-				string _char = "";
-				if (((playerScript)_chara.GetComponent (typeof(playerScript))).match)
-					_char = "Match";
+				GameObject character = GameObject.Find (charList[i]);
+				GameObject target = GameObject.Find (charList[i] + "Target");
+				string charName = "";
+				if (((playerScript)character.GetComponent (typeof(playerScript))).match)
+					charName = "Match";
 				else
-					_char = charList[i];
+					charName = charList[i];
 				
 					
-				playerScript usePS = _chara.GetComponent (typeof(playerScript)) as playerScript;
-				((characterTarget)_targ.GetComponent (typeof(characterTarget))).scaleSuccessBox(_chara.transform.localScale[0],_chara.transform.localScale[1],_chara.transform.localScale[2],usePS.gravityDirection, _char);
+				playerScript usePS = character.GetComponent (typeof(playerScript)) as playerScript;
+				((characterTarget)target.GetComponent (typeof(characterTarget))).scaleSuccessBox(character.transform.localScale[0],character.transform.localScale[1],character.transform.localScale[2],usePS.gravityDirection, charName);
 				
-				float charDist = _chara.transform.position.z;
+				float charDist = character.transform.position.z;
 				
-				Vector3 charPos = _targ.transform.position; 
-				charPos.z = charDist; 
+				Vector3 targetPos = target.transform.position; 
+				targetPos.z = charDist; 
 				
-				_targ.transform.position = charPos;
+				target.transform.position = targetPos;
 			}
 	}
 }
