@@ -151,7 +151,7 @@ public class gameController : MonoBehaviour
 		Characters = (new GameObject[charList .Length]);
 		for(int i = 0; i < charList.Length; i ++)
 		{
-			Characters[i] = GameObject.Find (charList[i]) as GameObject;
+			Characters[i] = GameObject.Find (charList[i]);
 		}
 		
 		CharactersPS = new playerScript[charList .Length];
