@@ -456,25 +456,24 @@ public class gameController : MonoBehaviour
 						Debug.Log ("UniRate event");
 						
 						for (int i = 10; i <= nextLevel; i = i + 10) {//achievements
-							int j = i;
 						
-							if (j == 10)
+							if (i == 10)
 								AchievementManager.UnlockAchievement (38);
-							else if (j == 20)
+							else if (i == 20)
 								AchievementManager.UnlockAchievement (42);
-							else if (j == 30)
+							else if (i == 30)
 								AchievementManager.UnlockAchievement (41);
-							else if (j == 40)
+							else if (i == 40)
 								AchievementManager.UnlockAchievement (39);
-							else if (j == 50)
+							else if (i == 50)
 								AchievementManager.UnlockAchievement (45);
-							else if (j == 60)
+							else if (i == 60)
 								AchievementManager.UnlockAchievement (46);
-							else if (j == 70)
+							else if (i == 70)
 								AchievementManager.UnlockAchievement (43);
-							else if (j == 80)
+							else if (i == 80)
 								AchievementManager.UnlockAchievement (40);
-							else if (j == 90)
+							else if (i == 90)
 								AchievementManager.UnlockAchievement (44);
 						}
 					}
