@@ -458,23 +458,23 @@ public class gameController : MonoBehaviour
 						for (int i = 10; i <= nextLevel; i = i + 10) {//achievements
 						
 							if (i == 10)
-								AchievementManager.UnlockAchievement (38);
+								AchievementManager.UnlockAchievement (AchievementManager.BE_THERE_OR_BE);
 							else if (i == 20)
-								AchievementManager.UnlockAchievement (42);
+								AchievementManager.UnlockAchievement (AchievementManager.THE_HERO_THOMAS_NEEDS);
 							else if (i == 30)
-								AchievementManager.UnlockAchievement (41);
+								AchievementManager.UnlockAchievement (AchievementManager.IM_RUBBER_YOURE_GLUE);
 							else if (i == 40)
-								AchievementManager.UnlockAchievement (39);
+								AchievementManager.UnlockAchievement (AchievementManager.DEREZZED);
 							else if (i == 50)
-								AchievementManager.UnlockAchievement (45);
+								AchievementManager.UnlockAchievement (AchievementManager.VIRIDIAN);
 							else if (i == 60)
-								AchievementManager.UnlockAchievement (46);
+								AchievementManager.UnlockAchievement (AchievementManager.WINTER_IS_COMING);
 							else if (i == 70)
-								AchievementManager.UnlockAchievement (43);
+								AchievementManager.UnlockAchievement (AchievementManager.TIGHTEN_UP_THE_GRAPHICS);
 							else if (i == 80)
-								AchievementManager.UnlockAchievement (40);
+								AchievementManager.UnlockAchievement (AchievementManager.ELECTRIC_BOOGALOO);
 							else if (i == 90)
-								AchievementManager.UnlockAchievement (44);
+								AchievementManager.UnlockAchievement (AchievementManager.UP_AND_TO_THE_RIGHT);
 						}
 					}
 					
