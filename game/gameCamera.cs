@@ -53,19 +53,19 @@ public class gameCamera : MonoBehaviour
         for (int i = 0; (i < 2); i++)
         {
             // Random.Range with ints excludes the upper bound, so every generic effect can be picked.
-            GameObject localGameObject = genericParticleEffects[UnityEngine.Random.Range(0, genericParticleEffects.Length)];
-            float localFloat = UnityEngine.Random.Range(0.2f, 0.8f);
+            GameObject effectPrefab = genericParticleEffects[UnityEngine.Random.Range(0, genericParticleEffects.Length)];
+            float relativeMove = UnityEngine.Random.Range(0.2f, 0.8f);
             // Tile counts shrink as relative move grows. Example: width 20, tile scale 2, move 0.5
             // gives 20 / 4 * 0.5 + 1 = 3.5, so four columns.
-            for (int j = 0; (j < (((((rightLock - leftLock) / (localGameObject.transform.localScale.x * 2f)) * (1 - localFloat)) + 1))); j++)
+            for (int j = 0; (j < (((((rightLock - leftLock) / (effectPrefab.transform.localScale.x * 2f)) * (1 - relativeMove)) + 1))); j++)
             {
-                for (int k = 0; (k < (((((topLock - bottomLock) / (localGameObject.transform.localScale.y * 2f)) * (1 - localFloat)) + 1))); k++)
+                for (int k = 0; (k < (((((topLock - bottomLock) / (effectPrefab.transform.localScale.y * 2f)) * (1 - relativeMove)) + 1))); k++)
                 {
                     // Each tile starts offset from leftLock and bottomLock by the camera's
                     // distance from them times the relative move.
-                    GameObject localGameObject2 = Instantiate(localGameObject, new Vector3(leftLock + (((transform.position[0] - leftLock) * localFloat)) + (j * localGameObject.transform.localScale[0]), bottomLock + (((transform.position[1] - bottomLock) * localFloat)) + (k * localGameObject.transform.localScale[1]), 0), Quaternion.identity) as GameObject;
-                    parallaxObject localparallaxObject = localGameObject2.GetComponent("parallaxObject") as parallaxObject;
-                    localparallaxObject.relativeMove = localFloat;
+                    GameObject tile = Instantiate(effectPrefab, new Vector3(leftLock + (((transform.position[0] - leftLock) * relativeMove)) + (j * effectPrefab.transform.localScale[0]), bottomLock + (((transform.position[1] - bottomLock) * relativeMove)) + (k * effectPrefab.transform.localScale[1]), 0), Quaternion.identity) as GameObject;
+                    parallaxObject tileParallax = tile.GetComponent("parallaxObject") as parallaxObject;
+                    tileParallax.relativeMove = relativeMove;
                 }
             }
         }
