@@ -18,8 +18,8 @@ public class parallaxObject : MonoBehaviour {
 	
 	public void Update () {
 		if (cam==null) cam = GameObject.Find("standardGameCamera"); //look for level camera if possible
-		Vector2 currentCameraPosition = new Vector2(cam.transform.position[0]-cameraStart[0], cam.transform.position.y-cameraStart.y); //figure out camera movement
+		Vector2 cameraMovement = new Vector2(cam.transform.position[0]-cameraStart[0], cam.transform.position.y-cameraStart.y); //figure out camera movement
 		// Y follows at half the X rate; relativeMove 0.5 and camera moved 4 up moves the layer 1.
-		transform.position = new Vector3(objectStart[0] + (currentCameraPosition[0] * relativeMove),objectStart.y + (currentCameraPosition.y * relativeMove * 0.5f),transform.position.z); //move the image relatively to the camera, at half that rate for Y
+		transform.position = new Vector3(objectStart[0] + (cameraMovement[0] * relativeMove),objectStart.y + (cameraMovement.y * relativeMove * 0.5f),transform.position.z); //move the image relatively to the camera, at half that rate for Y
 	}
 }
