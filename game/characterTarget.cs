@@ -35,21 +35,21 @@ public class characterTarget : MonoBehaviour
 		lineFiles = GetComponentsInChildren (typeof(LineRenderer));
 	}
 
-	public virtual void scaleSuccessBox (float xx, float yy, System.Object zz, float gravDirection, System.Object characterName)
+	public virtual void scaleSuccessBox (float width, float height, System.Object depth, float gravDirection, System.Object characterName)
 	{
 		gameControllerComp.inSlot.audio.volume = 0.1f;
 		gameControllerComp.inSlot.audio.pitch = 1;
 		// Moves the box so its edge stays put while its height changes; with gravDirection 1, old
 		// height 2 and new height 4, it drops by 3.
-		transform.position = new Vector3 (transform.position [0], transform.position.y - (TempT.localScale.y / 2 + yy / 2) * gravDirection, transform.position.z);
+		transform.position = new Vector3 (transform.position [0], transform.position.y - (TempT.localScale.y / 2 + height / 2) * gravDirection, transform.position.z);
 		// Resizes the box after the move because the offset uses its old height.
-		TempT.localScale = new Vector3 (xx, yy, System.Convert.ToSingle (zz));
+		TempT.localScale = new Vector3 (width, height, System.Convert.ToSingle (depth));
 		targetTriggerComp.charName = (System.String)characterName;
 		lineFiles = GetComponentsInChildren (typeof(LineRenderer));
 
 		// Puts the outline back to its thin width after each resize.
-		foreach (LineRenderer l in (System.Collections.IEnumerable)lineFiles) {
-			l.SetWidth (0.05f, 0.05f);
+		foreach (LineRenderer line in (System.Collections.IEnumerable)lineFiles) {
+			line.SetWidth (0.05f, 0.05f);
 		}
 
 	}
@@ -61,8 +61,8 @@ public class characterTarget : MonoBehaviour
 		gameControllerComp.inSlot.audio.pitch = gameControllerComp.inSlot.audio.pitch + 0.2f;
 		gameControllerComp.inSlot.audio.Play ();
 
-		foreach (LineRenderer n in (System.Collections.IEnumerable)lineFiles) {
-			n.SetWidth (0.1f, 0.1f);
+		foreach (LineRenderer line in (System.Collections.IEnumerable)lineFiles) {
+			line.SetWidth (0.1f, 0.1f);
 		}
 
 	}
@@ -72,8 +72,8 @@ public class characterTarget : MonoBehaviour
 		gameControllerComp.inSlot.audio.pitch = gameControllerComp.inSlot.audio.pitch - 0.2f;
 		gameControllerComp.inSlot.audio.Play ();
 
-		foreach (LineRenderer h in (System.Collections.IEnumerable)lineFiles) {
-			h.SetWidth (0.05f, 0.05f);
+		foreach (LineRenderer line in (System.Collections.IEnumerable)lineFiles) {
+			line.SetWidth (0.05f, 0.05f);
 		}
 
 	}
