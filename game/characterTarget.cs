@@ -26,7 +26,7 @@ public class characterTarget : MonoBehaviour
 			gameControllerComp = (gameController)controllerLoc.GetComponent (typeof(gameController));
 		}
 		if (TempT == null) {
-			TempT = transform.Find ("shapeContainer") as Transform;
+			TempT = transform.Find ("shapeContainer");
 		}
 		if (targetTriggerComp == null) {
 			targetTriggerComp = (targetTrigger)transform.Find ("targetTrigger").GetComponent (typeof(targetTrigger));
