@@ -28,19 +28,19 @@ public class shadowGenerator : MonoBehaviour
     public lightSource lightSourceComp;
     public void Awake()
     {
-        GameObject localGameObject = GameObject.Find("standardGameCamera");
-        GameObject localGameObject2 = GameObject.Find("Controller");
+        GameObject cam = GameObject.Find("standardGameCamera");
+        GameObject controller = GameObject.Find("Controller");
         // The shadow quad is placed at z = shadowDepth behind the scene and parented to the
         // Controller.
         shadowMesh = Instantiate(shadowPlane, new Vector3(0, 0, shadowDepth), Quaternion.identity) as GameObject;
-        shadowMesh.transform.parent = localGameObject2.transform;
+        shadowMesh.transform.parent = controller.transform;
         // Shadow color is the camera background darkened, blue kept slightly stronger: 0.72 for
         // red and green, 0.78 for blue.
-        Color localColor = localGameObject.camera.backgroundColor;
-        localColor.r = (localColor.r * 0.72f);
-        localColor.g = (localColor.g * 0.72f);
-        localColor.b = (localColor.b * 0.78f);
-        localColor.a = 255;
+        Color shadowColor = cam.camera.backgroundColor;
+        shadowColor.r = (shadowColor.r * 0.72f);
+        shadowColor.g = (shadowColor.g * 0.72f);
+        shadowColor.b = (shadowColor.b * 0.78f);
+        shadowColor.a = 255;
         // One material is shared by all shadows and is loaded once; setting its color affects
         // every shadow.
         if ((gameController.ShadowMat == null))
@@ -48,7 +48,7 @@ public class shadowGenerator : MonoBehaviour
             gameController.ShadowMat = Resources.Load("ShadowMat") as Material;
         }
 
-        gameController.ShadowMat.color = localColor;
+        gameController.ShadowMat.color = shadowColor;
         shadowMesh.renderer.sharedMaterial = gameController.ShadowMat;
         shadowComp = shadowMesh.GetComponent(typeof(shadow)) as shadow;
         lightSourceObject = GameObject.Find("lightSource");
@@ -149,9 +149,9 @@ public class shadowGenerator : MonoBehaviour
 
             // Each silhouette corner is pushed 150 units directly away from the light to form the
             // far edge.
-            float localFloat = 150f;
-            cornerLeftProject = ((Vector3.Normalize((cornerLeft - lightSourceObject.transform.position)) * localFloat)) + cornerLeft;
-            cornerRightProject = ((Vector3.Normalize((cornerRight - lightSourceObject.transform.position)) * localFloat)) + cornerRight;
+            float projectionLength = 150f;
+            cornerLeftProject = ((Vector3.Normalize((cornerLeft - lightSourceObject.transform.position)) * projectionLength)) + cornerLeft;
+            cornerRightProject = ((Vector3.Normalize((cornerRight - lightSourceObject.transform.position)) * projectionLength)) + cornerRight;
             if ((fullShadow))
             {
                 fullShadow = false;
