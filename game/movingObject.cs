@@ -54,7 +54,7 @@ public class movingObject : MonoBehaviour {
 		this.looping = true;
 		this.isSticky = true;
 		this.starting = true;
-		this.startPosition = new Vector2(((float)0), ((float)0));
+		this.startPosition = new Vector2(0, 0);
 	}
 
 	public virtual void Awake()
