@@ -100,7 +100,7 @@ public class movingObject : MonoBehaviour {
 				}
 				else
 				{
-					Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(PerformanceLimiter.CrapDevice, " - "), this.OverridePerformanceLimiter), " time: "), this.internalTime));
+					Debug.Log(PerformanceLimiter.CrapDevice + " - " + this.OverridePerformanceLimiter + " time: " + this.internalTime);
 					// All legs are queued at once, leg i delayed by i * (movementDuration +
 					// pauseDuration); with 1 and 1 the legs start at 0, 2 and 4 seconds.
 					for (int i = 0; i < this.relativeLocations.Length; i++)
