@@ -33,13 +33,13 @@ public class movingObjectTrigger : MonoBehaviour {
 			{
 				// Switch mode needs a switchTrigger on this object; characterTarget picks which
 				// collider name fires it, "All" for any.
-				switchTrigger s = (switchTrigger)this.gameObject.GetComponent(typeof(switchTrigger));
-				if (((s.characterTarget == other.name) || (s.characterTarget == "All")))
+				switchTrigger switchScript = (switchTrigger)this.gameObject.GetComponent(typeof(switchTrigger));
+				if (((switchScript.characterTarget == other.name) || (switchScript.characterTarget == "All")))
 				{
 					for (int i = 0; i < this.objectsToTurnOn.Length; i++) ((movingObject)this.objectsToTurnOn[i].GetComponent(typeof(movingObject))).WakeMeUp();
 					this.dead = true;
 				}
-				else if (((s.characterTarget == "Light") && other.CompareTag("LightBox")))
+				else if (((switchScript.characterTarget == "Light") && other.CompareTag("LightBox")))
 				{
 					for (int i = 0; i < this.objectsToTurnOn.Length; i++) ((movingObject)this.objectsToTurnOn[i].GetComponent(typeof(movingObject))).WakeMeUp();
 					this.dead = true;
