@@ -108,23 +108,21 @@ public class selfBuildWall : MonoBehaviour
                 }
 
                 GameObject localGameObject = Instantiate(pieceObject, new Vector3(RuntimeServices.UnboxSingle(pieceX[nextPiece]), RuntimeServices.UnboxSingle(pieceY[nextPiece]), transform.position[2] - (transform.localScale[2] / 2)), Quaternion.identity) as GameObject;
-                GameObject localGameObject2 = localGameObject;
-                localGameObject2.transform.localScale = new Vector3(pieceWidth, pieceHeight, localGameObject2.transform.localScale[2]);
-                Vector3 localVector = localGameObject2.transform.localScale;
-                Vector3 localVector2 = localGameObject2.transform.position;
-                Vector3 localVector3 = localGameObject2.transform.rotation.eulerAngles;
-                GameObject localGameObject3 = localGameObject2;
+                localGameObject.transform.localScale = new Vector3(pieceWidth, pieceHeight, localGameObject.transform.localScale[2]);
+                Vector3 localVector = localGameObject.transform.localScale;
+                Vector3 localVector2 = localGameObject.transform.position;
+                Vector3 localVector3 = localGameObject.transform.rotation.eulerAngles;
                 Debug.Log("selfBuildWall!!!");
                 // Each piece starts at zero scale, offset by pieceSlideInScale and rotated, then
                 // tweens back to its resting scale, position and rotation.
-                localGameObject3.transform.localScale = new Vector3(0, 0, 0);
-                LeanTween.scale(localGameObject3, localVector, (pieceBuildTime / 2));
-                localGameObject3.transform.position = new Vector3((localGameObject3.transform.position[0] + (localInt * pieceSlideInScale)), (localGameObject3.transform.position[1] + (localInt2 * pieceSlideInScale)), localGameObject3.transform.position[2]);
-                LeanTween.move(localGameObject3, localVector2, pieceBuildTime);
-                localGameObject3.transform.rotation = Quaternion.Euler(new Vector3(0, 0, (180 * localInt3)));
-                LeanTween.rotate(localGameObject3, localVector3, pieceBuildTime);
+                localGameObject.transform.localScale = new Vector3(0, 0, 0);
+                LeanTween.scale(localGameObject, localVector, (pieceBuildTime / 2));
+                localGameObject.transform.position = new Vector3((localGameObject.transform.position[0] + (localInt * pieceSlideInScale)), (localGameObject.transform.position[1] + (localInt2 * pieceSlideInScale)), localGameObject.transform.position[2]);
+                LeanTween.move(localGameObject, localVector2, pieceBuildTime);
+                localGameObject.transform.rotation = Quaternion.Euler(new Vector3(0, 0, (180 * localInt3)));
+                LeanTween.rotate(localGameObject, localVector3, pieceBuildTime);
                 // pieceCloud is created only in Main, so Main must run before building starts.
-                localGameObject3.transform.parent = pieceCloud.transform;
+                localGameObject.transform.parent = pieceCloud.transform;
                 nextPiece++;
             }
 
