@@ -68,61 +68,61 @@ public class selfBuildWall : MonoBehaviour
             if ((((timePlace > (buildDelay + (nextPiece * pieceBuildInterval)))) && ((nextPiece < pieceX.length))))
             {
                 // A random side from 0 to 3 picks a slide-in direction and a 180 degree spin sign.
-                float localFloat = (UnityEngine.Random.value * 4);
-                localFloat = Mathf.Floor(localFloat);
-                int localInt = 0;
-                int localInt2 = 0;
-                int localInt3 = 0;
-                if ((localFloat == 0))
+                float side = (UnityEngine.Random.value * 4);
+                side = Mathf.Floor(side);
+                int slideX = 0;
+                int slideY = 0;
+                int spinSign = 0;
+                if ((side == 0))
                 {
-                    localInt = 1;
-                    localInt2 = 0;
-                    localInt3 = 1;
+                    slideX = 1;
+                    slideY = 0;
+                    spinSign = 1;
                 }
                 else
                 {
-                    if ((localFloat == 1))
+                    if ((side == 1))
                     {
-                        localInt = -1;
-                        localInt2 = 0;
-                        localInt3 = 1;
+                        slideX = -1;
+                        slideY = 0;
+                        spinSign = 1;
                     }
                     else
                     {
-                        if ((localFloat == 2))
+                        if ((side == 2))
                         {
-                            localInt = 0;
-                            localInt2 = 1;
-                            localInt3 = -1;
+                            slideX = 0;
+                            slideY = 1;
+                            spinSign = -1;
                         }
                         else
                         {
-                            if ((localFloat == 3))
+                            if ((side == 3))
                             {
-                                localInt = 0;
-                                localInt2 = -1;
-                                localInt3 = -1;
+                                slideX = 0;
+                                slideY = -1;
+                                spinSign = -1;
                             }
                         }
                     }
                 }
 
-                GameObject localGameObject = Instantiate(pieceObject, new Vector3(RuntimeServices.UnboxSingle(pieceX[nextPiece]), RuntimeServices.UnboxSingle(pieceY[nextPiece]), transform.position[2] - (transform.localScale[2] / 2)), Quaternion.identity) as GameObject;
-                localGameObject.transform.localScale = new Vector3(pieceWidth, pieceHeight, localGameObject.transform.localScale[2]);
-                Vector3 localVector = localGameObject.transform.localScale;
-                Vector3 localVector2 = localGameObject.transform.position;
-                Vector3 localVector3 = localGameObject.transform.rotation.eulerAngles;
+                GameObject piece = Instantiate(pieceObject, new Vector3(RuntimeServices.UnboxSingle(pieceX[nextPiece]), RuntimeServices.UnboxSingle(pieceY[nextPiece]), transform.position[2] - (transform.localScale[2] / 2)), Quaternion.identity) as GameObject;
+                piece.transform.localScale = new Vector3(pieceWidth, pieceHeight, piece.transform.localScale[2]);
+                Vector3 restScale = piece.transform.localScale;
+                Vector3 restPosition = piece.transform.position;
+                Vector3 restRotation = piece.transform.rotation.eulerAngles;
                 Debug.Log("selfBuildWall!!!");
                 // Each piece starts at zero scale, offset by pieceSlideInScale and rotated, then
                 // tweens back to its resting scale, position and rotation.
-                localGameObject.transform.localScale = new Vector3(0, 0, 0);
-                LeanTween.scale(localGameObject, localVector, (pieceBuildTime / 2));
-                localGameObject.transform.position = new Vector3((localGameObject.transform.position[0] + (localInt * pieceSlideInScale)), (localGameObject.transform.position[1] + (localInt2 * pieceSlideInScale)), localGameObject.transform.position[2]);
-                LeanTween.move(localGameObject, localVector2, pieceBuildTime);
-                localGameObject.transform.rotation = Quaternion.Euler(new Vector3(0, 0, (180 * localInt3)));
-                LeanTween.rotate(localGameObject, localVector3, pieceBuildTime);
+                piece.transform.localScale = new Vector3(0, 0, 0);
+                LeanTween.scale(piece, restScale, (pieceBuildTime / 2));
+                piece.transform.position = new Vector3((piece.transform.position[0] + (slideX * pieceSlideInScale)), (piece.transform.position[1] + (slideY * pieceSlideInScale)), piece.transform.position[2]);
+                LeanTween.move(piece, restPosition, pieceBuildTime);
+                piece.transform.rotation = Quaternion.Euler(new Vector3(0, 0, (180 * spinSign)));
+                LeanTween.rotate(piece, restRotation, pieceBuildTime);
                 // pieceCloud is created only in Main, so Main must run before building starts.
-                localGameObject.transform.parent = pieceCloud.transform;
+                piece.transform.parent = pieceCloud.transform;
                 nextPiece++;
             }
 
