@@ -41,7 +41,7 @@ public class screenFill : MonoBehaviour {
 		Vector2 offset = new Vector2();
 		;
 		if ((!(this.timeSinceStart <= this.delay)))
-			if ((!(this.timeSinceStart <= (this.delay + 1)))) offset = new Vector2(0.833333f, ((float)0));
+			if ((!(this.timeSinceStart <= (this.delay + 1)))) offset = new Vector2(0.833333f, 0);
 			else
 			{
 				// At 10 frames a second, 0.35 seconds past delay gives frame 3; the modulo wraps
@@ -53,7 +53,7 @@ public class screenFill : MonoBehaviour {
 				// V is measured from the top, so row 0 lies at 1 - size.y.
 				offset = new Vector2(uIndex * size[0], 1f - size.y - vIndex * size.y);
 			}
-		else offset = new Vector2(((float)0), ((float)0));
+		else offset = new Vector2(0, 0);
 		this.renderer.material.SetTextureOffset("_MainTex", offset);
 		this.renderer.material.SetTextureScale("_MainTex", size);
 	}
