@@ -19,8 +19,8 @@ public class rainScript : MonoBehaviour
 
     public virtual void Update()
     {
-        float localFloat = (Time.time * scrollSpeed);
+        float scrollOffset = (Time.time * scrollSpeed);
         // Offset grows with time, x at half the y rate, giving diagonal scrolling.
-        renderer.material.SetTextureOffset("_MainTex", new Vector2((localFloat / 2), localFloat));
+        renderer.material.SetTextureOffset("_MainTex", new Vector2((scrollOffset / 2), scrollOffset));
     }
 }
